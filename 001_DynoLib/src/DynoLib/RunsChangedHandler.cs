@@ -1,0 +1,4 @@
+namespace DynoLib
+{
+	public delegate void RunsChangedHandler(object sender, RunsChangedArgs args);
+}

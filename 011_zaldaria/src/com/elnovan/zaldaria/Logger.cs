@@ -1,0 +1,740 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace zaldaria
+{
+	public partial class Logger : FormWithRules
+	{
+		private static bool TESTING = false;
+
+		private static string SEP = Common.SEP;
+
+		protected LogGridPage[] tracegrids;
+
+		protected System.Windows.Forms.TabPage dash;
+
+		protected System.Windows.Forms.Timer timer1;
+
+		protected System.Windows.Forms.TabControl tabControl1;
+
+		protected LoggerGrid loggrid;
+
+		protected AutoEdit autoEdit;
+
+		protected child rom;
+
+		protected DatalogCom comport;
+
+		protected LoggerData logdata;
+
+		protected LoggerKey millisKey;
+
+		protected string[] extrao2;
+
+		protected int parity;
+
+		protected bool replay;
+
+		protected bool logging;
+
+		protected bool maptrace;
+
+		protected bool romtrace;
+
+		protected bool interptrace;
+
+		protected int sendmode;
+
+		protected string[] replayLabels;
+
+		protected string[] replayValues;
+
+		protected Hashtable replayHash;
+
+		protected int tminterval;
+
+		protected int errorcount;
+
+		protected int errorcountMax;
+
+		protected int maptracetype;
+
+		protected int o2type;
+
+		protected int units;
+
+		protected bool lambdamode;
+
+		protected int mixtureunit;
+
+		protected float compMult;
+
+		protected float compAdd;
+
+		protected byte tester;
+
+		protected int port;
+
+		protected int baudrate;
+
+		protected string fname;
+
+		protected string title;
+
+		protected DatalogFileWriter logwriter;
+
+		protected StreamReader replayin;
+
+		public const int SENDMODE_STRING = 0;
+
+		public const int SENDMODE_BYTE = 1;
+
+		private TrackBar replayTrack;
+
+		private MenuItem loggerAnalyze;
+
+		private MainMenu mainMenu1;
+
+		private MenuItem menuItem1;
+
+		private MenuItem LoggerOptions;
+
+		private MenuItem portsetupmenu;
+
+		private GroupBox groupBox1;
+
+		private RadioButton logOption;
+
+		private RadioButton replayOption;
+
+		private Button start;
+
+		private Button portSetup;
+
+		private Button connect;
+
+		private CheckBox toFile;
+
+		private MenuItem menuItem2;
+
+		private MenuItem incFuel;
+
+		private MenuItem incFuelLg;
+
+		private MenuItem decFuel;
+
+		private MenuItem decFuelLg;
+
+		private StatusBar statusBar1;
+
+		private StatusBarPanel connected;
+
+		private StatusBarPanel rtatstatus;
+
+		private MenuItem menuItem3;
+
+		private MenuItem menuItem4;
+
+		private System.ComponentModel.Container components;
+
+		private EventHandler sq;
+
+		private EventHandler ss;
+
+		private EventHandler st;
+
+		private EventHandler su;
+
+		private EventHandler sv;
+
+		protected void setupTraceGrids()
+		{
+			int num = this.rom.getRom().getHeight();
+			int num2 = this.rom.getRom().getWidth();
+			this.tracegrids = new LogGridPage[this.rom.getRom().getNumMaps() * 2];
+			int num3 = 0;
+			for (int map = 0; map < this.rom.getRom().getNumMaps(); map++)
+			{
+				GridPage gridPage = (GridPage)this.rom.getTabConrol().TabPages[num3];
+				this.tracegrids[num3] = new LogGridPage(num2, num, gridPage.Text);
+				gridPage = (GridPage)this.rom.getTabConrol().TabPages[num3 + 1];
+				this.tracegrids[num3 + 1] = new LogGridPage(num2, num, gridPage.Text);
+				for (int i = 0; i < num2; i++)
+				{
+					this.tracegrids[num3].setGridColumnHeader(i, string.Concat(i));
+					this.tracegrids[num3 + 1].setGridColumnHeader(i, string.Concat(i));
+				}
+				for (int i = 0; i < num; i++)
+				{
+					this.tracegrids[num3].setRowHeader(i, string.Concat(i));
+					this.tracegrids[num3 + 1].setRowHeader(i, string.Concat(i));
+				}
+				this.tabControl1.Controls.Add(this.tracegrids[num3]);
+				this.tabControl1.Controls.Add(this.tracegrids[num3 + 1]);
+				this.tracegrids[num3].setIndex(num3);
+				this.tracegrids[num3 + 1].setIndex(num3 + 1);
+				num3 += 2;
+			}
+		}
+
+		protected virtual int getReplayHashInt(string key)
+		{
+			return Convert.ToInt32((string)this.replayHash[key]);
+		}
+
+		protected virtual float getReplayHashFloat(string key)
+		{
+			return Convert.ToSingle((string)this.replayHash[key]);
+		}
+
+		protected virtual string getReplayHashStr(string key)
+		{
+			return (string)this.replayHash[key];
+		}
+
+		protected void timer_Tick(object myObject, EventArgs myEventArgs)
+		{
+			if (this.replay)
+			{
+				this.runReplay();
+			}
+			else
+			{
+				this.runDL();
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && this.components != null)
+			{
+				this.components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		protected void clickStart()
+		{
+			this.start_Click(null, null);
+		}
+
+		protected void setMapTrace(TabControl tc, string type)
+		{
+			int num = this.autoEdit.getIndex() * 2;
+			try
+			{
+				TabPage selectedTab = tc.SelectedTab;
+				if (selectedTab.GetType().Name.Equals(type))
+				{
+					int selectedIndex = tc.SelectedIndex;
+					int num2 = selectedIndex % 2;
+					if (num2 == 0 && selectedIndex != num)
+					{
+						tc.SelectedIndex = num;
+					}
+					else if (num2 == 1)
+					{
+						int num3 = num + 1;
+						if (selectedIndex != num3)
+						{
+							tc.SelectedIndex = num3;
+						}
+					}
+					GridPage gridPage = (GridPage)selectedTab;
+					if (selectedIndex == num)
+					{
+						if (this.interptrace)
+						{
+							PointF point = default(PointF);
+							point = new PointF(this.autoEdit.getCellWeight(0, 1) + this.autoEdit.getCellWeight(0, 0), this.autoEdit.getCellWeight(1, 0) + this.autoEdit.getCellWeight(0, 0));
+							gridPage.getCrosshairs().Interpolation = point;
+							gridPage.getCrosshairs().Enabled = true;
+						}
+						gridPage.setSelection(this.autoEdit.getColumn(), this.autoEdit.getFuelRow(), 2, 2, true);
+					}
+					else if (selectedIndex == num + 1)
+					{
+						gridPage.getCrosshairs().Enabled = false;
+						gridPage.setSelection(this.autoEdit.getColumn(), this.autoEdit.getIgnitionRow(), 2, 2, true);
+					}
+					else
+					{
+						gridPage.setSelection(-1, -1, 1, 1, true);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		public bool connectToPort()
+		{
+			return this.comport.connectToEcu("COM" + this.port, this.baudrate, this.parity);
+		}
+
+		public LoggerData getLoggerData()
+		{
+			return this.logdata;
+		}
+
+		public DatalogCom getSerialPort()
+		{
+			return this.comport;
+		}
+
+		public LoggerGrid getLoggerGrid()
+		{
+			return this.loggrid;
+		}
+
+		public void setMapIndex(int index)
+		{
+			this.autoEdit.setIndex(index);
+		}
+
+		public void setCurrentColumn(int x)
+		{
+			this.autoEdit.setCurrentColumn(x);
+		}
+
+		public void setCurrentFuelRow(int fy)
+		{
+			this.autoEdit.setCurrentFuelRow(fy);
+		}
+
+		public void setCurrentIgnitionRow(int iy)
+		{
+			this.autoEdit.setCurrentIgnitionRow(iy);
+		}
+
+		public void setCellWeight(int col, int row, float value)
+		{
+			this.autoEdit.setCellWeight(col, row, value);
+		}
+
+		public void setCurrentSpeed(int speed)
+		{
+			this.logwriter.setSpeed(speed);
+		}
+
+		public void setCurrentRpm(int rpm)
+		{
+			this.logwriter.setRpm(rpm);
+		}
+
+		public void setCurrentTps(int tps)
+		{
+			this.logwriter.setTps(tps);
+		}
+
+		public int addO2Type(AfrRule newo2)
+		{
+			if (newo2 != null && newo2.getName().Length >= 2 && !this.logging)
+			{
+				int num;
+				if (this.extrao2 == null)
+				{
+					this.extrao2 = new string[1];
+				}
+				else
+				{
+					string[] array = this.extrao2;
+					this.extrao2 = new string[array.Length + 1];
+					for (int i = 0; i < array.Length; i++)
+					{
+						this.extrao2[i] = array[i];
+					}
+				}
+				num = this.extrao2.Length - 1;
+				this.extrao2[num] = newo2.getName();
+				num += 6;
+				newo2.setIndex(num);
+				newo2.setAfrKey(this.logdata.getLoggerKey(0));
+				this.rules.Add(newo2);
+				return num;
+			}
+			return -1;
+		}
+
+		public int getO2Type()
+		{
+			return this.o2type;
+		}
+
+		public bool isSae()
+		{
+			return this.units == 0;
+		}
+
+		public Gauge.Gauge addGauge(string title, string units, int size, int x, int y, int minval, int maxval, int divisions, int numdecimals)
+		{
+			Gauge.Gauge gauge = new Gauge.Gauge();
+			this.dash.Controls.Add(gauge);
+			gauge.CurrentValue = 0f;
+			gauge.BackColor = Color.Transparent;
+			gauge.GaugeSize = new Size(size, size);
+			gauge.Location = new Point(x, y);
+			gauge.MaxValue = (float)maxval;
+			gauge.MinValue = (float)minval;
+			gauge.NumberDivisions = divisions;
+			gauge.NumberIntermediateLines = 5;
+			gauge.NumberOfDecimals = numdecimals;
+			gauge.Size = new Size(size, size);
+			gauge.Title = title;
+			gauge.Units = units;
+			return gauge;
+		}
+
+		public void addGauge(Gauge.Gauge gauge)
+		{
+			this.dash.Controls.Add(gauge);
+		}
+
+		public void setParity(int p)
+		{
+			this.parity = p;
+		}
+
+		public void setBaud(int baud)
+		{
+			this.baudrate = baud;
+		}
+
+		public void setSendMode(int smode)
+		{
+			this.sendmode = smode;
+		}
+
+		public int getSendMode()
+		{
+			return this.sendmode;
+		}
+
+		private void DatalogStart()
+		{
+			if (this.sq != null)
+			{
+				this.raise_OnDataLoggerStart(this, new EventArgs());
+			}
+		}
+
+		private void DatalogStop()
+		{
+			if (this.st != null)
+			{
+				this.raise_OnDataLoggerStop(this, new EventArgs());
+			}
+		}
+
+		private void DatalogRun()
+		{
+			if (this.ss != null)
+			{
+				this.raise_OnDataLoggerRun(this, new EventArgs());
+			}
+		}
+
+		private void DatalogOptionsCreated(DatalogOptions dlo)
+		{
+			if (this.su != null)
+			{
+				this.raise_OnDatalogOptionsCreated(dlo, new EventArgs());
+			}
+		}
+
+		private void PortSetupCreated(PortSetupDialog psd)
+		{
+			if (this.sv != null)
+			{
+				this.raise_OnPortSetupCreated(psd, new EventArgs());
+			}
+		}
+
+		private void initMainOutput()
+		{
+			this.logwriter.setFileHeader("index" + Logger.SEP + "x" + Logger.SEP + "fuely" + Logger.SEP + "igny" + Logger.SEP + "Afr" + Logger.SEP + "weights" + Logger.SEP);
+		}
+
+		private void toggleInterpolationTrace(bool setbool, bool enable)
+		{
+			if (setbool)
+			{
+				this.interptrace = enable;
+			}
+			for (int i = 0; i < this.tracegrids.Length; i++)
+			{
+				if (i % 2 != 0 && enable)
+				{
+					continue;
+				}
+				GridPage gridPage = (GridPage)this.rom.getTabConrol().TabPages[i];
+				gridPage.getCrosshairs().Enabled = enable;
+				gridPage.Refresh();
+				this.tracegrids[i].getCrosshairs().Enabled = enable;
+				this.tracegrids[i].Refresh();
+			}
+		}
+
+		private void portSetup_Click(object sender, EventArgs e)
+		{
+			PortSetupDialog portSetupDialog = new PortSetupDialog();
+			portSetupDialog.setPortName(Globals.Props.getParam("logPort"));
+			portSetupDialog.setBaud(this.baudrate);
+			portSetupDialog.setParity(this.parity);
+			portSetupDialog.ShowDialog(this);
+			this.port = portSetupDialog.getPortName();
+			this.baudrate = portSetupDialog.getBaud();
+			this.parity = portSetupDialog.getParity();
+			Globals.Props.setParam(this, "logPort", "COM" + this.port);
+		}
+
+		private void toFile_CheckedChanged(object sender, EventArgs e)
+		{
+			if (!this.toFile.Checked)
+			{
+				this.Text = this.title;
+				this.logwriter.setFile(null);
+				this.logwriter.setFileWriteEnable(false);
+				this.logwriter.close();
+				return;
+			}
+			string[] array = Common.openFileDialog(false, false, this.logwriter.getFile(), "CSV files (*.csv)|*.csv|All files (*.*)|*.*");
+			if (array != null)
+			{
+				this.logwriter.setFile(array[0]);
+				this.logwriter.setFileWriteEnable(true);
+				this.initUserOutput();
+				this.logwriter.Flush();
+			}
+			else
+			{
+				this.toFile.Checked = false;
+				this.logwriter.setFileWriteEnable(false);
+			}
+		}
+
+		private void logOption_CheckedChanged(object sender, EventArgs e)
+		{
+			if (this.logOption.Checked)
+			{
+				this.replay = false;
+				this.Text = this.title;
+				if (this.replayin != null)
+				{
+					this.replayin.Close();
+					this.replayin = null;
+				}
+				this.start.Enabled = false;
+				this.connect.Enabled = true;
+				this.portSetup.Enabled = true;
+				this.toFile.Enabled = true;
+				this.connected.Text = "Disconnected";
+				this.timer1.Interval = this.tminterval;
+				for (int i = 0; i < this.tracegrids.Length; i++)
+				{
+					this.tracegrids[i].clearGrid();
+				}
+			}
+		}
+
+		private void reopenReplayFile()
+		{
+			this.replayin.Close();
+			this.replayin = new StreamReader(this.fname);
+			this.replayin.ReadLine();
+			this.replayin.ReadLine();
+			this.replayTrack.Value = 0;
+		}
+
+		private void LoggerOptions_Click(object sender, EventArgs e)
+		{
+			DatalogOptions datalogOptions = new DatalogOptions(this.extrao2);
+			this.DatalogOptionsCreated(datalogOptions);
+			datalogOptions.ShowDialog(this);
+			if (this.replay)
+			{
+				this.tminterval = datalogOptions.getInterval();
+			}
+			else
+			{
+				this.tminterval = datalogOptions.getInterval();
+				this.timer1.Interval = this.tminterval;
+			}
+			this.o2type = datalogOptions.getO2Type();
+			this.maptracetype = datalogOptions.getTraceType();
+			this.units = datalogOptions.getUnitsType();
+			this.toggleInterpolationTrace(true, datalogOptions.isIntepTraceEnabled());
+			this.maptrace = datalogOptions.isMapTraceEnabled();
+			this.romtrace = datalogOptions.isRomTraceEnabled();
+			this.setLambdaMode(datalogOptions.getMixtureUnits() == 1);
+			this.compAdd = datalogOptions.getAddAdjust();
+			this.compMult = datalogOptions.getMultiplyAdjust();
+			this.updateRules();
+		}
+
+		private void Logger_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (this.comport != null)
+			{
+				this.comport.close();
+			}
+			if (this.logwriter != null)
+			{
+				this.logwriter.close();
+			}
+			if (this.replayin != null)
+			{
+				this.replayin.Close();
+			}
+			this.toggleInterpolationTrace(false, false);
+		}
+
+		private void Logger_Resize(object sender, EventArgs e)
+		{
+			Size size = base.Size;
+			int num = size.Width - 30;
+			this.connected.Width = num / 3;
+			this.rtatstatus.Width = num * 2 / 3;
+		}
+
+		private void incFuel_Click(object sender, EventArgs e)
+		{
+			this.autoEdit.changeFuel(this.autoEdit.getSmallChange());
+		}
+
+		private void incFuelLg_Click(object sender, EventArgs e)
+		{
+			this.autoEdit.changeFuel(this.autoEdit.getLargeChange());
+		}
+
+		private void decFuel_Click(object sender, EventArgs e)
+		{
+			this.autoEdit.changeFuel(this.autoEdit.getSmallChange() * -1f);
+		}
+
+		private void decFuelLg_Click(object sender, EventArgs e)
+		{
+			this.autoEdit.changeFuel(this.autoEdit.getLargeChange() * -1f);
+		}
+
+		public event EventHandler OnDataLoggerStart
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				this.sq = (EventHandler)Delegate.Combine(this.sq, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.sq = (EventHandler)Delegate.Remove(this.sq, value);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		protected void raise_OnDataLoggerStart(object i1, EventArgs i2)
+		{
+			if (this.sq != null)
+			{
+				this.sq(i1, i2);
+			}
+		}
+
+		public event EventHandler OnDataLoggerRun
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				this.ss = (EventHandler)Delegate.Combine(this.ss, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.ss = (EventHandler)Delegate.Remove(this.ss, value);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		protected void raise_OnDataLoggerRun(object i1, EventArgs i2)
+		{
+			if (this.ss != null)
+			{
+				this.ss(i1, i2);
+			}
+		}
+
+		public event EventHandler OnDataLoggerStop
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				this.st = (EventHandler)Delegate.Combine(this.st, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.st = (EventHandler)Delegate.Remove(this.st, value);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		protected void raise_OnDataLoggerStop(object i1, EventArgs i2)
+		{
+			if (this.st != null)
+			{
+				this.st(i1, i2);
+			}
+		}
+
+		public event EventHandler OnDatalogOptionsCreated
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				this.su = (EventHandler)Delegate.Combine(this.su, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.su = (EventHandler)Delegate.Remove(this.su, value);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		protected void raise_OnDatalogOptionsCreated(object i1, EventArgs i2)
+		{
+			if (this.su != null)
+			{
+				this.su(i1, i2);
+			}
+		}
+
+		public event EventHandler OnPortSetupCreated
+		{
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			add
+			{
+				this.sv = (EventHandler)Delegate.Combine(this.sv, value);
+			}
+			[MethodImpl(MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.sv = (EventHandler)Delegate.Remove(this.sv, value);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		protected void raise_OnPortSetupCreated(object i1, EventArgs i2)
+		{
+			if (this.sv != null)
+			{
+				this.sv(i1, i2);
+			}
+		}
+	}
+}

@@ -1,0 +1,26 @@
+namespace zaldaria {
+    using SerialPorts;
+
+    public class DatalogCom : SerialCom {
+        public DatalogCom() {
+        }
+
+        public virtual bool connectToEcu(string com, int baud, int parity) {
+            int port = getPortName(com);
+            base.port.Cnfg.BaudRate = ((LineSpeed)baud);
+ 
+            base.port.Cnfg.PortName = "COM" + port.ToString();
+            base.port.Cnfg.Parity = getParity(parity);
+            base.port.Cnfg.ReceiveMode = true;
+            return base.port.Open(port);
+        }
+
+        public virtual byte[] sendBlock1b(byte[] commands) {
+            return send(commands, commands.Length);
+        }
+
+        public virtual byte[] sendBlock2b(byte[] commands) {
+            return send(commands, commands.Length * 2);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace RomRep
+{
+	[Serializable]
+	public class ByteChangeNotify
+	{
+		public ByteChangeNotify() 
+		{
+		}
+		public virtual void byteChangeNotify(ByteChange bc) 
+		{
+		}
+	}
+}

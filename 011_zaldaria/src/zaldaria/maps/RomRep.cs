@@ -1,0 +1,656 @@
+using System;
+using IniFileHandler;
+
+namespace RomRep
+{
+    public class CellChangeArgs : EventArgs 
+    {
+        public enum Marker { ARGS_NORMAL = 0, ARGS_SPECIAL = 1 };
+        protected int x;
+        protected int y;
+        protected int marker;
+
+        public CellChangeArgs(int xx, int yy)
+        {
+            x = xx;
+            y = yy;
+            marker = 0;
+        }
+
+        public virtual int getX()
+        {
+            return x;
+        }
+
+        public virtual int getY()
+        {
+            return y;
+        }
+
+        public virtual int getMarker()
+        {
+            return marker; 
+        }
+
+        public virtual void setMarker(int m)
+        {
+            marker = m;
+        }
+    }
+
+    public class AfrChangeArgs : CellChangeArgs
+    {
+        protected int index;
+        protected float afr;
+
+        public AfrChangeArgs(int xx, int yy, float afrr, int ind) : base(xx, yy)
+        {
+            afr = afrr;
+            index = ind;
+        }
+
+        public float getAfr()
+        {
+            return afr;
+        }
+
+        public int getIndex()
+        {
+            return index;
+        }
+    }
+
+    public class ByteChangeArgs : EventArgs
+    {
+        protected ByteChange bc;
+
+        public ByteChangeArgs(ByteChange b)
+        {
+            this.bc = b;
+        }
+
+        public ByteChange getByteChange()
+        {
+            return bc;
+        }
+    }
+
+    public class MapEnableChangeArgs : CellChangeArgs
+    {
+        protected bool enabled;
+
+        public MapEnableChangeArgs(int xx, int yy, bool enable)
+            : base(xx, yy)
+        {
+            enabled = enable;
+        }
+
+        public bool isEnabled()
+        {
+            return enabled;
+        }
+    }
+
+    public class MapHeaderChangeArgs : CellChangeArgs
+    {
+        protected string[] newval;
+
+        public MapHeaderChangeArgs(int xx, int yy, String[] newvalues)
+            : base(xx, yy)
+        {
+            newval = newvalues;
+        }
+
+        public String[] getValue()
+        {
+            return newval;
+        }
+    }
+
+    public class RealMapChangeArgs : CellChangeArgs
+    {
+        protected float newval;
+
+        public RealMapChangeArgs(int xx, int yy, float newvalue)
+            : base(xx, yy)
+        {
+            newval = newvalue;
+        }
+
+        public float getValue()
+        {
+            return newval;
+        }
+    }
+
+    public class MapChangeArgs : CellChangeArgs
+    {
+        protected int loc;
+        protected int theByte;
+
+        public MapChangeArgs(int loc, int xx, int yy, int b)
+            : base(xx, yy)
+        {
+            this.loc = loc;
+            theByte = b;
+        }
+
+        public int getLocation()
+        {
+            return loc;
+        }
+
+        public int getByte()
+        {
+            return theByte;
+        }
+    }
+
+    public abstract class HeaderCalculator
+    {
+        protected object m_map;
+        protected object m_hondaecu;
+       
+        public HeaderCalculator(object map, object hondaecu)
+        {
+            m_map = map;
+            m_hondaecu = hondaecu;
+        }
+
+        public virtual bool canEditHeader(bool column, int columnOrRow)
+        {
+            return false;
+        }
+
+        public virtual MapHeaderChangeArgs byteChangeNotify(ByteChange bc)
+        {
+            return null;
+        }
+
+        public virtual ByteChange[] setRowHeader(int row, string val)
+        {
+            return null;
+        }
+
+        public virtual ByteChange[] setColumnHeader(int col, String val)
+        {
+            return null;
+        }
+
+        public virtual void mapHeaderChanged(MapHeaderChangeArgs args)
+        {            
+            if (args.getMarker() == (int)CellChangeArgs.Marker.ARGS_SPECIAL)
+            {
+                Map map = (Map)m_map;
+
+                int x = args.getX();
+                int y = args.getY();
+
+                if(x == -2)
+                {
+                    for(int i =0; i < map.getXLength(); i++)
+                    {
+                        map.SendByteChangeRequest(setColumnHeader(i, args.getValue()[i]));
+                    }
+                }
+                else if(y == -2)
+                {
+                    for (int i = 0; i < map.getYLength(); i++)
+                    {
+                        map.SendByteChangeRequest(setRowHeader(i, args.getValue()[i]));
+                    }
+                }
+                else if(x == -1)
+                {
+                    map.SendByteChangeRequest(setRowHeader(y, args.getValue()[0]));
+                }
+                else
+                {
+                    map.SendByteChangeRequest(setColumnHeader(x, args.getValue()[0]));       
+                }
+            }
+        }
+
+        public abstract MapHeaderChangeArgs calculateHeaders(bool col, int columnOrRow);
+        public abstract float[] getReferenceArray();
+    }
+
+    public class HeaderCalculatorPair
+    {
+        private HeaderCalculator rowCalculator;
+        private HeaderCalculator columnCalculator;
+
+        public HeaderCalculatorPair()
+        {
+
+        }
+
+        public HeaderCalculator GetRowCalculator()
+        {
+            return rowCalculator;
+        }
+
+        public HeaderCalculator GetColumnCalculator()
+        {
+            return columnCalculator;
+        }
+
+        public void SetRowCalculator(HeaderCalculator calculator)
+        {
+            rowCalculator = calculator;
+        }
+
+        public void SetColumnCalculator(HeaderCalculator calculator)
+        {
+            columnCalculator = calculator;
+        }
+    }
+
+    /**
+    This is the backend representation of a map. It is UI-agnostic, it 
+    contains the x and y sizes, and the location in 
+    memory where it's data is stored in the file. 
+    Subclass this for a specific ECU.
+    */
+
+    public abstract class Map : ByteChangeNotify
+    {
+        public const int MODE_FUEL = 0;
+        public const int MODE_IGNITION = 1;
+
+        public const int HEADER_EVENT_NONE = -1;
+        public const int HEADER_EVENT_ALL = -2;
+
+        protected byte[] thefile; //full filebinary
+        protected byte[,] map; //raw data from file.
+        protected String[] vac; //the vac header
+        protected String[] rpm; //the rpm header
+        protected int revscalarloc;
+        protected int pressscalarloc;
+
+        protected int x, y; //sizes
+        protected uint location;
+        protected int index;
+        protected int mode;
+        protected bool vtec;
+        protected String name;
+
+        protected HeaderCalculatorPair headerCalculators;
+
+        public abstract int calculate(int x, int y, float mapval);
+        public abstract float calculate(int x, int y, int intval);
+        public abstract ByteChange setMultiplier(int column, int val);
+        public abstract int getMultiplierLocation(int column);
+
+        private void setHeaders(MapHeaderChangeArgs change)
+        {
+            if (change != null)
+            {
+                int x = change.getX();
+                int y = change.getY();
+
+                if (x == -2)
+                {
+                    for (int i = 0; i < this.x; i++)
+                    {
+                        if (i < change.getValue().Length)
+                            vac[i] = change.getValue()[i];
+                    }
+                }
+                else if(y == -2)
+                {
+                    for (int i = 0; i < this.y; i++)
+                    {
+                        if (i < change.getValue().Length)
+                            rpm[i] = change.getValue()[i];
+                    }
+                }
+                else if (x > -1)
+                {
+                    vac[x] = change.getValue()[0];
+                }
+                else
+                {
+                    rpm[y] = change.getValue()[0];
+                }
+
+                this.MapHeaderChanged(change);
+            }
+        }
+
+        [field: NonSerialized]
+        public event MapByteChangeRequest OnByteChangeRequest;
+
+        protected void raise_OnByteChangeRequest(Object i1, ByteChangeArgs i2) { if (OnByteChangeRequest != null) OnByteChangeRequest(i1, i2); }
+         
+        [field: NonSerialized]
+        public event MapChangeHandler OnMapChanged;
+
+        protected void raise_OnMapChanged(Object i1, MapChangeArgs i2) { if (OnMapChanged != null) OnMapChanged(i1, i2); }
+      
+        [field: NonSerialized]
+        public event RealMapChangeHandler OnRealMapChanged;
+ 
+        protected void raise_OnRealMapChanged(Object i1, RealMapChangeArgs i2) { if (OnRealMapChanged != null) OnRealMapChanged(i1, i2); }
+
+        [field: NonSerialized]
+        public event MapHeaderChangeHandler OnMapHeaderChanged;
+
+        protected void raise_OnMapHeaderChanged(Object i1, MapHeaderChangeArgs i2) { if (OnMapHeaderChanged != null) OnMapHeaderChanged(i1, i2); }
+
+        [field: NonSerialized]
+        public event MapHeaderEnableChangeHandler OnMapHeaderEnableChanged;
+
+        protected void raise_OnMapHeaderEnableChanged(Object i1, MapEnableChangeArgs i2) { if (OnMapHeaderEnableChanged != null) OnMapHeaderEnableChanged(i1, i2); }
+      
+
+        protected void MapHeaderChanged(MapHeaderChangeArgs args)
+        {
+            if (OnMapHeaderChanged != null)
+            {
+                OnMapHeaderChanged(this, args);
+            }
+        }
+
+        protected void MapHeaderChanged(int xx, int yy, string[] realval)
+        {
+            MapHeaderChanged(new MapHeaderChangeArgs(xx, yy, realval));
+        }
+
+        protected void MapHeaderEnableChanged(int xx, int yy, bool enabled)
+        {
+            if (OnMapHeaderEnableChanged != null)
+            {
+                OnMapHeaderEnableChanged(this, new MapEnableChangeArgs(xx, yy, enabled));
+            }
+        }
+
+        protected void MapChanged(int xx, int yy, int b)
+        {
+            if (OnMapChanged != null)
+            {
+                OnMapChanged(this, new MapChangeArgs(
+                    (int)getCellLocation(xx, yy), xx, yy, b));
+            }
+        }
+
+        protected void RealMapChanged(int xx, int yy, int b)
+        {
+            float val = calculate(xx, yy, b);
+            if (OnRealMapChanged != null)
+            {
+                OnRealMapChanged(this, new RealMapChangeArgs(xx, yy, val));
+            }
+        }
+
+        public void SendByteChangeRequest(ByteChange[] changes)
+        {
+            if (changes != null)
+            {
+                for (int i = 0; i < changes.Length; i++)
+                {
+                    if (changes[i] != null)
+                    {
+                        SendByteChangeRequest(changes[i]);
+                    }
+                }
+            }
+        }
+
+        public void SendByteChangeRequest(ByteChange ch)
+        {
+            if (OnByteChangeRequest != null)
+            {
+                OnByteChangeRequest(this, new ByteChangeArgs(ch));
+            }
+        }
+
+        public void SendByteChangeRequest(int loc, byte b)
+        {
+            SendByteChangeRequest(new ByteChange(loc, b));
+        }
+
+        public float[,] getMap()
+        {
+            float[,] map = new float[x, y];
+            map.Initialize();
+            for (int i = 0; i < x; i++)
+            {
+                for (int j = 0; j < y; j++)
+                {
+                    map[i, j] = calculate(i, j, this.map[i, j]);
+                }
+            }
+            return map;
+        }
+
+        public virtual float getVal(int x, int y)
+        {
+            if (x < this.x && x > -1 && y < this.y && y > -1)
+            {
+                return calculate(x, y, this.map[x, y]);
+            }
+            return -1;
+        }
+
+        /** Returns the byteChange info if this wa a valid change. */
+        public virtual ByteChange setVal(int x, int y, float val)
+        {
+            int intval = calculate(x, y, val);
+            
+            if(x < this.x && x > -1 && y < this.y && y > -1)
+            {
+                if(intval >= 0 && intval < 256)
+                {
+                    byte theByte = (byte) intval;
+                    this.map[x,y] = theByte;                  
+                    MapChanged(x, y, intval); //raise_OnMapChanged
+                    return new ByteChange((int)getCellLocation(x, y), theByte);
+                }
+            }
+            return null;
+        }
+
+        public virtual void populate(byte[,] mapp)
+        {
+            for (int i = 0; i < x; i++)
+            {
+                for (int j = 0; j < y; j++)
+                {
+                    map[i, j] = mapp[i, j];
+                }
+            }
+        }
+
+        public virtual int getX()
+        {
+            return x;
+        }
+
+        public virtual int getY()
+        {
+            return y;
+        }
+
+        public virtual int getIndex()
+        {
+            return index;
+        }
+
+        public virtual int getMode()
+        {
+            return this.mode;
+        }
+
+        public virtual bool isVtec()
+        {
+            return this.vtec;
+        }
+
+        public virtual uint getMapLocation()
+        {
+            return this.location;
+        }
+
+        public virtual void setMapLocation(uint loc)
+        {
+            this.location = loc;
+            return;
+        }
+
+        public static uint getCellLocation(int x, int y, int cols, int loc)
+        {
+            return (uint)(y * (cols) + x + loc);
+        }      
+        
+        public virtual uint getCellLocation(int x, int y)
+        {
+            return (uint)(this.x * y) + this.location + (uint)x;
+        }
+
+        public virtual int getRowScalarLoc()
+        {
+            return revscalarloc;
+        }
+
+        public virtual int getColumnScalarLoc()
+        {
+            return pressscalarloc;
+        }
+
+        public virtual void setRowScalarLoc(int val)
+        {
+            revscalarloc = val;
+        }
+
+        public virtual void setColumnScalarLoc(int val)
+        {
+            pressscalarloc = val;
+        }
+
+        /** Returns the specific row header, specified by row. */
+        public virtual string getRowHeader(int row)
+        {
+            return rpm[row];
+        }
+
+        /** Returns the specific column header, specified by col. */
+        public virtual string getColumnHeader(int col)
+        {
+            return vac[col];
+        }
+
+        public virtual String getName()
+        {
+            return this.name;
+        }
+
+        public virtual void setName(String n)
+        {
+            this.name = n;
+        }
+
+        public override void byteChangeNotify(ByteChange bc)
+        {           
+            if (bc.getLocation() >= location &&
+                bc.getLocation() < ((y * x) + location)) //must only look at this map.
+            {
+                int loc = bc.getLocation() - (int)location;
+                int xx = 0, yy;
+                xx = loc % x; //the column it's in.
+                yy = loc / x; //the row it's in.
+                map[xx, yy] = bc.getByte();
+                RealMapChanged(xx, yy, bc.getByte());
+            }
+            setHeaders(headerCalculators.GetRowCalculator().byteChangeNotify(bc));
+            setHeaders(headerCalculators.GetColumnCalculator().byteChangeNotify(bc));
+        }
+
+        public virtual void setRowHeaderCalculator(HeaderCalculator he)
+        {
+            if (he != null)
+            {
+                headerCalculators.SetRowCalculator(he);
+
+
+                setHeaders(he.calculateHeaders(false, HEADER_EVENT_ALL));
+                this.MapHeaderChanged(this.x, HEADER_EVENT_ALL, rpm);
+            }
+        }
+
+        public virtual void setColumnHeaderCalculator(HeaderCalculator he)
+        {
+            if (he != null)
+            {
+                this.headerCalculators.SetColumnCalculator(he);
+
+                setHeaders(he.calculateHeaders(true, HEADER_EVENT_ALL));
+                this.MapHeaderChanged(HEADER_EVENT_ALL, this.y, vac);
+            }
+        }
+
+        public virtual HeaderCalculator getRowHeaderCalculator()
+        {
+            return this.headerCalculators.GetRowCalculator();
+        }
+
+        public virtual HeaderCalculator getColumnHeaderCalculator()
+        {
+            return this.headerCalculators.GetColumnCalculator();
+        }
+
+        public virtual bool canEditHeader(bool column, int columnOrRow)
+        {
+            HeaderCalculator he;
+            if (column)
+            {
+                he = headerCalculators.GetColumnCalculator();
+            }
+            else
+            {
+                he = headerCalculators.GetRowCalculator();
+            }
+
+            return he.canEditHeader(column, columnOrRow);
+        }
+
+        /** Here, we want to intercept the value of the header that we wish to
+         * have changed, and send a request to have this value turned into byte-
+         * code. We then need to allow the bytechange to be read in, and the
+         * row headers to recalc. Once the recalc callback is ready, the new
+         * row header is pushed up to the GUI elements and displayed properly.
+         * Recalculation is needed to ensure that the rows are properly scaled,
+         * which, again, is reference based. Without this
+         * set of callback events, we cannot 
+         * properly byte-ify scaled outputs
+         **/
+
+        public virtual void setRowHeader(int row, string val)
+        {
+            this.SendByteChangeRequest(this.headerCalculators.GetRowCalculator().setRowHeader(row, val));
+        }
+
+        public virtual void setColumnHeader(int col, string val)
+        {
+            this.SendByteChangeRequest(this.headerCalculators.GetColumnCalculator().setColumnHeader(col, val));
+        }
+
+        public virtual void mapHeaderChanged(object sender, MapHeaderChangeArgs args)
+        {
+            if (args.getX() != HEADER_EVENT_NONE)
+            {
+                this.headerCalculators.GetColumnCalculator().mapHeaderChanged(args);
+            }
+
+            if (args.getY() != HEADER_EVENT_NONE)
+            {
+                this.headerCalculators.GetRowCalculator().mapHeaderChanged(args);
+            }
+        }
+
+        public void notifyHeaderChanged(object sender, MapHeaderChangeArgs args)
+        {
+            this.mapHeaderChanged(sender, args);
+        }
+    }
+}

@@ -1,0 +1,378 @@
+namespace RomRep
+{
+    public class EuroPw0 : VT0Ecu
+    {
+        public EuroPw0()
+        {
+            logVersion = "2";
+
+            aConstantsLoc = 7837;
+
+            aFlagBase = 2276;
+
+            aChecksumConstantsBase = 8487;
+            aChecksumLoc = 8497;
+
+            aDownloadSpeedBase = 8416;
+
+            aCodesBase = 11990;
+            aCodesDisabledBase = 11850;
+
+            aLaunchLoc = 12877;
+            aLaunchDisabledLoc = 12758;
+
+            aSpeedLimiterDisabledLoc = 2884;
+            aSpeedLimiterLoc = 2894;
+
+            aVssCheckLoc = 2620;
+            aTempCheckLoc = 2618;
+            aCelCheckLoc = 2598;
+            aPsCheckLoc = 1991;
+            aPsCheckLoc2 = 2612;
+
+            aOxygenSensorsLoc = 11774;
+            a2ndOxygenSensorLoc = 11718;
+
+            aVssCheckDisableValue = new byte[] { 0x00, 0x00, 0x00 };
+            aVssCheckEnableValue = new byte[] { 219,41,6 };
+
+            aTempCheckDisableValue = new byte[] { 0x00, 0x00 };
+            aTempCheckEnableValue = new byte[] { 205,9 };
+
+            aPsCheckDisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00 };
+            aPsCheckEnableValue = new byte[] { 202,19,0,202,15 };
+
+            aCelCheckPairsLoc = 1030;
+            aCelCheckLoc = 2598;
+
+            aCelRow1DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+            aCelRow2DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+
+
+
+            aOE4TitleLoc = 8339;
+            aSSMTitleLoc = 8439;
+            aCELTitleLoc = 8414;
+
+        }
+
+        public override void disableChecksum(bool disable)
+        {
+            this.aDisableChecksum(7969, disable);
+        }
+
+        public override void disableOxygenSensors(bool disable)
+        {
+            this.aDisableOxygenSensors(11774, disable);
+        }
+
+        public override void disable2ndOxygenSensor(bool disable)
+        {
+            this.aDisable2ndOxygenSensor(11718, disable);
+        }
+
+        public override void setLaunchRpm(int val)
+        {
+            this.asetLaunchRpm(12877, val);
+        }
+
+        public override void setLaunchSpeed(int val)
+        {
+            this.asetLaunchSpeed(12877, val);
+        }
+
+        public override void enableLaunch(bool enable)
+        {
+            int num = 2918;
+            if (enable)
+            {
+                this.setByte(num, 0x32);
+                this.setByte(num + 1, 0x4d);
+                this.setByte(num + 2, 0x32);
+
+                num = 12877;
+                this.setByte(num, 0xc5);
+                this.setByte(num + 1, 0xcb);
+                this.setByte(num + 2, 0xc0);
+                this.setByte(num + 3, 10);
+                this.setByte(num + 4, 200);
+                this.setByte(num + 5, 11);
+                this.setByte(num + 6, 0x67);
+                this.setByte(num + 7, 2);
+                this.setByte(num + 8, 2);
+                this.setByte(num + 9, 0xc5);
+                this.setByte(num + 10, 0xfe);
+                this.setByte(num + 11, 0x2f);
+                this.setByte(num + 12, 200);
+                this.setByte(num + 13, 3);
+                this.setByte(num + 14, 0x86);
+                this.setByte(num + 15, 1);
+                this.setByte(num + 0x10, 0);
+                this.setByte(num + 0x11, 0xc5);
+                this.setByte(num + 0x12, 0x24);
+                this.setByte(num + 0x13, 0x2c);
+                this.setByte(num + 20, 1);
+            }
+            else
+            {
+                this.setByte(num, 0xc5);
+                this.setByte(num + 1, 0x24);
+                this.setByte(num + 2, 0x2c);
+                for (int i = 0x324d; i < 0x3262; i++)
+                {
+                    this.setByte(i, 0xff);
+                }
+            }
+        }
+
+        public override void disableSpeedLimiter(bool disable)
+        {
+            int num = 0xb44;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+                num = 0xb4e;
+                this.setByte(num, 0x02);
+                this.setByte(num + 1, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 0xcf);
+                this.setByte(num + 1, 3);
+
+                num = 0xb4e;
+                this.setByte(num, 0xf1);
+                this.setByte(num + 1, 0x3);
+            }
+        }
+
+        public override void disableVssCheck(bool disable)
+        {
+            int num = 0xa3c;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+                this.setByte(num + 2, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 219);
+                this.setByte(num + 1, 41);
+                this.setByte(num + 2, 6);
+            }
+        }
+
+        public override void disableTempCheck(bool disable)
+        {
+            int num = 0xa3a;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 205);
+                this.setByte(num + 1, 9);
+            }
+        }
+
+        public override void disablePsCheck(bool disable)
+        {
+            int num = 0x7c7;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+                num = 0xA34;
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+            }
+            else
+            {
+                this.setByte(num, 202);
+                this.setByte(num + 1, 19);
+
+                num = 0xA34;
+                this.setByte(num, 202);
+                this.setByte(num + 1, 15);
+            }
+        }
+
+        public override void disableCelCheck(bool disable){
+            int loc = 0xa26;
+            this.adisableCelCheck(loc, disable);
+        }
+
+        public override int isKnockSensorDisabled()
+        {
+            int check = -1;
+            return check;
+        }
+
+        public override void disableKnockSensor(bool disable)
+        {
+        }
+
+        public override void disableCodes(bool disable)
+        {
+            this.aDisableCodes(11990, disable);
+        }
+
+        public override int getLaunchRpm()
+        {
+            int val = agetLaunchRpm(12877);
+            return val;
+        }
+
+        public override int getLaunchSpeed()
+        {
+            int val = agetLaunchSpeed(12877);
+            return val;
+        }
+
+        public override int isSpeedLimiterDisabled()
+        {
+            int ret = aisSpeedLimiterDisabled(2884);
+            return ret;
+        }
+
+        public override int isVssCheckDisabled()
+        {
+            int ret = aisVssCheckDisabled(2620);
+            return ret;
+        }
+
+        public override int isTempCheckDisabled()
+        {
+            int ret = aisTempCheckDisabled(2618);
+            return ret;
+        }
+
+        public override int isCelCheckDisabled()
+        {
+            int ret = aisCelCheckDisabled(2598);
+            return ret;
+        }
+
+        public override int isPsCheckDisabled()
+        {
+            int ret = aisPsCheckDisabled(1991);
+            return ret;
+        }
+
+        public override int isLaunchDisabled()
+        {
+            int val = aisLaunchDisabled(12877);
+            return val;
+        }
+
+        public override int isCodesDisabled()
+        {
+            int val = aisCodesDisabled(11990);
+            return val;
+        }
+
+        public override int isChecksumDisabled()
+        {
+            int val = this.aisChecksumDisabled(7969);
+            return val;
+        }
+
+        public override int isOxygenSensorsDisabled()
+        {
+            int val = this.aisOxygenSensorsDisabled(11774);
+            return val;
+        }
+
+        public override int is2ndOxygenSensorDisabled()
+        {
+            int val = this.ais2ndOxygenSensorDisabled(11718);
+            return val;
+        }
+
+        public override int isCodeBitDisable(int code)
+        {
+            switch (code)
+            {
+                case 5:
+                case 10:
+                    return 1;
+            }
+            return 0;
+
+        }
+
+        public override int codeBitDisable(int code, bool disable)
+        {
+            byte[] disableBytes = null;
+            int codeLoc = 0;
+            int code2;
+            int code3;
+            if (!disable)
+            {
+                code3 = code;
+
+                switch (code3)
+                {
+                    case 5:
+                        codeLoc = 8362;
+                        disableBytes = new byte[] { 0xc4, 0x2c, 0x3b };
+                        break;
+                    case 10:
+                        codeLoc = 8643;
+                        disableBytes = new byte[] { 0xc4, 0x2c, 0x3f };
+                        break;
+                    default:
+                        return 0;
+                }
+            }
+            else
+            {
+                disableBytes = new byte[] { 0x00, 0x00, 0x00 };
+                code2 = code;
+                switch (code2)
+                {
+                    case 5:
+                        codeLoc = 8362;
+                        break;
+                    case 10:
+                        codeLoc = 8643;
+                        break;
+                    default:
+                        return 0;
+                }
+
+            }
+            this.setArray(disableBytes, codeLoc, 3);
+            return 1;
+        }
+
+        public override int isCodeBitDisabled(int code)
+        {
+            int loc;
+            int code2 = 0xc4;  //196
+            switch (code)
+            {
+                case 5:
+                    loc = 8362;
+                    break;
+                case 10:
+                    loc = 8643;
+                    break;
+                default:
+                    return -1;
+            }
+            if ((thefile[loc] & 0xff) == code2){
+                return 0;
+            } else {
+                return 1;
+            }
+        }
+    }
+}

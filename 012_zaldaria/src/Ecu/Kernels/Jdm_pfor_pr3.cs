@@ -1,0 +1,442 @@
+namespace RomRep
+{
+    public class JdmPr3 : VT0Ecu
+    {
+        public JdmPr3()
+        {
+            logVersion = "2";
+
+            aConstantsLoc = 9232;
+
+            aFlagBase = 3657;
+
+            aChecksumConstantsBase = 16409;
+            aChecksumLoc = 16420;
+
+            aDownloadSpeedBase = 9791;
+
+            aCodesBase = 11968;
+            aCodesDisabledBase = 11828;
+
+            aLaunchLoc = 16998;
+            aLaunchDisabledLoc = 16879;
+
+            aSpeedLimiterDisabledLoc = 16836;
+            aSpeedLimiterLoc = 16846;
+
+            aVssCheckLoc = 2943;
+            aTempCheckLoc = 2941;
+            aCelCheckLoc = 2921;
+            aPsCheckLoc = 2056;
+            aPsCheckLoc2 = 2935;
+            aPsCheckLoc3 = 8431;
+
+            aOxygenSensorsLoc = 11787;
+            a2ndOxygenSensorLoc = 11731;
+
+            aVssCheckDisableValue = new byte[] { 0x00, 0x00, 0x00 };
+            aVssCheckEnableValue = new byte[] { 0xdb,0x29,0x0e };
+
+            aTempCheckDisableValue = new byte[] { 0x00, 0x00 };
+            aTempCheckEnableValue = new byte[] { 0xcd, 0x11 };
+
+            aPsCheckDisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00 };
+            aPsCheckEnableValue = new byte[] { 0xca, 0x13, 0x00, 0xca, 0x17,  0x00, 0xc4,  0x2d,  0x3f };
+
+            aCelCheckPairsLoc = 1419;
+            aCelCheckLoc = 2921;
+
+            aCelRow1DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+            aCelRow2DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+
+            aOE4TitleLoc = 8339;
+            aSSMTitleLoc = 8439;
+            aCELTitleLoc = 8414;
+        }
+
+        public override void disableChecksum(bool disable)
+        {
+            this.aDisableChecksum(16409, disable);
+        }
+
+        public override void disableOxygenSensors(bool disable)
+        {
+            this.aDisableOxygenSensors(11787, disable);
+        }
+
+        public override void disable2ndOxygenSensor(bool disable)
+        {
+            this.aDisable2ndOxygenSensor(11731, disable);
+        }
+
+        public override void setLaunchRpm(int val)
+        {
+            this.asetLaunchRpm(16998, val);
+        }
+
+        public override void setLaunchSpeed(int val)
+        {
+            this.asetLaunchSpeed(16998, val);
+        }
+
+        public override void enableLaunch(bool enable)
+        {
+            int num = 3362;
+            if (enable)
+            {
+                this.setByte(num, 0x32);
+                this.setByte(num + 1, 0x66);
+                this.setByte(num + 2, 0x42);
+
+                num = 16998;
+                this.setByte(num, 0xc5);
+                this.setByte(num + 1, 0xcb);
+                this.setByte(num + 2, 0xc0);
+                this.setByte(num + 3, 10);
+                this.setByte(num + 4, 200);
+                this.setByte(num + 5, 11);
+                this.setByte(num + 6, 0x67);
+                this.setByte(num + 7, 2);
+                this.setByte(num + 8, 2);
+                this.setByte(num + 9, 0xc5);
+                this.setByte(num + 10, 0xf2);
+                this.setByte(num + 11, 0x2f);
+                this.setByte(num + 12, 200);
+                this.setByte(num + 13, 3);
+                this.setByte(num + 14, 0x86);
+                this.setByte(num + 15, 1);
+                this.setByte(num + 0x10, 0);
+                this.setByte(num + 0x11, 0xc5);
+                this.setByte(num + 0x12, 0x24);
+                this.setByte(num + 0x13, 0x2c);
+                this.setByte(num + 20, 1);
+            }
+            else
+            {
+                this.setByte(num, 0xc5);
+                this.setByte(num + 1, 0x24);
+                this.setByte(num + 2, 0x2c);
+                for (int i = 0x4266; i < 0x427b; i++)
+                {
+                    this.setByte(i, 0xff);
+                }
+            }
+        }
+
+        public override void disableSpeedLimiter(bool disable)
+        {
+            int num = 0x41c4;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+                num = 0x41ce;
+                this.setByte(num, 0x02);
+                this.setByte(num + 1, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 0xcf);
+                this.setByte(num + 1, 3);
+
+                num = 0x41ce;
+                this.setByte(num, 0xe0);
+                this.setByte(num + 1, 0x3);
+            }
+        }
+
+        public override void disableVssCheck(bool disable)
+        {
+            int num = 0xb7f;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+                this.setByte(num + 2, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 0xdb);
+                this.setByte(num + 1, 0x29);
+                this.setByte(num + 2, 14);
+            }
+        }
+
+        public override void disableTempCheck(bool disable)
+        {
+            int num = 0xb7d;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 0xcd);
+                this.setByte(num + 1, 0x11);
+            }
+        }
+
+        public override void disablePsCheck(bool disable)
+        {
+            int num = 0x808;
+            if (disable)
+            {
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+                num = 0xb77;
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+
+                num = 0x20ef;
+                this.setByte(num, 0x00);
+                this.setByte(num + 1, 0x00);
+                this.setByte(num + 2, 0x00);
+            }
+            else
+            {
+                this.setByte(num, 0xca);
+                this.setByte(num + 1, 0x13);
+
+                num = 0xb77;
+                this.setByte(num, 0xca);
+                this.setByte(num + 1, 0x17);
+
+                num = 0x20ef;
+                this.setByte(num, 0xc4);
+                this.setByte(num + 1, 0x2d);
+                this.setByte(num + 2, 0x3f);
+            }
+        }
+
+        public override void disableCelCheck(bool disable){
+            int loc = 0xb69;
+            this.adisableCelCheck(loc, disable);
+        }
+
+        public override int isKnockSensorDisabled()
+        {
+            int check = aisKnockSensorDisabled(2090);
+            return check;
+        }
+
+        public override void disableKnockSensor(bool disable)
+        {
+            this.adisableKnockSensor(2090,2574,16538,disable);
+        }
+
+        public override void disableCodes(bool disable)
+        {
+            this.aDisableCodes(11968, disable);
+        }
+
+        public override int getLaunchRpm()
+        {
+            int val = agetLaunchRpm(16998);
+            return val;
+        }
+
+        public override int getLaunchSpeed()
+        {
+            int val = agetLaunchSpeed(16998);
+            return val;
+        }
+
+        public override int isSpeedLimiterDisabled()
+        {
+            int ret = aisSpeedLimiterDisabled(16836);
+            return ret;
+        }
+
+        public override int isVssCheckDisabled()
+        {
+            int ret = aisVssCheckDisabled(2943);
+            return ret;
+        }
+
+        public override int isTempCheckDisabled()
+        {
+            int ret = aisTempCheckDisabled(2941);
+            return ret;
+        }
+
+        public override int isCelCheckDisabled()
+        {
+            int ret = aisCelCheckDisabled(2921);
+            return ret;
+        }
+
+        public override int isPsCheckDisabled()
+        {
+            int ret = aisPsCheckDisabled(2056);
+            return ret;
+        }
+
+        public override int isLaunchDisabled()
+        {
+            int val = aisLaunchDisabled(16998);
+            return val;
+        }
+
+        public override int isCodesDisabled()
+        {
+            int val = aisCodesDisabled(11968);
+            return val;
+        }
+
+        public override int is2ndOxygenSensorDisabled()
+        {
+            int val = this.ais2ndOxygenSensorDisabled(11731);
+            return val;
+        }
+
+        public override int isChecksumDisabled()
+        {
+            int val = this.aisChecksumDisabled(16409);
+            return val;
+        }
+
+        public override int isOxygenSensorsDisabled()
+        {
+            int val = this.aisOxygenSensorsDisabled(11787);
+            return val;
+        }
+
+        public override int isCodeBitDisable(int code)
+        {
+            switch (code)
+            {
+                case 5:
+                case 17:
+                case 21:
+                case 22:
+                case 10:
+                case 6:
+                case 14:
+                    return 1;
+            }
+            return 0;
+        }
+
+        public override int codeBitDisable(int code, bool disable)
+        {
+            byte[] disableBytes = null;
+            int codeLoc = 0;
+            int code2;
+            int code3;
+            if (!disable)
+            {
+                code3 = code;
+                code3 = code3 - 5;
+                switch (code3)
+                {
+                    case 0:
+                        codeLoc = 8322;
+                        disableBytes = new byte[] { 0xc4, 0x2c, 0x3b };
+                        break;
+                    case 1:
+                        codeLoc = 8703;
+                        disableBytes = new byte[] { 0xc4, 0x2c, 0x39 };
+                        break;
+                    case 5:
+                        codeLoc = 8498;
+                        disableBytes = new byte[] { 0xc4, 0x2c, 0x3f };
+                        break;
+                    case 9:
+                        codeLoc = 10264;
+                        disableBytes = new byte[] { 0xc4, 0x2d, 0x38 };
+                        break;
+                    case 12:
+                        codeLoc = 8370;
+                        disableBytes = new byte[] { 0xc4, 0x2d, 0x3a };
+                        break;
+                    case 16:
+                        codeLoc = 8406;
+                        disableBytes = new byte[] { 0xc4, 0x2d, 0x3e };
+                        break;
+                    case 17:
+                        codeLoc = 8431;
+                        disableBytes = new byte[] { 0xc4, 0x2d, 0x3f };
+                        break;
+                    default:
+                        return 0;
+                }
+            }
+            else
+            {
+                disableBytes = new byte[] { 0x00, 0x00, 0x00 };
+                code2 = code;
+                code2 = code2 - 5;
+                switch (code2)
+                {
+                    case 0:
+                        codeLoc = 8322;
+                        break;
+                    case 1:
+                        codeLoc = 8703;
+                        break;
+                    case 5:
+                        codeLoc = 8498;
+                        break;
+                    case 9:
+                        codeLoc = 10264;
+                        break;
+                    case 12:
+                        codeLoc = 8370;
+                        break;
+                    case 16:
+                        codeLoc = 8406;
+                        break;
+                    case 17:
+                        codeLoc = 8431;
+                        break;
+                    default:
+                        return 0;
+                }
+
+            }
+            this.setArray(disableBytes, codeLoc, 3);
+            return 1;
+        }
+
+        public override int isCodeBitDisabled(int code)
+        {
+            int loc;
+            int code2 = 0xc4;  //196
+            code = code -5;
+            switch (code)
+            {
+                case 0:
+                    loc = 8322;
+                    break;
+                case 1:
+                    loc = 8703;
+                    break;
+                case 5:
+                    loc = 8498;
+                    break;
+                case 9:
+                    loc = 10264;
+                    break;
+                case 12:
+                    loc = 8370;
+                    break;
+                case 16:
+                    loc = 8406;
+                    break;
+                case 17:
+                    loc = 8431;
+                    break;
+                default:
+                    return -1;
+            }
+            if ((thefile[loc] & 0xff) == code2){
+                return 0;
+            } else {
+                return 1;
+            }
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+
+namespace RomRep
+{
+    public abstract class VT0FuelMap : FuelMap
+    {
+        public VT0FuelMap(int x, int y, uint loc, uint mltloc, byte[] mltarray) : base(x, y, loc, mltloc, mltarray)
+        {
+        }
+
+        public VT0FuelMap(int x, int y, uint loc, uint mltloc) : base(x, y, loc, mltloc)
+        {
+        }
+
+        public VT0FuelMap(int x, int y)
+            : base(x, y, 0, 0)
+        {
+        }
+
+        public VT0FuelMap(int crap)
+            : base(crap)
+        {
+        }
+
+        public override void setVal(int x, int y, int val)
+        {
+        }
+
+        public override int calculate(int x, int y, double mapval)
+        {
+            double[] mltarray = null;
+            double[] fa = new double[2];
+            fa.Initialize();
+            mltarray = fa;
+            this.getMultipliers(x, mltarray);
+            int retval = (int)(mapval * mltarray[0] - mltarray[1]);
+            int obj = retval;
+            return obj;
+        }
+
+        public override double calculate(int x, int y, int intval)
+        {
+            double[] mltarray = null;
+            double[] fa = new double[2];
+            fa.Initialize();
+            mltarray = fa;
+            this.getMultipliers(x, mltarray);
+            double obj = (double)(intval + mltarray[1]) / mltarray[0];
+            double retval = obj;
+            return retval;
+        }
+
+        public override void getMultipliers(int x, double[] mltarray)
+        {
+            if (this.mult[x] != 0)
+            {
+                mltarray[0] = 208.0 / (Math.Pow(2.0, (double)this.mult[x]) - 1.0);
+                mltarray[1] = 224.0 / (Math.Pow(2.0, (double)this.mult[x]) - 1.0);
+            }
+            else
+            {
+                mltarray[0] = 208.0;
+                mltarray[1] = 224.0;
+            }
+        }
+
+        public override void populate(byte[,] map, byte[] mltarray)
+        {
+            int num = 0;
+            while (num < this.x)
+            {
+                this.mult[num] = mltarray[num];
+                num++;
+            }
+            int i = 0;
+            while (i < this.x)
+            {
+                for (int j = 0; j < this.y; j++)
+                {
+                    this.map[i, j] = map[i, j];
+                }
+                i++;
+            }
+        }
+
+        public override void populate(byte[,] map)
+        {
+
+            for (int i = 0; i < this.x; i++)
+            {
+                int j = 0;
+                while (j < this.y)
+                {
+                    this.map[i, j] = map[i, j];
+                    j++;
+                }
+            }
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+using CSScriptLibrary;
+
+namespace zaldaria
+{
+	public class ManagedUtil
+	{
+		
+		public ManagedUtil()
+		{
+		}
+		 
+	}
+}

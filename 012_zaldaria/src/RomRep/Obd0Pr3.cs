@@ -1,0 +1,255 @@
+namespace RomRep
+{
+	public class Obd0Pr3 : RomRep.VT0Ecu
+	{
+		public Obd0Pr3()
+		{
+		}
+
+        public override void disableChecksum(bool disable)
+        {
+            aDisableChecksum(8695,disable);
+        }
+        public override void disableOxygenSensors(bool disable)
+        {
+            aDisableOxygenSensors(12622,disable);
+        }
+        public override void disable2ndOxygenSensor(bool disable)
+        {
+        }
+        public override void setLaunchRpm(int val)
+        {
+            asetLaunchRpm(14834,val);
+        }
+        public override void setLaunchSpeed(int val)
+        {
+            asetLaunchSpeed(14834,val);
+        }
+        public override void enableLaunch(bool enable)
+        {
+            int offset = 3701;
+            if(enable)
+            {
+                setByte(offset ,0x32);
+                setByte(offset+1 ,0xfb);
+                setByte(offset+2 ,0x32);
+                offset = 14834;
+                setByte(offset , 0xc5);
+                setByte(offset+1 ,0xcb);
+                setByte(offset+2 ,0xc0);
+                setByte(offset+3 , 0x0a);
+                setByte(offset+4 ,0xc8);
+                setByte(offset+5 ,0x0b);
+                setByte(offset+6 ,0x67);
+                setByte(offset+7 ,0x02);
+                setByte(offset+8 ,0x02);
+                setByte(offset+9 ,0xc5);
+                setByte(offset+10 ,0xf6);
+                setByte(offset+11 , 0x2f);
+                setByte(offset+12 ,0xc8);
+                setByte(offset+13 ,0x03);
+                setByte(offset+14 ,0x86);
+                setByte(offset+15 ,0x01);
+                setByte(offset+16 ,0x00);
+                setByte(offset+17 ,0xc5);
+                setByte(offset+18 ,0x24);
+                setByte(offset+19 ,0x2c);
+                setByte(offset+20 ,0x01);
+            }else
+            {
+                setByte(offset ,0xc5);
+                setByte(offset+1 ,0x24);
+                setByte(offset+2 ,0x2c);
+                int end =14834;
+                for(int i=end;i<(end+0x15);i++)
+                {
+                    setByte(i,0xff);
+                }
+            }
+
+
+        }
+        public override void disableSpeedLimiter(bool disable)
+        {
+            int offset = 3667;
+
+            if(disable)
+            {
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+                offset = 3677;
+                setByte(offset,0x02);
+                setByte(offset+1,0x00);
+            }else
+            {
+                setByte(offset,0xCA);
+                setByte(offset+1,0x03);
+                offset = 3677;
+                setByte(offset,0xE0);
+                setByte(offset+1,0x03);
+            }
+
+        }
+        public override void disableVssCheck(bool disable)
+        {
+            int offset = 3258;
+            if(disable)
+            {
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+                setByte(offset+2,0x00);
+            }else
+            {
+                setByte(offset,0xDB);
+                setByte(offset+1,0x29);
+                setByte(offset+2,0x0E);
+            }
+        }
+        public override void disableTempCheck(bool disable)
+        {
+            int offset = 3256;
+            if(disable)
+            {
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+            }else
+            {
+                setByte(offset,0xCD);
+                setByte(offset+1,0x11);
+            }
+        }
+        public override void disablePsCheck(bool disable)
+        {
+            int offset = 2263;
+            if(disable)
+            {
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+                offset = 3250;
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+            }else
+            {
+                setByte(offset,0xCA);
+                setByte(offset+1,0x13);
+                offset = 3250;
+                setByte(offset,0xCA);
+                setByte(offset+1,0x17);
+            }
+        }
+        public override void disableCelCheck(bool disable)
+        {
+            int offset = 3236;
+            adisableCelCheck(offset, disable);
+        }
+
+        public override void disableKnockSensor(bool disable)
+        {
+
+        }
+  
+        public override void disableCodes(bool disable)
+        {
+
+        }
+		public override int getLaunchRpm()
+        {
+            int retval = agetLaunchRpm(14834);
+            return retval;
+        }
+        public override int getLaunchSpeed()
+        {
+            int retval = agetLaunchSpeed(14834);
+            return retval;
+        }
+        public override int isSpeedLimiterDisabled()
+        {
+            int retval = aisSpeedLimiterDisabled(3667);
+            return retval;
+        }
+    
+        public override int isVssCheckDisabled()
+        {
+            int retval = aisVssCheckDisabled(3258);
+            return retval;
+        }
+        
+        public override int isTempCheckDisabled()
+        {
+            int retval = aisTempCheckDisabled(3256);
+            return retval;
+        }
+        
+        public override int isCelCheckDisabled()
+        {
+            int retval = aisCelCheckDisabled(3236);
+            return retval;
+        }
+        
+        public override int isPsCheckDisabled()
+        {
+            int retval = aisPsCheckDisabled(2263);
+            return retval;
+        }
+        public override int isLaunchDisabled()
+        {
+            int retval = aisLaunchDisabled(14834);
+            return retval;
+        }
+       public override int isKnockSensorDisabled()
+        {
+            int retval = -1;
+            return retval;
+        }
+        public override int isCodesDisabled()
+        {
+            int retval = -1;
+            return retval;
+        }
+       
+        public override int is2ndOxygenSensorDisabled()
+        {
+            int retval = -1;
+            return retval;
+        }
+        
+        public override int isChecksumDisabled()
+        {
+            int retval = aisChecksumDisabled(8695);
+            return retval;
+        }
+        
+        public override int isOxygenSensorsDisabled()
+        {
+            int retval = aisOxygenSensorsDisabled(12622);
+            return retval;
+        }
+
+
+        public override int isCodeBitDisable(int code)
+        {
+            int retval=0;
+            return retval;
+
+        }
+
+        public override int codeBitDisable(int code, bool disable)
+        {
+            
+            int retval=0;
+            return retval;
+
+
+        }
+        public override int isCodeBitDisabled(int code)
+        {
+
+            int retval=-1;
+            return retval;
+
+
+        }
+
+
+	}
+}

@@ -1,0 +1,54 @@
+using Microsoft.VisualC;
+using System.Runtime.InteropServices;
+
+namespace zaldaria
+{
+	/// <summary>
+	/// Summary description for DoubleArray.
+	/// </summary>
+	public class DoubleArray
+	{
+		unsafe protected double **values;
+		protected int width;
+		protected int height;
+		protected int mode;
+
+		unsafe public DoubleArray(int x, int y, int mode)
+		{
+			width = x;
+			height = y;
+			this.mode = mode;
+			int i;
+			double *ptr;
+
+			values = (double **)Marshal.AllocHGlobal(x * 4).ToPointer();
+			for(i = 0; i < x; i++)
+			{
+				ptr = (double *)Marshal.AllocHGlobal(y * 8).ToPointer();
+				values[i] = ptr;
+			}
+		}
+
+		public DoubleArray()
+		{
+			width = 0;
+			height = 0;
+			mode = 0;
+		}
+
+		public int getWidth()
+		{
+			return width;
+		}
+
+		public int getHeight()
+		{
+			return height;
+		}
+
+		public int getMode()
+		{
+			return mode;
+		}
+	}
+}

@@ -1,0 +1,762 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.IO;
+using System.Threading;
+using RomRep;
+
+namespace zaldaria
+{
+	public partial class child : System.Windows.Forms.Form
+	{
+		private int tabs;
+		private int x;
+		private int y;
+		private string fname;
+		private int flen;
+		private int lastnacol;
+		private Queue childforms;
+		private Queue emuqueue;
+		private EmulatorUtil emulator;
+		private int[] counter;
+		private string emulationLabel;
+		private bool senddone;
+		private bool emulating;
+		private bool emusending;
+		private bool findcon;
+		private System.Windows.Forms.MenuItem emuOptions;
+		private System.Windows.Forms.MenuItem menuItem7;
+		private System.Windows.Forms.MenuItem verifyItm;
+		private System.Windows.Forms.MenuItem putItm;
+		private System.Windows.Forms.MenuItem dwnldChangesItm;
+		private System.Windows.Forms.Timer timer1;
+		private System.Windows.Forms.StatusBar status;
+		private System.Windows.Forms.StatusBarPanel ostrichStatus;
+		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem autoTuneOp;
+		private System.Windows.Forms.MenuItem adjustFuelMain;
+		private System.Windows.Forms.TabControl tabControl1;
+		private bool liveedit;
+		private HondaEcu vtrom;
+		private GridPage[] pages;
+		private System.Windows.Forms.MenuItem[] boostEff;
+		private System.Windows.Forms.MenuItem[] adjustFuel;
+		private ParamPage paramPage;
+		private System.Windows.Forms.MainMenu mainMenu1;
+		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem copyItem;
+		private System.Windows.Forms.MenuItem pasteItem;
+		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem importCsv;
+		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem viewGraph;
+		private System.Windows.Forms.MenuItem viewTable;
+		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem logItem;
+		private System.Windows.Forms.MenuItem analyzeItem;
+		private System.ComponentModel.IContainer components;
+
+		public void changeColHeader(bool vtec, int col, string header)
+		{
+			for (int i = 0; i < pages.Length; i++)
+				pages[i].setColumnHeader(col, header);
+		}
+
+		public void insertColumn(int column)
+		{
+		}
+			
+		public void insertRow(int row)
+		{
+		}
+
+		public void scaleFuelMaps(double multiplier)
+		{
+			SimpleGrid.CellEvent ee = new SimpleGrid.CellEvent();
+			for (int map = 0; map < pages.Length/2; map++)
+				for (int col = 0; col < vtrom.getWidth(); col++)
+					for (int row = 0; row < vtrom.getHeight(); row++)
+					{	
+						ee.Row = row;
+						ee.Column = col;
+						pages[map*2].setValue(col, row, pages[map*2].getValue(col, row)*multiplier);
+						changeCell(pages[map*2], map, ee, 0);
+					}
+			Refresh();
+		}
+
+		public child(HondaEcu ecu, int filelen, string filename, ParamPage ppage)
+		{
+			InitializeComponent();
+			fname = filename;
+			flen = filelen;
+			paramPage = ppage;
+			paramPage.setParent(this);
+			liveedit = true;
+			emulating = false;
+			emusending = false;
+			findcon = false;
+			emuqueue = new Queue();
+			childforms = new Queue();
+			emulator = new EmulatorUtil();
+			emulator.Disconnect += new EventHandler(emu_disconnect);
+			emulator.Reconnect += new EventHandler(emu_reconnect);
+			Text = filename;
+			vtrom = ecu;
+			if (vtrom != null)
+			{
+				x = vtrom.getWidth();
+				y = vtrom.getHeight();
+				setupTabs(ecu);
+			}
+
+			Size size = new Size(pages[0].getColumns()*40+70, (pages[0].getRows())*17+100); 
+			Size = size;
+
+			ostrichStatus.Text = "Ostrich session not started...";
+			ostrichStatus.Width = pages[0].getColumns()*40+40;
+		}
+		
+		public void setAllColHeaders()
+		{
+			string header;
+			for (int i = 0; i < vtrom.getWidth(); i++)
+			{
+				header = vtrom.getColHeader(0, i);
+				for(int j = 0; j < pages.Length; j++)
+				{
+					pages[j].setColumnHeader(i, header);
+				}
+			}
+		}
+
+		public int setChecksum()
+		{
+			int retval = vtrom.setChecksum();
+			return retval;
+		}
+
+		public string getFileName()
+		{
+			string retval = fname;
+			return retval;
+		}
+	
+		public String getRomType()
+		{
+			String retval = vtrom.getType();
+			return retval;
+		}
+	
+		public Byte[] getFile()
+		{
+			Byte[] file = null;
+			vtrom.setChecksum();
+			file = vtrom.getArray(vtrom.getFile(), 0, flen);
+			return file;
+		}
+	
+		public int getFileLength()
+		{
+			int retval = flen;
+			return retval;
+		}
+
+	unsafe	public void setFileName(sbyte* filename)
+		{
+			fname = new string(filename);
+			Text = fname;
+		}
+
+		public HondaEcu getRom()
+		{
+			HondaEcu retval = vtrom;
+			return retval;
+		}
+
+		public void addByteChange(ByteChange bc)
+		{
+			Byte[] b = null;
+			b = new byte[1];
+			b.Initialize();
+			if(liveedit && emulating && bc != null && emulator != null)
+			{
+				b[0] = (byte)bc.getByte();
+				emulator.writeHiddenBlock(b, bc.getLocation(),null);
+			}
+			else if(!liveedit && emulating && bc != null && emulator != null)
+			{
+				b[0] = (byte)bc.getByte();
+				
+				CharWrapArray cc = new CharWrapArray(b, bc.getLocation());
+
+					emuqueue.Enqueue(cc);
+			}
+		}
+
+		public void changeFuel(int col, int row, bool plus, bool small)
+		{
+		}
+
+		public void setCellColor(GridPage page, int x, int y, double val, int mode)
+		{
+			if(mode == 0)
+			{
+				double floatval = val;
+				if(floatval >= 16)
+					floatval = 15.9;
+				if(floatval < 0)
+					floatval = 0;
+			
+				if(floatval > 5)
+				{
+					Color cgreen = Color.FromArgb(70, (((200-(int)((floatval-6)*12.5)%256))), 255);
+					page.setCellColor(x, y, cgreen);
+				}
+					
+				else
+				{	
+					Color cgreen2 = Color.FromArgb(70, 200, ((int)((floatval)*42.6)%256));
+					page.setCellColor(x, y, cgreen2);
+				}
+			}
+			else
+			{
+				double floatval = (double)(val);
+
+				if(floatval > 43)
+					floatval = 43;
+				if(floatval < 0)
+					floatval = 0;
+
+				
+				if(floatval > 33)
+				{
+					Color cgreen = Color.FromArgb(255, ((int)((floatval - 33)*25.5)), 0);
+					page.setCellColor(x, y, cgreen);
+				}
+				else
+				{	
+					
+					Color cgreen2 = Color.FromArgb(255, ((int)(255-(55+floatval*5))), ((int)(255-floatval*6)));
+					page.setCellColor(x, y, cgreen2);
+				}
+			}
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		private void displayEmulationStatus()
+		{
+			ProgressDialog pd = null;
+			pd = new ProgressDialog(emulationLabel, counter[1]);
+			pd.Visible = true;
+			while(!senddone)
+			{
+				if(counter[1] > 1)
+					pd.setMax(counter[1]);
+				else
+					counter[1] = 2;
+				pd.setValue(counter[0]);
+				if(pd.getPercent() >= 100)
+					break;
+				System.Threading.Thread.Sleep(20);
+			}
+			pd.Visible = false;
+			pd = null;
+		}
+
+		private void fillMap(GridPage page, int index, int mode)
+		{
+			int x;
+			int y;
+			string label = null;	
+			Map map = null;
+			double mapval;
+			map = null;
+			label = null;
+			map = null;
+
+			if(mode == 0)
+				map = vtrom.getFuelMap(index);
+			if(mode == 1)
+				map = vtrom.getIgnitionMap(index);
+
+			if(map != null)
+			{
+				if(mode == 0)
+				{
+					for(x = 0; x < vtrom.getWidth(); x++)
+					{
+						for(y = 0; y < vtrom.getHeight(); y++)
+						{
+							mapval = map.getVal(x, y);
+							page.setValue(x, y, mapval);
+							setCellColor(page, x, y, mapval, 0);
+						}
+					}
+				}
+				if(mode == 1)
+				{
+					for(x = 0; x < vtrom.getWidth(); x++)
+					{
+						for(y = 0; y < vtrom.getHeight(); y++)
+						{
+							mapval = map.getVal(x, y);
+							page.setValue(x, y, mapval);
+							setCellColor(page, x, y, mapval, 1);
+						}
+					}
+				}
+
+				for(x = 0; x < vtrom.getWidth(); x++)
+				{
+					label = vtrom.getColHeader(0, x);
+					page.setColumnHeader(x,label);
+				}
+					
+				if(page == pages[0] || page == pages[1])
+					index+=2;
+				for(y = 0; y < vtrom.getHeight(); y++)
+				{
+					label = vtrom.getRowHeader(index, y);
+					page.setRowHeader(y,label);
+				}
+				page.setupGraph();
+			}
+		}
+
+		private void fuelPage_CellChanged(object sender, EventArgs e)
+		{
+			GridPage page = null;
+			page = (GridPage)sender;	
+			for(int i = 0; i < pages.Length/2; i++)
+			{
+				if(page == pages[i*2])
+					changeCell(page, i, e, 0);
+			}
+		}
+
+		private void ignPage_CellChanged(object sender, EventArgs e)
+		{
+			GridPage page = null;
+			page = (GridPage)sender;	
+			for(int i = 0; i < pages.Length/2; i++)
+			{
+				if(page == pages[i*2+1])
+					changeCell(page, i, e, 1);
+			}
+		}
+
+		private void changeCell(GridPage page, int index, EventArgs e, int mode)
+		{
+			int x;
+			int y;
+			double val;
+			ByteChange bc = null;
+			SimpleGrid.CellEvent ec = null;
+			Map tm = null;
+			bc = null;
+			ec = null;
+			tm = null;
+			x = ((SimpleGrid.CellEvent)e).Column;
+			y = ((SimpleGrid.CellEvent)e).Row;
+			val = page.getValue(x, y);
+			bc = null;
+			if(mode == 0)
+			{
+				bc = vtrom.setFuelCellEx(x, y, val, index);
+				tm = vtrom.getFuelMap(index);
+			}
+			else
+			{
+				bc = vtrom.setIgnitionCellEx(x, y, val, index);
+				tm = vtrom.getIgnitionMap(index);
+			}
+			if(bc == null && mode == 0)
+			{
+				if(val > 1.5)
+				{
+					int nm = vtrom.getFuelMap(index).getIntMultipliers()[x]+1;
+					addByteChange(vtrom.setMultiplierEx(index, x, nm));
+					paramPage.setGridValue(x, index, nm);
+					for(int i = 0; i < vtrom.getHeight(); i++)
+					{
+						page.setValue(x,i,page.getValue(x,i)+.01);
+						ec = new SimpleGrid.CellEvent();
+						ec.Row = i;
+						ec.Column = x;
+						changeCell(page, index, ec, mode);
+					}
+				}
+			}
+			else
+			{
+				addByteChange(bc);
+				val = tm.getVal(x, y);
+				setCellColor(page, x,y, val, mode);
+				page.setValue(x, y, val);
+			}
+		}
+
+
+		private void tabControl1_Resize(object sender, EventArgs e)
+		{
+		}
+
+		private void tabControl1_MouseUp(object sender, MouseEventArgs e)
+		{
+		}
+
+		private void textBox1_Leave(object sender, EventArgs e)
+		{
+		}
+
+		private void menuItem2_Click(object sender, EventArgs e)
+		{
+			GridPage page = null;
+			page = (GridPage)tabControl1.SelectedTab;
+			page.callCopy();
+		}
+
+		private void pasteItem_Click(object sender, EventArgs e)
+		{
+			GridPage page = null;
+			page = (GridPage)tabControl1.SelectedTab;
+			page.callPaste();
+		}
+		
+		private void resetOstrichLabel()
+		{
+			Text = Text.Replace("LIVE EDITING - ", "").Replace("OSTRICH - ", "");
+			ostrichStatus.Text = "Ostrich session ended";
+			if(liveedit && emulating)
+			{
+				Text = "LIVE EDITING - " + Text;
+				ostrichStatus.Text = "Ostrich connected: Live Editing";
+			}
+			else if(!liveedit && emulating)
+			{
+				Text = "OSTRICH - " + Text;
+				ostrichStatus.Text = "Ostrich connected: Manual Download";
+			}
+
+		}
+
+		private bool putRom(string lbl)
+		{
+			byte[] file = null;
+			bool wrote;
+			int length;
+			int[] newcounter = null;
+			Thread emuThd = null;
+			file = vtrom.getFile();
+			length = vtrom.getLength();
+			if(counter == null || counter.Length < 2)
+			{
+				newcounter = new int[2];
+				newcounter.Initialize();
+				this.counter = newcounter;
+			}
+			else
+				counter[0] = 0;
+			counter[1] = emulator.getNumIterations(file);
+			this.emulationLabel = lbl;
+			senddone = false;
+			emuThd = new Thread(new ThreadStart(displayEmulationStatus));
+			emuThd.Start();
+			wrote = emulator.writeInitialBlock(file, 0, counter);
+			senddone = true;
+			if(wrote)
+				emuqueue.Clear();
+			else
+				MessageBox.Show("An error occured while writing data to the emulator", "TALDETEC");
+			return wrote;
+		}
+
+		private void inputCsv(System.IO.StreamReader sr, GridPage page)
+		{
+			int map = 0;
+			int mode = 0;
+			int y;
+			string line;
+			string[] tokens;
+			char[] delim;
+			Map t = null;
+			delim = null;
+			line = null;
+			tokens = null;
+			SimpleGrid.CellEvent e = null;
+			for(int i = 0; i < pages.Length/2; i++)
+			{
+				if(pages[i*2] == page)
+				{
+					map = i*2;
+					mode = 0;
+					break;
+				}
+				if(pages[i*2+1] == page)
+				{
+					map = i*2+1;
+					mode = 1;
+					break;
+				}
+			}
+			t = null;
+			delim = new char[(int)Module.db];
+			delim.Initialize();
+			delim[0] = ',';
+			line = sr.ReadLine();
+			for(y = 0; y < vtrom.getHeight() && line != null; y++)
+			{
+				tokens = line.Split(delim);
+				for(int x = 0; x < vtrom.getWidth() && x < tokens.Length; x++)
+				{
+					page.setValue(x, y, 1.0001*Convert.ToDouble(tokens[x]));
+					e = new SimpleGrid.CellEvent();
+					e.Column = x;
+					e.Row = y;
+					changeCell(page, map, e, mode);
+				}
+				line = sr.ReadLine();
+			}
+			page.Refresh();
+		}
+
+		private void viewGraph_Click(object sender, EventArgs e)
+		{
+			if(viewTable.Checked == true)
+			{
+				viewGraph.Checked = true;
+				viewTable.Checked = false;
+				for(int i = 0; i < pages.Length; ++i)
+				{
+					if(pages[i] != null)
+						pages[i].changeView(false);
+				}
+			}
+			else
+			{
+				viewGraph.Checked = false;
+				viewTable.Checked = true;
+				for(int i = 0; i < pages.Length; ++i)
+				{
+					if(pages[i] != null)
+						pages[i].changeView(true);
+				}
+			}
+		}
+
+		private void viewTable_Click(object sender, EventArgs e)
+		{
+			viewGraph_Click(null, null);
+		}
+
+		private void child_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{	
+			Form f = null;
+			if(emulator != null)
+				emulator.closeAll();
+			emulator = null;
+			while(childforms.Count > 0)
+			{
+				f = (Form)childforms.Dequeue();
+				f.Close();
+			}
+			GC.Collect();
+		}
+
+		private void emu_disconnect(object sender, EventArgs e)
+		{	
+			if(emulating)
+			{	
+				menuItem3.Text = "end";
+				menuItem3_Click(null, null);
+				ostrichStatus.Text = "Ostrich Disconnected: Searching...";
+				findcon = true;
+			}
+		}
+
+		private void emu_reconnect(object sender, EventArgs e)
+		{	
+			if(findcon)
+			{	
+				ostrichStatus.Text = "Ostrich Found!";	
+				menuItem3.Text = "";
+				menuItem3_Click(null, null);
+				findcon = false;
+			}
+		}
+	
+		private void showLogger(Form logger)
+		{
+			logItem.Enabled = false;
+			childforms.Enqueue(logger);
+			logger.MdiParent = MdiParent;
+			logger.Closed += new EventHandler(logger_Close);
+			logger.Show();
+		}
+
+		private void logger_Close(object sender, EventArgs e)
+		{	
+			logItem.Enabled = true;
+		}
+
+		private void logItem_Click(object sender, EventArgs e)
+		{	
+			string romtype = null;
+			DataLogForm logger = null;
+			DataLogForm logger2 = null;
+			logger2 = null;
+			logger = null;
+			romtype = vtrom.getType();
+			if(romtype.Equals("Jdm Pr3 dev") || romtype.Equals("Jdm Pw0 dev") || romtype.Equals("Euro Pw0 dev"))
+			{
+				logger2 = new Vt0Logger(false, this);
+				showLogger(logger2);
+			}
+			else
+			if(vtrom.getNumMaps() > 1)
+			{	
+				logger2 =  new Vt0Logger(this);
+				showLogger(logger2);
+			}
+			else
+			{	
+				logger = new Obd0Logger(this);
+				showLogger(logger);
+			}
+		}
+
+		private void verifyItm_Click(object sender, EventArgs e)
+		{
+			int i;
+			int length;
+			Thread readThd = null;
+			bool differs;
+			byte[] emufile = null;
+			byte[] file = null;
+			if(emulating)
+			{
+				file = vtrom.getFile();
+				length = vtrom.getLength();
+				if(counter != null)
+				{
+					counter[0] = 0;
+					counter[1] = length/255;
+				}
+				senddone = false;
+				emulationLabel = "Reading from Ostrich...";
+				readThd = new Thread(new ThreadStart(displayEmulationStatus));
+				readThd.Start();
+				emufile = emulator.readBlock(0, length, counter);
+				senddone = true;
+				differs = false;
+				int lastdiff = 0;
+				for(i = 0; i < length; i++)
+				{
+					if(file[i] != emufile[i])
+					{
+						lastdiff = i;
+						differs = true;
+					}
+				}
+				readThd.Abort();
+				if(differs)
+					MessageBox.Show("The ostrich ROM is NOT the same.", lastdiff.ToString());
+				else
+					MessageBox.Show("The ROMs are the same", "TALDETEC");
+			}
+		}
+
+		private void putItm_Click(object sender, EventArgs e)
+		{
+			putRom("Writing ROM to Ostrich...");
+		}
+
+		private void dwnldChangesItm_Click(object sender, EventArgs e)
+		{
+			Thread queueThd = null;
+			if(!emusending && !liveedit)
+			{
+				queueThd = new Thread(new ThreadStart(writeEmuQueue));
+				queueThd.Start();
+			}
+		}
+
+		private void emuOptions_Click(object sender, EventArgs e)
+		{
+			RtpOptions options = null;
+			options = new RtpOptions();
+			options.ShowDialog();
+			liveedit = options.liveEdit.Checked;
+			resetOstrichLabel();
+		}
+
+		private void child_Resize(object sender, EventArgs e)
+		{
+			Size size = Size;
+			ostrichStatus.Width = size.Width - 30;
+		}
+
+		private void timer1_Tick(object sender, EventArgs e)
+		{
+		}
+
+		private void autoTuneOp_Click(object sender, EventArgs e)
+		{
+			AutotuneOptions options = null;
+			options = new AutotuneOptions();
+			options.ShowDialog();
+		}
+
+		private void adjustFuelMain_Click(object sender, EventArgs e)
+		{
+			AdjustFuel adjust = null;
+			adjust = new AdjustFuel();
+			adjust.setInjectors(240);
+			adjust.setEngine(1595);
+			if(adjust.ShowDialog() == DialogResult.OK)
+				scaleFuelMaps(adjust.getFactor());
+		}
+
+		private void boostEff_Click(object sender, EventArgs e)
+		{
+			BoostEff boost = null;
+			SimpleGrid.CellEvent ce = null;
+			boost = new BoostEff();
+			ce = new SimpleGrid.CellEvent();
+			if(boost.ShowDialog() == DialogResult.OK)
+			{
+				double newval;
+				double percent = boost.getPercentage()/100.0;
+				for(int map = 0; map < pages.Length/2; map++)
+					for(int col = lastnacol+1; col < vtrom.getWidth(); col++)
+						for(int row = 0; row < vtrom.getHeight(); row++)
+						{
+							ce.Column = col;
+							ce.Row = row;
+							newval = pages[map*2].getValue(lastnacol, row) + .565*percent*pages[map*2].getColumnHeaderDbl(col);
+							pages[map*2].setValue(col, row, newval);
+							changeCell(pages[map*2], map, ce, 0);
+						}
+				Refresh();
+			}
+		}
+
+	}
+}

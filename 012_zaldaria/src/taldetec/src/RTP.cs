@@ -1,0 +1,363 @@
+using System.Windows.Forms;
+
+namespace RomRep
+{
+	public class RpmByteValue
+	{
+		private int byte1;
+		private uint loc1;
+
+
+		public RpmByteValue(uint loc, int bite)
+		{
+			byte1 = bite;
+			loc1 = loc;
+		}
+
+		public RpmByteValue()
+		{
+			byte1 = 0;
+			loc1 = 0;
+		}
+
+		public void setByte(int val)
+		{
+			byte1 = val;
+		}
+
+		public void setLocation(int val)
+		{
+			loc1 = (uint)val;
+		}
+
+		public void setBoth(int loc, int bite)
+		{
+			loc1 = (uint)loc;
+			byte1 = bite;
+		}
+
+		public int getByte()
+		{
+			int retval = byte1;
+			return retval;
+		}
+		
+		public uint getLocation()
+		{
+			uint retval = loc1;
+			return retval;
+		}
+	}
+
+	public class RpmTwoByteValue
+	{
+		private int byte1;
+		private int byte2;
+		private uint loc1;
+		private uint loc2;
+
+		public RpmTwoByteValue(uint loc01, int bite1, uint loc02, int bite2)
+		{
+			byte1 = bite1;
+			byte2 = bite2;
+			loc1 = loc01;
+			loc2 = loc02;
+		}
+
+		public RpmTwoByteValue(uint loc01, uint loc02)
+		{
+			byte2 = 0;
+			byte1 = 0;
+			loc1 = loc01;
+			loc2 = loc02;
+		}
+
+		public RpmTwoByteValue()
+		{
+			byte2 = 0;
+			byte1 = 0;
+			loc2 = 0;
+			loc1 = 0;
+		}
+
+		public void setByte1(int val)
+		{
+			byte1 = val;
+		}
+
+		public int getByte1()
+		{
+			int retval = byte1;
+			return retval;
+		}
+
+		public void setByte2(int val)
+		{
+			byte2 = val;
+		}
+
+		public int getByte2()
+		{
+			int retval = byte2;
+			return retval;
+		}
+
+		public int getTwoByte()
+		{
+			int retval = byte1*256+byte2;
+			return retval;
+		}
+		public void setBoth(int addy, int bite, int addy2, int bite2)
+		{
+			byte1 = bite;
+			byte2 = bite2;
+			loc1 = (uint)addy;
+			loc2 = (uint)addy2;
+		}
+
+		public uint getLocation1()
+		{
+			uint retval = loc1;
+			return retval;
+		}
+		
+		public uint getLocation2()
+		{
+			uint retval = loc2;
+			return retval;
+		}
+	}
+
+	public class Obd0IgnMap : Map
+	{
+		public Obd0IgnMap(int x, int y, uint loc) : base(x, y, loc)
+		{
+		}
+
+		public Obd0IgnMap(int crap)
+		{
+		}
+
+		public override int calculate(int x, int y, double mapval)
+		{
+			int retval = (int)(mapval*25.0/9 + 15);
+			return retval;
+		}
+		
+		public override double calculate(int x, int y, int intval)
+		{
+			double retval = (((double)intval-15)*9.0/25);
+			return retval;
+		}
+
+		public override void setMultiplier(int column, int val)
+		{
+		}
+
+		public override int getMultiplierLocation(int column)
+		{	
+			int retval = 0;
+			return retval;
+		}
+	}
+
+	public class Obd0FuelMap : FuelMap
+	{
+		public Obd0FuelMap(int x, int y, uint loc, uint mltloc, byte[] mltarray) : base(x,y,loc,mltloc,mltarray)
+		{
+	
+		}
+		public Obd0FuelMap(int x, int y, uint loc, uint mltloc) : base(x,y,loc,mltloc)
+		{
+	
+		}
+
+		public Obd0FuelMap(int x, int y) : base(x, y, 0, 0)
+		{
+		}
+
+		public Obd0FuelMap(int crap) : base(crap)
+		{
+		}
+
+		
+		public override int calculate(int x, int y, double mapval)
+		{
+			double[] multipliers = null;
+			multipliers = new double[2];
+			multipliers.Initialize();
+			getMultipliers(x, multipliers);
+			int retval = (int)(mapval*multipliers[0]-multipliers[1]);
+			return retval;
+		}
+		
+		public override double calculate(int x, int y, int intval)
+		{
+			double[] multipliers = null;
+			multipliers = new double[2];
+			multipliers.Initialize();
+			getMultipliers(x, multipliers);
+			double retval = ((double)intval+multipliers[1])/multipliers[0];
+			return retval;
+		}
+		
+		public override void getMultipliers(int x, double[] mlts)
+		{	
+			if(mult[x] != 0)
+			{	
+				mlts[0] = 208/(Module.pow(2, (double)mult[x])-.1);
+				mlts[1] = 224/(Module.pow(2, (double)mult[x])-.1);
+			}
+			else
+			{
+				mlts[0] = 208;
+				mlts[1] = 224;
+			}
+		}
+
+		public override byte[] getIntMultipliers()
+		{
+			byte[] retval = mult;
+			return retval;
+		}
+		
+		public override void populate(byte[,] map, byte[] mltarray)
+		{
+			for(int i = 0; i < x; i++)
+				mult[i] = mltarray[i];
+			for(int i = 0; i < x; i++)
+			{
+				for(int j = 0; j < y; j++)
+				{
+					this.map[i,j] = map[i,j];
+				}
+			}
+		}
+	
+	}
+
+	public abstract class Obd0Ecu : HondaEcu
+	{
+		protected int revconst;
+		protected int fmaploc;
+		protected int fmltloc;
+		protected int igmaploc;
+		
+		protected int qv;
+		protected int qw;
+		protected int qx;
+		
+		protected RpmTwoByteValue revlimit;
+		protected RpmTwoByteValue revrestart;
+
+		protected virtual void setupMaps()
+		{
+			byte[,] temp = null;
+			byte[] mlts = null;
+			temp = get2DArray(thefile, fmaploc, x, y);
+			mlts = getArray(thefile, fmltloc, x);
+			fuelmaps[0] = new Obd0FuelMap(x, y, (uint)fmaploc, temp, (uint)fmltloc, mlts, thefile);
+			if(nummaps > 1)
+			{
+				temp = get2DArray(thefile, qv, x, y);
+				mlts = getArray(thefile, qw, x);
+				fuelmaps[1] = new Obd0FuelMap(x, y, (uint)qv, temp, (uint)qw, mlts, thefile);
+			}
+			temp = get2DArray(thefile, igmaploc, x, y);
+			ignmaps[0] = new Obd0IgnMap(x, y, (uint)igmaploc, temp, thefile);
+			if(nummaps > 1)
+			{
+				temp = get2DArray(thefile, qx, x, y);
+				ignmaps[1] = new Obd0IgnMap(x, y, (uint)qx, temp, thefile);
+			}			
+		}
+
+		//Bytes are the two big bytes which converted into an integer
+		//The following two methods are used in conversion
+		protected virtual int getHighByte(int bytes)
+		{ 
+			int retval = bytes/256;
+			return retval;
+		}
+		protected virtual int getLowByte(int bytes)
+		{
+			int retval = bytes%256;
+			return retval;
+		}
+
+		protected virtual void setRpmValue(RpmTwoByteValue limit, int rpm)
+		{
+			int val;
+			if(rpm > 0)
+				val = (revconst/rpm);
+			else 
+				return;
+			limit.setByte1(getHighByte(val));
+			limit.setByte2(getLowByte(val));
+			if(limit.getLocation1()!=0)
+			{
+				setByte((int)limit.getLocation1(),(byte)getHighByte(val));
+				setByte((int)limit.getLocation2(),(byte)getLowByte(val));
+			}
+		}
+
+		protected virtual int getRpmValue(RpmTwoByteValue limit)
+		{
+			int val = limit.getTwoByte();
+			int retval;
+			if(val > 0)
+				retval = (revconst/val);
+			else
+				retval = -1;
+			return retval;
+		}
+
+		public virtual void setRevlimit(int val)
+		{
+			setRpmValue(revlimit, val);
+		}
+
+		public virtual void setRevRestart(int val)
+		{
+			setRpmValue(revrestart, val);
+		}
+
+		public virtual int getRevlimit()
+		{	
+			int retval = getRpmValue(revlimit);
+			return retval;
+		}
+
+		public virtual int getRevRestart()
+		{
+			int retval = getRpmValue(revrestart);
+			return retval;
+		}
+	}
+
+	public class Pm6 : Obd0Ecu
+	{
+		protected RpmTwoByteValue idle;
+		
+		public Pm6()
+		{
+			
+		}
+
+		public virtual int getIdle()
+		{
+			int retval = getRpmValue(idle);
+			return retval;
+		}
+
+		public virtual void setIdle(int rpm)
+		{
+			setRpmValue(idle,rpm);
+		}
+
+		public override ByteChange setAfrCellEx(int x, int y, double val, int index)
+		{
+			return null;
+		}
+	}
+}

@@ -1,0 +1,724 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Threading;
+using System.Security.Cryptography;
+using System.IO;
+ 
+namespace zaldaria
+{
+	public abstract partial class DataLogForm : System.Windows.Forms.Form
+	{
+		protected LogGridPage gridLog;
+		protected DigiDash dash;
+		protected System.Windows.Forms.Timer timer1;
+		protected System.Windows.Forms.TabControl tabControl1;
+		private System.Windows.Forms.MenuItem loggerAnalyze;
+		
+		protected child rom;
+		protected DatalogCom comport;
+		protected int parity;
+
+		private System.Windows.Forms.MainMenu mainMenu1;
+		private System.Windows.Forms.MenuItem menuItem1;
+		private System.Windows.Forms.MenuItem LoggerOptions;
+		private System.Windows.Forms.MenuItem portsetupmenu;
+		private System.Windows.Forms.GroupBox groupBox1;
+		private System.Windows.Forms.RadioButton logOption;
+		private System.Windows.Forms.RadioButton replayOption;
+		private System.Windows.Forms.Button start;
+		private System.Windows.Forms.Button portSetup;
+		private System.Windows.Forms.Button connect;
+		private System.Windows.Forms.CheckBox toFile;
+		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem incFuel;
+		private System.Windows.Forms.MenuItem incFuelLg;
+		private System.Windows.Forms.MenuItem decFuel;
+		private System.Windows.Forms.MenuItem decFuelLg;
+		private System.Windows.Forms.StatusBar statusBar1;
+		private System.Windows.Forms.StatusBarPanel connected;
+		private System.Windows.Forms.MenuItem menuItem3;
+		private System.Windows.Forms.MenuItem menuItem4;
+		
+		protected bool tofile;
+		protected bool replay;
+		protected int tminterval;
+		protected int maptracetype;
+		protected int o2type;
+		protected int port;
+		protected int baudrate;
+		protected string header;
+		protected string fname;
+		protected string title;
+		protected double smchange;
+		protected double lgchange;
+		protected bool percentchange;
+		
+		protected bool curvtec;
+		protected int curcol;
+		protected int currow;
+		
+		protected bool autotune;
+		protected double[,] afrmap;
+		protected double afr;
+		protected int rowinterp;
+		protected int colinterp;
+		
+		protected double atmin;
+		protected double atmax;
+		protected double atmincell;
+		protected double atminfreq;
+		protected double atmaxrowdev;
+		protected double atmaxcoldev;
+		
+		protected int intervalcount;
+		protected int numintervals;
+		
+		protected int[,,] goodsamples;
+		protected double[,,] atavg;
+		protected double[,,] atfreq;
+		
+		protected StreamWriter logout = null;
+		protected StreamReader replayin = null;
+		
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.Container components = null;
+
+		protected void setHeaders() {
+			int x;
+			for (x = 0; x < gridLog.getWidth(); x++)
+				gridLog.setGridColumnHeader(x, (x).ToString());
+			for (x = 0; x < gridLog.getHeight(); x++)
+				gridLog.setRowHeader(x, (x).ToString());
+		}
+		protected abstract void runReplay();
+		protected abstract void logStart();
+		protected abstract void logStop();
+		
+		protected virtual double pickO2(byte cmd) {
+			double[] narrowraw = null;
+			double[] narrowvolt = null;
+			double[] zr1raw = null;
+			double[] zr1afr = null;
+			double[] wrbraw = null;
+			double[] wrbafr = null;
+			int z;
+			double o2val;
+			
+			if (o2type == 1) {
+				narrowraw = new double[30];
+				narrowraw.Initialize();
+				narrowraw[0] = 5.1;
+				narrowraw[1] = 0.8739;
+				narrowraw[2] = 0.8735;
+				narrowraw[3] = 0.873;
+				narrowraw[4] = 0.8725;
+				narrowraw[5] = 0.872;
+				narrowraw[6] = 0.8718;
+				narrowraw[7] = 0.8712;
+				narrowraw[8] = 0.869;
+				narrowraw[9] = 0.852;
+				narrowraw[10] = 0.841;
+				narrowraw[11] = 0.832;
+				narrowraw[12] = 0.818;
+				narrowraw[13] = 0.805;
+				narrowraw[14] = 0.792;
+				narrowraw[15] = 0.779;
+				narrowraw[16] = 0.763;
+				narrowraw[17] = 0.741;
+				narrowraw[18] = 0.718;
+				narrowraw[19] = 0.683;
+				narrowraw[20] = 0.606;
+				narrowraw[21] = 0.231;
+				narrowraw[22] = 0.171;
+				narrowraw[23] = 0.107;
+				narrowraw[24] = 0.063;
+				narrowraw[25] = 0.05;
+				narrowraw[26] = 0.038;
+				narrowraw[27] = 0.033;
+				narrowraw[28] = 0.031;
+				narrowraw[29] = 0;
+				
+				narrowvolt = new double[30];
+				narrowvolt.Initialize();
+				narrowvolt[0] = 0;
+				narrowvolt[1] = 10.78;
+				narrowvolt[2] = 10.93;
+				narrowvolt[3] = 11.08;
+				narrowvolt[4] = 11.24;
+				narrowvolt[5] = 11.39;
+				narrowvolt[6] = 11.54;
+				narrowvolt[7] = 11.69;
+				narrowvolt[8] = 11.86;
+				narrowvolt[9] = 12.04;
+				narrowvolt[10] = 12.23;
+				narrowvolt[11] = 12.39;
+				narrowvolt[12] = 12.62;
+				narrowvolt[13] = 12.83;
+				narrowvolt[14] = 13.03;
+				narrowvolt[15] = 13.21;
+				narrowvolt[16] = 13.4;
+				narrowvolt[17] = 13.59;
+				narrowvolt[18] = 13.82;
+				narrowvolt[19] = 14.1;
+				narrowvolt[20] = 14.43;
+				narrowvolt[21] = 14.83;
+				narrowvolt[22] = 15.31;
+				narrowvolt[23] = 15.85;
+				narrowvolt[24] = 16.47;
+				narrowvolt[25] = 17.15;
+				narrowvolt[26] = 17.9;
+				narrowvolt[27] = 18.7;
+				narrowvolt[28] = 19.57;
+				narrowvolt[29] = 3000;
+	
+				z = cmd;
+				o2val = RomRep.Engine.rawToAfr(z, narrowraw, narrowvolt);
+			} else if (o2type == 2) {
+				z = cmd;
+    			o2val = (RomRep.Engine.rawToVolts(z)*2)+9;
+			} else if (o2type == 3) {
+				z = cmd;
+    			o2val = (RomRep.Engine.rawToVolts(z)*2)+9;
+			} else if (o2type == 4) {
+				wrbraw = new double[24];
+				wrbraw.Initialize();
+				wrbraw[0] = 5.1;
+				wrbraw[1] = 3.27;
+				wrbraw[2] = 3.12;
+				wrbraw[3] = 3.00;
+				wrbraw[4] = 2.96;
+				wrbraw[5] = 2.8;
+				wrbraw[6] = 2.65;
+				wrbraw[7] = 2.5;
+				wrbraw[8] = 2.34;
+				wrbraw[9] = 2.18;
+				wrbraw[10] = 2.02;
+				wrbraw[11] = 1.87;
+				wrbraw[12] = 1.71;
+				wrbraw[13] = 1.56;
+				wrbraw[14] = 1.4;
+				wrbraw[15] = 1.24;
+				wrbraw[16] = 1.09;
+				wrbraw[17] = 0.93;
+				wrbraw[18] = 0.78;
+				wrbraw[19] = 0.62;
+				wrbraw[20] = 0.46;
+				wrbraw[21] = 0.31;
+				wrbraw[22] = 0.15;
+				wrbraw[23] = 0.0;
+	
+				wrbafr = new double[24];
+				wrbafr.Initialize();
+				wrbafr[0] = 3000;
+				wrbafr[1] = 21.2;
+				wrbafr[2] = 19.9;
+				wrbafr[3] = 18.8;
+				wrbafr[4] = 18.5;
+				wrbafr[5] = 16.9;
+				wrbafr[6] = 15.6;
+				wrbafr[7] = 14.7;
+				wrbafr[8] = 14.2;
+				wrbafr[9] = 13.7;
+				wrbafr[10] = 13.2;
+				wrbafr[11] = 12.8;
+				wrbafr[12] = 12.4;
+				wrbafr[13] = 12.1;
+				wrbafr[14] = 11.7;
+				wrbafr[15] = 11.4;
+				wrbafr[16] = 11;
+				wrbafr[17] = 10.7;
+				wrbafr[18] = 10.5;
+				wrbafr[19] = 10.3;
+				wrbafr[20] = 10.1;
+				wrbafr[21] = 9.9;
+				wrbafr[22] = 9.7;
+				wrbafr[23] = 0;
+				
+				z = cmd;
+    			o2val = RomRep.Engine.rawToAfr(z, wrbraw, wrbafr);
+			} else if (o2type == 5) {
+				zr1raw = new double[17];
+				zr1raw.Initialize();
+				zr1raw[0] = 5.1;
+				zr1raw[1] = 4.00;
+				zr1raw[2] = 3.50;
+				zr1raw[3] = 3.00;
+				zr1raw[4] = 2.75;
+				zr1raw[5] = 2.5;
+				zr1raw[6] = 2.38;
+				zr1raw[7] = 2.25;
+				zr1raw[8] = 2.13;
+				zr1raw[9] = 2.00;
+				zr1raw[10] = 1.75;
+				zr1raw[11] = 1.5;
+				zr1raw[12] = 1.25;
+				zr1raw[13] = 1.00;
+				zr1raw[14] = 0.75;
+				zr1raw[15] = 0.50;
+				zr1raw[16] = 0.00;
+				
+				zr1afr = new double[17];
+				zr1afr.Initialize();
+				zr1afr[0] = 3000;
+				zr1afr[1] = 18;
+				zr1afr[2] = 17;
+				zr1afr[3] = 16;
+				zr1afr[4] = 15.5;
+				zr1afr[5] = 15;
+				zr1afr[6] = 14.75;
+				zr1afr[7] = 14.5;
+				zr1afr[8] = 14.25;
+				zr1afr[9] = 14;
+				zr1afr[10] = 13.5;
+				zr1afr[11] = 13;
+				zr1afr[12] = 12.5;
+				zr1afr[13] = 12;
+				zr1afr[14] = 11.5;
+				zr1afr[15] = 11;
+				zr1afr[16] = 10;
+				
+				z = cmd;
+    			o2val = RomRep.Engine.rawToAfr(z, zr1raw, zr1afr);
+			} else {
+				o2val = cmd;
+			}
+			return o2val;
+		}		
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+
+		public DataLogForm(string header, child rom)
+		{
+			//
+			// Required for Windows Form Designer support
+			//
+			InitializeComponent();
+  
+		   AppSettings reg = new AppSettings();
+ 
+			this.timer1 = new System.Windows.Forms.Timer();
+			tminterval = Common.getIntParam("logInterval",reg);
+			this.timer1.Interval = tminterval;
+			this.timer1.Tick +=new EventHandler(timer_Tick);
+
+			port = PortSetupDialog.getPortName(Common.getParam("logPort",reg));
+			o2type = Common.getIntParam("logSensor",reg);
+			
+			string str = Common.getParam("logTrace",reg).ToLower();
+			if (str.Equals("afr"))
+				maptracetype = 1;
+			else if (str.Equals("knock"))
+				maptracetype = 2;
+			else
+				maptracetype = 0;
+
+			str = Common.getParam("logUnits",reg).ToLower();
+			if (str.Equals("metric"))
+				maptracetype = 1;
+			else
+				maptracetype = 0;
+			
+			this.header = header;
+			this.rom = rom;
+			
+			if (rom == null) {
+				menuItem4.Enabled = false;
+				loggerAnalyze.Enabled = false;
+				incFuel.Enabled = false;
+				incFuelLg.Enabled = false;
+				decFuel.Enabled = false;
+				decFuelLg.Enabled = false;
+			}
+			
+			dash = null;
+			start.Enabled = false;
+			comport = new DatalogCom();
+			tofile = false;
+			fname = "";
+			replay = false;
+			lgchange = 1.0;
+			smchange = 1.0;
+			percentchange = true;
+			atmin = 1.0;
+			atmax = 1.0;
+			autotune = false;
+		}
+		
+  
+		public bool connectToPort() {
+			bool good = comport.connectToEcu("COM"+ port ,baudrate ,parity);
+			return good;
+		}
+		protected virtual void runDL() {
+			int numrows;
+			int numcols;
+			int rpmrange;
+			double rowper;
+			double lastrowper;
+			double colper;
+			double lastcolper;
+			bool valid;
+			
+			if (autotune && afrmap != null) {
+				int index = 0;
+				intervalcount++;
+				if (curvtec) 
+					index = 1;
+				
+				numrows = rom.getRom().getHeight();
+				numcols = rom.getRom().getWidth();
+
+				lastcolper = (15-colinterp)/15.0;
+				colper = (colinterp)/15.0;
+				
+				rpmrange = rom.getRom().getRpmScalarValue(currow, true, (index>0))-1;
+				if (rpmrange <= 0)
+					rpmrange = 1;
+				lastrowper = (rpmrange-rowinterp)/(double)(rpmrange);
+				rowper = (rowinterp)/(double)(rpmrange);
+				if (lastrowper > 1)
+					lastrowper = 1;
+				if (rowper > 1)
+					rowper = 1;
+				
+				valid = false;
+				if (currow >= 0 && curcol >= 0 && currow+1 < numrows && curcol+1 < numcols) {
+					double temp = 1.0;
+					if (lastcolper > 0.05 && lastrowper > 0.05) {
+						temp = lastcolper * lastrowper;
+						if (setFuelCell(curcol, currow, temp, afr, afrmap[curcol,currow]))
+							valid = true;
+					}
+					if (colper > 0.05 && lastrowper > 0.05) {
+						temp = colper * lastrowper;
+						if (setFuelCell(curcol+1, currow, temp, afr, afrmap[curcol+1,currow]))
+							valid = true;
+					}
+					if (lastcolper > 0.05 && rowper > 0.05) {
+						temp = lastcolper * rowper;
+						if (setFuelCell(curcol, currow+1, temp, afr, afrmap[curcol,currow+1]))
+							valid = true;
+					}
+					if (colper > 0.05 && rowper > 0.05) {
+						temp = colper * rowper;
+						if (setFuelCell(curcol+1, currow+1, temp, afr, afrmap[curcol+1,currow+1]))
+							valid = true;
+					}
+				}
+			}
+		}		
+		
+		private void timer_Tick(object myObject,EventArgs myEventArgs) {
+			if (replay) {
+				runReplay();
+				return;
+			}
+			runDL();
+		}
+		
+		void portSetup_Click(object sender, System.EventArgs e)
+		{
+			PortSetupDialog portsetup = new PortSetupDialog();
+			portsetup.setPortName(Common.getParam("logPort",Common.getNewAppSettings()));
+			portsetup.setBaud(baudrate);
+			portsetup.setParity(parity);
+			portsetup.ShowDialog(this);
+			port = portsetup.getPortName();
+			baudrate = portsetup.getBaud();
+			parity = portsetup.getParity();
+			Common.setParam("logPort","COM"+port,Common.getNewAppSettings());
+		}
+
+		protected void clickStart() {
+			start_Click(null,null);
+		}
+		void toFile_CheckedChanged(object sender, System.EventArgs e)
+		{
+			bool x = true;
+			SaveFileDialog fileDialog = new SaveFileDialog();
+			if (toFile.Checked == x)
+			{
+				fileDialog.Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*" ;
+				if(!fname.Equals("")) 
+					fileDialog.FileName = fname;
+				if(fileDialog.ShowDialog()==DialogResult.OK)
+				{
+					fname = fileDialog.FileName;
+					if (File.Exists(fname))
+						logout = new StreamWriter(fname);
+					else
+						logout = File.CreateText(fname);
+					this.Text=title+" - "+fname;
+					tofile = true;
+					int temp = timer1.Interval;
+					logout.WriteLine(temp);
+					logout.WriteLine(header);
+					logout.Flush();
+				
+				}
+				else 
+				{
+					toFile.Checked = false;
+					tofile = false;
+				}
+				
+			} 
+			else 
+			{
+				this.Text = title;
+				tofile = false;
+				
+				if (logout != null) logout.Close();
+			}
+		}
+
+		private void logOption_CheckedChanged(object sender, System.EventArgs e)
+		{
+			if (logOption.Checked == true) {
+				replay = false;
+				this.Text = title;
+				if (replayin != null){ 
+					replayin.Close();
+					replayin=null;
+				}
+				start.Enabled = false;
+				connect.Enabled = true;
+				portSetup.Enabled = true;
+				toFile.Enabled = true;
+				connected.Text = "Disconnected";
+				timer1.Interval = tminterval;
+				gridLog.clearGrid();
+			}
+		}
+		private void LoggerOptions_Click(object sender, System.EventArgs e)
+		{
+			DatalogOptions dopt = new DatalogOptions();
+			dopt.ShowDialog(this);
+			if (replay) 
+				tminterval = dopt.getInterval();
+			else {
+				tminterval = dopt.getInterval();
+				this.timer1.Interval = tminterval;
+			}
+			o2type = dopt.getO2Type();
+			maptracetype = dopt.getTraceType();
+			if (dash != null) {
+				if (dopt.getUnitsType() == 0)
+					dash.convertUnits(true);
+				else 
+					dash.convertUnits(false);
+			}
+		}
+		
+		private void DataLogForm_Load(object sender, System.EventArgs e)
+		{
+		
+		}
+
+		private void DataLogForm_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		{
+		
+		}
+
+		private void DataLogForm_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+				
+		}
+
+		private void changeFuel(double change) {
+			if (rom != null && replay == false && start.Text.Equals("Stop")) {
+				int index = 0;
+				if (curvtec) 
+					index = 1;
+				
+				double lastrowper;
+				double rowper;
+				double lastcolper;
+				double colper;
+				
+				int numrows;
+				int numcols;
+				int rpmrange;
+
+				int curcolT = curcol;
+				int currowT = currow;	
+				
+				numcols = rom.getRom().getWidth();
+				numrows = rom.getRom().getHeight();
+				
+				lastcolper = (15-colinterp)/15.0;
+				colper = (colinterp)/15.0;
+				
+				rpmrange = rom.getRom().getRpmScalarValue(currow, true, (index>0))-1;
+				if (rpmrange <= 0)
+					rpmrange = 1;
+				lastrowper = (rpmrange-rowinterp)/(double)(rpmrange);
+				rowper = (rowinterp)/(double)(rpmrange);
+				if (lastrowper > 1)
+					lastrowper = 1;
+				if (rowper > 1)
+					rowper = 1;
+				
+				if (currow >= 0 && curcol >= 0 && currow+1 < numrows && curcol+1 < numcols) {
+					if (lastcolper > 0.05 && lastrowper > 0.05) {
+						double temp = rom.getFuelCell(curcol, currow, index);
+						if (percentchange)
+							temp *= change*lastcolper*lastrowper+1.0;
+						else
+							temp += change*lastcolper*lastrowper;
+						rom.setFuelCell(curcol, currow, temp, index);
+					}
+					if (colper > 0.05 && lastrowper > 0.05) {
+						double temp = rom.getFuelCell(curcol+1, currow, index);
+						if (percentchange)
+							temp *= change*colper*lastrowper+1.0;
+						else
+							temp += change*colper*lastrowper;
+						rom.setFuelCell(curcol+1, currow, temp, index);
+					}
+					if (lastcolper > 0.05 && rowper > 0.05) {
+						double temp = rom.getFuelCell(curcol, currow+1, index);
+						if (percentchange)
+							temp *= change*lastcolper*rowper+1.0;
+						else
+							temp += change*lastcolper*rowper;
+						rom.setFuelCell(curcol, currow+1, temp, index);
+					}
+					if (colper > 0.05 && rowper > 0.05) {
+						double temp = rom.getFuelCell(curcol+1, currow+1, index);
+						if (percentchange)
+							temp *= change*colper*rowper+1.0;
+						else
+							temp += change*colper*rowper;
+						rom.setFuelCell(curcol+1, currow+1, temp, index);
+					}
+				}
+
+				this.rom.Refresh();
+			}
+		}
+		
+		void incFuel_Click(object sender, System.EventArgs e)
+		{
+			changeFuel(smchange);
+		}
+		void incFuelLg_Click(object sender, System.EventArgs e)
+		{
+			changeFuel(lgchange);
+		}
+
+		void decFuel_Click(object sender, System.EventArgs e)
+		{
+			changeFuel(-smchange);
+		}
+		void decFuelLg_Click(object sender, System.EventArgs e)
+		{
+			changeFuel(-lgchange);
+		}
+		
+	
+		private void DataLogForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		{
+			if (comport != null)
+				comport.close();
+			if (logout	 != null)
+				logout.Close();
+			if (replayin != null)
+				replayin.Close();
+		}
+		
+		private bool setFuelCell(int col, int row, double perc, double afrmeasure, double afrtarget)
+		{
+			bool isDone = false;
+			bool withinDev;
+			int index = 0;
+			double[] temp = null;
+			double change;
+			int i;
+			double devmax;
+			
+			if (curvtec) 
+				index = 1;
+			if (intervalcount-goodsamples[index, col, row] > numintervals) {
+				goodsamples[index, col, row] = intervalcount;
+				if (perc >= atmincell) {
+					atavg[index, col, row] = (atavg[index, col, row]*atfreq[index, col, row] + afrmeasure*perc);
+					atfreq[index, col, row] += perc;
+					atavg[index, col, row] = atavg[index, col, row]/atfreq[index, col, row];
+					if (atfreq[index, col, row] >= atminfreq) {
+						change = atavg[index, col, row]/afrtarget - 1;
+						if (atfreq[index, col, row] >= 1.0)
+							perc = change;
+						else 
+							perc = atfreq[index, col, row]*change;
+						if (Math.Abs(perc) >= atmin) {
+							if (Math.Abs(perc) > atmax) {
+								if (change < 0)
+									perc = -atmax;
+								else 
+									perc = atmax;
+							}
+							perc = perc+1;
+
+							double temp1 = rom.getFuelCell(col, row, index);
+							double target = temp1*perc;
+							if (target >= 0) {
+								withinDev = true;
+								
+								temp = new double[] {rom.getFuelCell(col+1, row, index), 
+							        rom.getFuelCell(col-1, row, index), 
+							        rom.getFuelCell(col, row+1, index),
+							        rom.getFuelCell(col, row-1, index)
+							        };
+
+								for (i = 0; i < temp.Length; i++) {
+									if (i < 2) 
+										devmax = atmaxcoldev;
+									else
+										devmax = atmaxrowdev;
+									if (temp[i] > 1) {
+										perc = temp[i]/target - 1;
+										if (Math.Abs(perc) > devmax)
+											withinDev = false;
+									}
+								}
+								
+								rom.setFuelCell(col, row, target, index);
+								atfreq[index, col, row] = 0;
+								atavg[index, col, row] = 0;
+								isDone = true;
+							}
+						}
+					}
+				}
+			}
+			return isDone;
+		}
+
+		private void statusBar1_PanelClick(object sender, System.Windows.Forms.StatusBarPanelClickEventArgs e)
+		{
+	
+		}
+
+		private void DataLogForm_Resize(object sender, System.EventArgs e)
+		{
+			Size asize = this.Size;
+			connected.Width = asize.Width-30;
+		}
+	}
+}
