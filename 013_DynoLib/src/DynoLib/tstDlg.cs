@@ -138,7 +138,7 @@ namespace DynoLib
 
 		private void button1_Click(object sender, System.EventArgs e) {
 			DynoRun run = (DynoRun)dyno.Runs[0];
-			dyno.addDynoRun(run);
+			dyno.Runs.Remove(run);
 			dyno.Refresh();
 		}
 

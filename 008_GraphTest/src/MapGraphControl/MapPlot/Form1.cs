@@ -60,6 +60,8 @@ namespace GraphTest
 			mapPlot.Width = this.ClientRectangle.Width;
 			mapPlot.Height = this.ClientRectangle.Height;
 			mapPlot.NodeMoved += new MapGraphControl.UpdateHandler(this.mapPlot_NodeMoved);
+			//fill the form also after mono's autoscaling of the children
+			mapPlot.Dock = DockStyle.Fill;
 			this.Controls.Add(mapPlot);
 		}
 		//resize PlotGraph when form is resized
@@ -72,7 +74,7 @@ namespace GraphTest
 		//Change value in map
 		private void mapPlot_NodeMoved(object sender,GraphNodeDragEventArgs e)
 		{
-			fuelMap[e.X, e.Y] = e.Value;
+			fuelMap[e.Y, e.X] = e.Value;
 		}
 
 		/// <summary>
