@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using BGraphLib;
+using Xunit;
+
+namespace zaldaria.Tests
+{
+	public class GraphTests
+	{
+		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+		static object call(object o, string name, params object[] args)
+		{
+			Type t = o.GetType();
+			while (t.GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null) == null)
+				t = t.BaseType;
+			return t.GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(o, args);
+		}
+
+		// presses the mouse on the node (col,row), moves it dy pixels down and lets go
+		static void drag(Control graph, int col, int row, double value, int dy)
+		{
+			int x = (int)Math.Round((float)call(graph, "colToX", col));
+			int y = (int)Math.Round((float)call(graph, "valueToY", value));
+			call(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+			call(graph, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, x, y + dy, 0));
+			call(graph, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y + dy, 0));
+		}
+
+		[Fact]
+		public void DraggingANodeRaisesNodeMovedWithItsColumnRowAndNewValue()
+		{
+			MapGraphControl graph = new MapGraphControl();
+			graph.Size = new System.Drawing.Size(300, 200);
+			graph.setSize(3, 2);
+			for (int col = 0; col < 3; col++)
+				for (int row = 0; row < 2; row++)
+					graph.setValue(col, row, col + row * 4);
+			graph.setupHeaders();
+			GraphNodeDragEventArgs moved = null;
+			graph.NodeMoved += new MapGraphControl.UpdateHandler((s, e) => moved = e);
+
+			// a click that does not move the node changes nothing
+			call(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, (int)(float)call(graph, "colToX", 2), (int)(float)call(graph, "valueToY", 6.0), 0));
+			call(graph, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, (int)(float)call(graph, "colToX", 2), (int)(float)call(graph, "valueToY", 6.0), 0));
+			Assert.Null(moved);
+
+			// node (2,1) holds 6; dragged 30 pixels up
+			drag(graph, 2, 1, 6.0, -30);
+			Assert.NotNull(moved);
+			Assert.Equal(2, moved.X);
+			Assert.Equal(1, moved.Y);
+			int y = (int)Math.Round((float)call(graph, "valueToY", 6.0)) - 30;
+			Assert.Equal((double)call(graph, "yToValue", y), moved.Value, 6);
+			Assert.True(moved.Value > 6.0);
+		}
+
+		[Fact]
+		public void MapPlotWritesTheDraggedNodeToTheCellItShows()
+		{
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "GraphTest", "GraphTest.exe");
+			Form form = (Form)Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("GraphTest.Form1"));
+			Control graph = (Control)form.GetType().GetField("mapPlot", Any).GetValue(form);
+			double[,] fuelMap = (double[,])form.GetType().GetField("fuelMap", Any).GetValue(form);
+			// the graph shows column 3 of rpm row 11 as node (3,11), drawn on top of the rows near it
+			double shown = fuelMap[11, 3];
+			double other = fuelMap[3, 11];
+			drag(graph, 3, 11, shown, 20);
+			Assert.True(fuelMap[11, 3] < shown);
+			Assert.Equal(other, fuelMap[3, 11]);
+			form.Dispose();
+		}
+	}
+}
