@@ -38,12 +38,22 @@ namespace CSScriptLibrary
 			cp.GenerateExecutable = false;
 			cp.GenerateInMemory = false;
 			cp.OutputAssembly = Path.Combine(dir, assemblyName(name) + ".dll");
+			// the program's assemblies: those loaded and those they reference
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				if (a.IsDynamic || a.Location == "" || a == typeof(object).Assembly)
+				addReference(cp, a);
+				if (a.IsDynamic || a.Location == "")
 					continue;
-				if (!cp.ReferencedAssemblies.Contains(a.Location))
-					cp.ReferencedAssemblies.Add(a.Location);
+				foreach (AssemblyName an in a.GetReferencedAssemblies())
+				{
+					try
+					{
+						addReference(cp, Assembly.Load(an));
+					}
+					catch (IOException)
+					{
+					}
+				}
 			}
 
 			ArrayList files = new ArrayList();
@@ -73,6 +83,14 @@ namespace CSScriptLibrary
 				i++;
 			scripts.Insert(i, s);
 			return s;
+		}
+
+		private static void addReference(CompilerParameters cp, Assembly a)
+		{
+			if (a.IsDynamic || a.Location == "" || a == typeof(object).Assembly)
+				return;
+			if (!cp.ReferencedAssemblies.Contains(a.Location))
+				cp.ReferencedAssemblies.Add(a.Location);
 		}
 
 		// a reloaded script needs an assembly name not yet loaded

@@ -21,6 +21,49 @@ namespace zaldaria {
 			return Convert.ToInt32(new System.Text.RegularExpressions.Regex("-?[0-9]*").Match(str).Value);
 		}
 
+		// a setting of the program's config file (appSettings), "" when it is not set
+		public static string getParam(string name, AppSettings reg) {
+			string val = null;
+			if (System.IO.File.Exists(reg.getConfigFileName()))
+				val = reg.GetSetting(name);
+			return val == null ? "" : val;
+		}
+
+		public static int getIntParam(string name, AppSettings reg) {
+			int val;
+			int.TryParse(getParam(name, reg), out val);
+			return val;
+		}
+
+		// stores a setting in the program's config file
+		public static void setParam(string name, string value, AppSettings reg) {
+			string file = reg.getConfigFileName();
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement node = null;
+			if (System.IO.File.Exists(file))
+				doc.Load(file);
+			else
+				doc.LoadXml("<configuration/>");
+			System.Xml.XmlNode settings = doc.DocumentElement.SelectSingleNode("appSettings");
+			if (settings == null)
+				settings = doc.DocumentElement.AppendChild(doc.CreateElement("appSettings"));
+			foreach (System.Xml.XmlElement add in settings.SelectNodes("add")) {
+				if (add.GetAttribute("key") == name)
+					node = add;
+			}
+			if (node == null) {
+				node = doc.CreateElement("add");
+				node.SetAttribute("key", name);
+				settings.AppendChild(node);
+			}
+			node.SetAttribute("value", value);
+			doc.Save(file);
+		}
+
+		public static AppSettings getNewAppSettings() {
+			return new AppSettings();
+		}
+
 		public static float getAfr(byte value, int o2type) {
 			float afr;
 			if (o2type == (int)O2Options.LAMBDA) {

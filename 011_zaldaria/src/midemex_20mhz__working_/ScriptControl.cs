@@ -46,6 +46,16 @@ namespace zaldaria
 		public ScriptLabeledText(string methodName, string caption, string tooltip, int width, int mode) : base(caption, tooltip, width, mode)
 		{
 			this.methodName = methodName;
+			getBox().Leave += new EventHandler(box_Leave);
+		}
+		
+		// the text is taken when the box is left
+		public event TextChangedEventHandler OnTextChanged;
+		
+		private void box_Leave(object sender, EventArgs e)
+		{
+			if (OnTextChanged != null)
+				OnTextChanged(this, e);
 		}
 		
 		public ScriptLabeledText() : base()
@@ -178,7 +188,7 @@ namespace zaldaria
 	{
 		protected string methodName;
 		
-		public ScriptGridPage(string methodName, string tabName, int columns, int rows, int mode) : base(tabName, columns, rows, mode)
+		public ScriptGridPage(string methodName, string tabName, int columns, int rows, int mode) : base(tabName, columns, rows, mode, 0)
 		{
 			this.methodName = methodName;
 		}

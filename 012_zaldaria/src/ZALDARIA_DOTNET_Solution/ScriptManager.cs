@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.IO;
 using CSScriptLibrary;
 
 namespace zaldaria
@@ -12,6 +13,8 @@ namespace zaldaria
 		protected CSScript scripting;
 		protected ArrayList parents; 	//elements that accept child objects
 		protected ArrayList paths;
+		protected ArrayList types;	//rom type of each parent
+		protected string listFile;	//the loaded scripts' paths, kept for the next start
 		private System.Windows.Forms.ListBox scripts;
 		private System.Windows.Forms.ContextMenu contextMenu1;
 		private System.Windows.Forms.MenuItem load;
@@ -29,12 +32,64 @@ namespace zaldaria
 			scripting = new CSScript();
 			parents = new ArrayList(10);
 			paths = new ArrayList(10);
+			types = new ArrayList(10);
+			listFile = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
+			if(File.Exists(listFile))
+			{
+				foreach(string path in File.ReadAllLines(listFile))
+				{
+					AddScript(path);
+				}
+			}
+		}
+
+		public CSScript CSScript
+		{
+			get { return scripting; }
 		}
 
 		public void AddChild(child ch)
 		{
-			parents.Add(ch);
-			InstantiateObjects(ch);
+			ch.OnFunctionCalled += new ScriptFunctionCallHandler(this.child_FunctionCalled);
+			AddChild(ch, ch.getRomType());
+		}
+
+		public void AddChild(Form host, string romType)
+		{
+			parents.Add(host);
+			types.Add(romType);
+			host.Closed += new EventHandler(this.host_Closed);
+			InstantiateObjects(host);
+		}
+
+		private void host_Closed(object sender, EventArgs e)
+		{
+			int i = parents.IndexOf(sender);
+			parents.RemoveAt(i);
+			types.RemoveAt(i);
+		}
+
+		//a script control's handler runs on the script's instance for that window
+		private void child_FunctionCalled(object sender, ScriptFunctionCallArgs args)
+		{
+			string method = args.getMethod();
+			if(scripting.hasMethod(method))
+			{
+				scripting.getScript(method).ExecuteMethod(sender, CSScript.getMethod(method), new object[] {this.MdiParent, sender, args.getComponent(), args.getEventArgs()});
+			}
+		}
+
+		//asks the scripts that have OnOpenRom to open a file of no known type
+		public RomRep.HondaEcu OnOpenRom(OnOpenRomArgs ra)
+		{
+			foreach(Script script in scripting.Scripts)
+			{
+				if(script.ScriptType.GetMethod("OnOpenRom") != null)
+				{
+					script.ExecuteMethod(null, "OnOpenRom", new object[] {ra});
+				}
+			}
+			return ra.isOpenable() ? ra.getRom() : null;
 		}
 
 		public child GetChild(int index)
@@ -47,7 +102,7 @@ namespace zaldaria
 			return (child[])parents.ToArray(typeof(child));
 		}
 
-		public void InstantiateObjects(child ch)
+		public void InstantiateObjects(Form ch)
 		{
 			ArrayList list = null;
 			Script script = null;
@@ -58,6 +113,8 @@ namespace zaldaria
 			for(int i=0; i<list.Count; i++)
 			{
 				script = (Script)list[i];
+				if(!Common.isMatch(script.AppliesTo, (string)types[parents.IndexOf(ch)], false))
+					continue;
 				args = new object[2];
 				args[0] = this.MdiParent;
 				args[1] = ch;
@@ -86,6 +143,44 @@ namespace zaldaria
 				MessageBox.Show(exc.Message+"\n\n"+exc.Source+"\n\n"+exc.StackTrace);
 			}				
 			return null;
+		}
+
+		//a new script reaches the windows already open
+		protected void LoadScript(Script s)
+		{
+			for(int i=0; i<parents.Count; i++)
+			{
+				if(Common.isMatch(s.AppliesTo, (string)types[i], false))
+				{
+					s.CreateInstance(parents[i], new object[] {this.MdiParent, parents[i]});
+				}
+			}
+		}
+
+		public void AddScript(string path)
+		{
+			path = Path.GetFullPath(path);
+			string title = CompileAndLoadScript(path);
+			if(title != null && !paths.Contains(path))
+			{
+				scripts.Items.Add(title);
+				paths.Add(path);
+			}
+		}
+
+		protected void SaveScriptsToFile()
+		{
+			File.WriteAllLines(listFile, (string[])paths.ToArray(typeof(string)));
+		}
+
+		private void load_Click(object sender, System.EventArgs e)
+		{
+			openFileDialog1.Filter = "C# scripts (*.cs)|*.cs|All files (*.*)|*.*";
+			if(openFileDialog1.ShowDialog() == DialogResult.OK)
+			{
+				AddScript(openFileDialog1.FileName);
+				SaveScriptsToFile();
+			}
 		}
 
 		protected override void Dispose( bool disposing )
@@ -191,7 +286,7 @@ namespace zaldaria
 			this.Name = "ScriptManager";
 			this.ShowInTaskbar = false;
 			this.Text = "Script Manager";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.ScriptManager_Closing);
+			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ScriptManager_Closing);
 			this.ResumeLayout(false);
 		}
 		private void reload_Click(object sender, System.EventArgs e)
@@ -238,10 +333,13 @@ namespace zaldaria
 			load_Click(null,null);
 		}
 
-		private void ScriptManager_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void ScriptManager_Closing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 		{
-			e.Cancel = true;
-			this.Visible = false;
+			if(e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				this.Visible = false;
+			}
 		}
 	}
 }

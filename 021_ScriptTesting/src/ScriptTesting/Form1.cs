@@ -17,7 +17,7 @@ namespace ScriptTesting
 		private System.Windows.Forms.Button execute;
 		private System.Windows.Forms.Button button1;
 		private CSScriptLibrary.CSScript scripting;
-		private CSScriptLibrary.ScriptManager manager;
+		private zaldaria.ScriptManager manager;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -29,8 +29,8 @@ namespace ScriptTesting
 			//
 			InitializeComponent();
 
-			scripting = new CSScriptLibrary.CSScript(false);
-            manager = new CSScriptLibrary.ScriptManager(false);
+            manager = new zaldaria.ScriptManager();
+			scripting = manager.CSScript;
             manager.AddChild(this,"pr3");
 		}
 	    public void CreateCheckBox(string caption,int x, int y, string method) 
@@ -173,6 +173,7 @@ namespace ScriptTesting
 		private void open_Click(object sender, System.EventArgs e)
 		{
 			if (this.openFileDialog1.ShowDialog() == DialogResult.OK) this.path.Text = openFileDialog1.FileName;
+			manager.AddScript(this.path.Text);
 		}
 
 		private void execute_Click(object sender, System.EventArgs e)
@@ -180,6 +181,10 @@ namespace ScriptTesting
 			manager.Visible = true;
 			object [] parameters=new object[1];
         parameters[0] = new object[4];
+			foreach (CSScriptLibrary.Script s in scripting.Scripts)
+			{
+				if (s.Path.Equals(System.IO.Path.GetFullPath(this.path.Text))) s.ExecuteMethod(this, methodname.Text, new object[] {this, this});
+			}
 		}
 		private void checkBoxes_CheckedChanged(object sender, System.EventArgs e)
 		{

@@ -654,6 +654,8 @@ namespace zaldaria
 			{
 				file = vtrom.getFile();
 				length = vtrom.getLength();
+				if(counter == null)
+					counter = new int[2];
 				if(counter != null)
 				{
 					counter[0] = 0;
@@ -665,6 +667,12 @@ namespace zaldaria
 				readThd.Start();
 				emufile = emulator.readBlock(0, length, counter);
 				senddone = true;
+				if(emufile == null)
+				{
+					readThd.Abort();
+					MessageBox.Show("The Ostrich did not answer.", "TALDETEC");
+					return;
+				}
 				differs = false;
 				int lastdiff = 0;
 				for(i = 0; i < length; i++)
@@ -696,6 +704,44 @@ namespace zaldaria
 				queueThd = new Thread(new ThreadStart(writeEmuQueue));
 				queueThd.Start();
 			}
+		}
+
+		//sends the queued byte changes to the Ostrich
+		private void writeEmuQueue()
+		{
+			CharWrapArray cc = null;
+			emusending = true;
+			while(emulating && emuqueue.Count > 0)
+			{
+				cc = (CharWrapArray)emuqueue.Peek();
+				if(!emulator.writeHiddenBlock(cc.getChars(), cc.getLocation(), null))
+					break;
+				emuqueue.Dequeue();
+			}
+			emusending = false;
+		}
+
+		//starts the Ostrich session on the port set in the emulation options, or ends it
+		private void menuItem3_Click(object sender, EventArgs e)
+		{
+			AppSettings reg = null;
+			if(emulating)
+			{
+				emulating = false;
+				emulator.close();
+				menuItem3.Text = "&Start Session";
+			}
+			else
+			{
+				reg = new AppSettings();
+				liveedit = !Common.getParam("emuLiveEdit", reg).Equals("false");
+				emulating = emulator.testConnect(Common.getParam("emuPort", reg));
+				if(emulating)
+					menuItem3.Text = "&End Session";
+				else if(!findcon)
+					MessageBox.Show("No Ostrich answered on " + Common.getParam("emuPort", reg), "TALDETEC");
+			}
+			resetOstrichLabel();
 		}
 
 		private void emuOptions_Click(object sender, EventArgs e)

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using zaldaria;
-using zaldaria.Node;
 
 namespace ZenneNia
 {

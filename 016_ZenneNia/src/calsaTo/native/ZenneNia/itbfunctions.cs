@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using zaldaria.Node;
 using zaldaria;
 using RomRep;
 
@@ -47,13 +46,13 @@ namespace ZenneNia
 
         void setMaxTps()
         {
-            dlg.MaxTpsVolts = Engine.rawToVolts((int)romWind.getRom().getByte(maxtpsAdd));
+            dlg.MaxTpsVolts = (float)Engine.rawToVolts((int)romWind.getRom().getByte(maxtpsAdd));
             lastMaxTps = dlg.MaxTpsVolts;
         }
 
         void setMinTps()
         {
-            dlg.MinTpsVolts = Engine.rawToVolts((int)romWind.getRom().getByte(mintpsAdd));
+            dlg.MinTpsVolts = (float)Engine.rawToVolts((int)romWind.getRom().getByte(mintpsAdd));
             lastMinTps = dlg.MinTpsVolts;
         }
 
@@ -85,7 +84,6 @@ namespace ZenneNia
             if (maxTps > 5)
             {
                 maxTps = 5;
-                return;
             }
 
             // convert to raw
@@ -93,8 +91,8 @@ namespace ZenneNia
             int rawMinTps = voltsToRaw(minTps);
 
             // do the xover last
-            int newXover = lastXOver, dlgxover = dlg.XOverCol;
-            if (dlgxover > -1 && dlgxover < romWind.getRom().getWidth())
+            int newXover = -1, dlgxover = dlg.XOverCol;
+            if (dlgxover > -1 && dlgxover < romWind.getRom().getWidth() && dlgxover != lastXOver)
             {
                 newXover = ITBMapHelper.calcXoverCol(romWind.getRom().getFile(), dlgxover, romWind.getRom().getWidth()).getByte();
             }
@@ -102,17 +100,17 @@ namespace ZenneNia
             // anything change?
             if (maxTps != lastMaxTps)
             {
-                romWind.getRom().setByte(maxtpsAdd, rawMaxTps);
+                romWind.getRom().setByte(maxtpsAdd, (byte)rawMaxTps);
             }
 
             if (minTps != lastMinTps)
             {
-                romWind.getRom().setByte(mintpsAdd, rawMinTps);
+                romWind.getRom().setByte(mintpsAdd, (byte)rawMinTps);
             }
 
-            if ( newXover != lastXOver)
+            if ( newXover != -1)
             {
-                romWind.getRom().setByte(xoverAdd, newXover);
+                romWind.getRom().setByte(xoverAdd, (byte)newXover);
             }
             setAll();
         }
