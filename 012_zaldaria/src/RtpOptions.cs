@@ -108,7 +108,7 @@ namespace zaldaria
 			// 
 			this.portBox.Location = new System.Drawing.Point(56, 24);
 			this.portBox.Name = "portBox";
-			this.portBox.Size = new System.Drawing.Size(48, 20);
+			this.portBox.Size = new System.Drawing.Size(80, 20);
 			this.portBox.TabIndex = 1;
 			this.portBox.Text = "COM1";
 			this.portBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.portBox_KeyPress);
@@ -292,14 +292,34 @@ namespace zaldaria
 			}
 		}
 
-		// only allow "COM*" text in 
+		// only allow a port name in: "COM*" or a device path such as /dev/ttyUSB0
 		private void portBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			if((e.KeyChar < '0' || e.KeyChar > '9')  &&
-				!(e.KeyChar == (char)8 || e.KeyChar == 'C' || e.KeyChar == 'O' || e.KeyChar == 'M'))  // 0-9
+			if(char.IsWhiteSpace(e.KeyChar))
 			{ 
 				e.Handled = true;
 			}
+		}
+
+		// show the saved port and tuning mode
+		private void RtpOptions_Load(object sender, System.EventArgs e)
+		{
+			AppSettings reg = new AppSettings();
+			if(!Common.getParam("emuPort", reg).Equals(""))
+				portBox.Text = Common.getParam("emuPort", reg);
+			if(Common.getParam("emuLiveEdit", reg).Equals("false"))
+				manDl.Checked = true;
+			else
+				liveEdit.Checked = true;
+		}
+
+		// save the port and tuning mode
+		private void okBtn_Click(object sender, System.EventArgs e)
+		{
+			AppSettings reg = new AppSettings();
+			Common.setParam("emuPort", portBox.Text, reg);
+			Common.setParam("emuLiveEdit", liveEdit.Checked ? "true" : "false", reg);
+			Close();
 		}
 
 		private void rtAdd_CheckedChanged(object sender, System.EventArgs e)

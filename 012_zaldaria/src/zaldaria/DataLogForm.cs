@@ -46,8 +46,11 @@ namespace zaldaria
 		protected int tminterval;
 		protected int maptracetype;
 		protected int o2type;
-		protected int port;
+		protected string port;
 		protected int baudrate;
+		protected int units;
+		protected int divisions;
+		protected int iteration;
 		protected string header;
 		protected string fname;
 		protected string title;
@@ -89,9 +92,9 @@ namespace zaldaria
 
 		protected void setHeaders() {
 			int x;
-			for (x = 0; x < gridLog.getWidth(); x++)
+			for (x = 0; x < gridLog.getColumns(); x++)
 				gridLog.setGridColumnHeader(x, (x).ToString());
-			for (x = 0; x < gridLog.getHeight(); x++)
+			for (x = 0; x < gridLog.getRows(); x++)
 				gridLog.setRowHeader(x, (x).ToString());
 		}
 		protected abstract void runReplay();
@@ -301,6 +304,232 @@ namespace zaldaria
 			base.Dispose( disposing );
 		}
 
+		#region Windows Form Designer generated code
+		private void InitializeComponent()
+		{
+			this.mainMenu1 = new System.Windows.Forms.MainMenu();
+			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.LoggerOptions = new System.Windows.Forms.MenuItem();
+			this.portsetupmenu = new System.Windows.Forms.MenuItem();
+			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.loggerAnalyze = new System.Windows.Forms.MenuItem();
+			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.incFuel = new System.Windows.Forms.MenuItem();
+			this.incFuelLg = new System.Windows.Forms.MenuItem();
+			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.decFuel = new System.Windows.Forms.MenuItem();
+			this.decFuelLg = new System.Windows.Forms.MenuItem();
+			this.groupBox1 = new System.Windows.Forms.GroupBox();
+			this.logOption = new System.Windows.Forms.RadioButton();
+			this.replayOption = new System.Windows.Forms.RadioButton();
+			this.connect = new System.Windows.Forms.Button();
+			this.portSetup = new System.Windows.Forms.Button();
+			this.start = new System.Windows.Forms.Button();
+			this.toFile = new System.Windows.Forms.CheckBox();
+			this.tabControl1 = new System.Windows.Forms.TabControl();
+			this.statusBar1 = new System.Windows.Forms.StatusBar();
+			this.connected = new System.Windows.Forms.StatusBarPanel();
+			this.groupBox1.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.connected)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// mainMenu1
+			// 
+			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.menuItem1,
+				this.menuItem3,
+				this.menuItem4});
+			// 
+			// menuItem1
+			// 
+			this.menuItem1.Index = 0;
+			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.LoggerOptions,
+				this.portsetupmenu});
+			this.menuItem1.Text = "&Options";
+			// 
+			// LoggerOptions
+			// 
+			this.LoggerOptions.Index = 0;
+			this.LoggerOptions.Text = "&Logger Options...";
+			this.LoggerOptions.Click += new System.EventHandler(this.LoggerOptions_Click);
+			// 
+			// portsetupmenu
+			// 
+			this.portsetupmenu.Index = 1;
+			this.portsetupmenu.Text = "&Port Setup...";
+			this.portsetupmenu.Click += new System.EventHandler(this.portSetup_Click);
+			// 
+			// menuItem3
+			// 
+			this.menuItem3.Index = 1;
+			this.menuItem3.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.loggerAnalyze});
+			this.menuItem3.Text = "&Tools";
+			// 
+			// loggerAnalyze
+			// 
+			this.loggerAnalyze.Index = 0;
+			this.loggerAnalyze.Text = "&Analyze Log...";
+			this.loggerAnalyze.Click += new System.EventHandler(this.loggerAnalyze_Click);
+			// 
+			// menuItem4
+			// 
+			this.menuItem4.Index = 2;
+			this.menuItem4.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.incFuel,
+				this.incFuelLg,
+				this.menuItem2,
+				this.decFuel,
+				this.decFuelLg});
+			this.menuItem4.Text = "&Fuel";
+			// 
+			// incFuel
+			// 
+			this.incFuel.Index = 0;
+			this.incFuel.Shortcut = System.Windows.Forms.Shortcut.CtrlU;
+			this.incFuel.Text = "&Increase";
+			this.incFuel.Click += new System.EventHandler(this.incFuel_Click);
+			// 
+			// incFuelLg
+			// 
+			this.incFuelLg.Index = 1;
+			this.incFuelLg.Shortcut = System.Windows.Forms.Shortcut.CtrlShiftU;
+			this.incFuelLg.Text = "Increase &Large";
+			this.incFuelLg.Click += new System.EventHandler(this.incFuelLg_Click);
+			// 
+			// menuItem2
+			// 
+			this.menuItem2.Index = 2;
+			this.menuItem2.Text = "-";
+			// 
+			// decFuel
+			// 
+			this.decFuel.Index = 3;
+			this.decFuel.Shortcut = System.Windows.Forms.Shortcut.CtrlD;
+			this.decFuel.Text = "&Decrease";
+			this.decFuel.Click += new System.EventHandler(this.decFuel_Click);
+			// 
+			// decFuelLg
+			// 
+			this.decFuelLg.Index = 4;
+			this.decFuelLg.Shortcut = System.Windows.Forms.Shortcut.CtrlShiftD;
+			this.decFuelLg.Text = "Decrease L&arge";
+			this.decFuelLg.Click += new System.EventHandler(this.decFuelLg_Click);
+			// 
+			// groupBox1
+			// 
+			this.groupBox1.Controls.Add(this.logOption);
+			this.groupBox1.Controls.Add(this.replayOption);
+			this.groupBox1.Controls.Add(this.connect);
+			this.groupBox1.Controls.Add(this.portSetup);
+			this.groupBox1.Controls.Add(this.start);
+			this.groupBox1.Controls.Add(this.toFile);
+			this.groupBox1.Dock = System.Windows.Forms.DockStyle.Top;
+			this.groupBox1.Name = "groupBox1";
+			this.groupBox1.Size = new System.Drawing.Size(592, 48);
+			this.groupBox1.TabIndex = 0;
+			this.groupBox1.TabStop = false;
+			// 
+			// logOption
+			// 
+			this.logOption.Checked = true;
+			this.logOption.Location = new System.Drawing.Point(8, 16);
+			this.logOption.Name = "logOption";
+			this.logOption.Size = new System.Drawing.Size(48, 24);
+			this.logOption.TabIndex = 0;
+			this.logOption.TabStop = true;
+			this.logOption.Text = "Log";
+			this.logOption.CheckedChanged += new System.EventHandler(this.logOption_CheckedChanged);
+			// 
+			// replayOption
+			// 
+			this.replayOption.Location = new System.Drawing.Point(56, 16);
+			this.replayOption.Name = "replayOption";
+			this.replayOption.Size = new System.Drawing.Size(64, 24);
+			this.replayOption.TabIndex = 1;
+			this.replayOption.Text = "Replay";
+			this.replayOption.CheckedChanged += new System.EventHandler(this.replayOption_CheckedChanged);
+			// 
+			// connect
+			// 
+			this.connect.Location = new System.Drawing.Point(128, 16);
+			this.connect.Name = "connect";
+			this.connect.Size = new System.Drawing.Size(72, 24);
+			this.connect.TabIndex = 2;
+			this.connect.Text = "Connect";
+			this.connect.Click += new System.EventHandler(this.connect_Click);
+			// 
+			// portSetup
+			// 
+			this.portSetup.Location = new System.Drawing.Point(208, 16);
+			this.portSetup.Name = "portSetup";
+			this.portSetup.Size = new System.Drawing.Size(80, 24);
+			this.portSetup.TabIndex = 3;
+			this.portSetup.Text = "Port Setup";
+			this.portSetup.Click += new System.EventHandler(this.portSetup_Click);
+			// 
+			// start
+			// 
+			this.start.Location = new System.Drawing.Point(296, 16);
+			this.start.Name = "start";
+			this.start.Size = new System.Drawing.Size(72, 24);
+			this.start.TabIndex = 4;
+			this.start.Text = "Start";
+			this.start.Click += new System.EventHandler(this.start_Click);
+			// 
+			// toFile
+			// 
+			this.toFile.Location = new System.Drawing.Point(384, 16);
+			this.toFile.Name = "toFile";
+			this.toFile.Size = new System.Drawing.Size(88, 24);
+			this.toFile.TabIndex = 5;
+			this.toFile.Text = "Log to file";
+			this.toFile.CheckedChanged += new System.EventHandler(this.toFile_CheckedChanged);
+			// 
+			// tabControl1
+			// 
+			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tabControl1.Name = "tabControl1";
+			this.tabControl1.SelectedIndex = 0;
+			this.tabControl1.TabIndex = 1;
+			// 
+			// statusBar1
+			// 
+			this.statusBar1.Name = "statusBar1";
+			this.statusBar1.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
+				this.connected});
+			this.statusBar1.ShowPanels = true;
+			this.statusBar1.TabIndex = 2;
+			this.statusBar1.PanelClick += new System.Windows.Forms.StatusBarPanelClickEventHandler(this.statusBar1_PanelClick);
+			// 
+			// connected
+			// 
+			this.connected.Text = "Disconnected";
+			this.connected.Width = 560;
+			// 
+			// DataLogForm
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(592, 400);
+			this.Controls.Add(this.tabControl1);
+			this.Controls.Add(this.groupBox1);
+			this.Controls.Add(this.statusBar1);
+			this.KeyPreview = true;
+			this.Menu = this.mainMenu1;
+			this.Name = "DataLogForm";
+			this.Text = "Datalogger";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.DataLogForm_Closing);
+			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.DataLogForm_KeyPress);
+			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.DataLogForm_KeyUp);
+			this.Load += new System.EventHandler(this.DataLogForm_Load);
+			this.Resize += new System.EventHandler(this.DataLogForm_Resize);
+			this.groupBox1.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.connected)).EndInit();
+			this.ResumeLayout(false);
+		}
+		#endregion
+
 
 		public DataLogForm(string header, child rom)
 		{
@@ -316,7 +545,7 @@ namespace zaldaria
 			this.timer1.Interval = tminterval;
 			this.timer1.Tick +=new EventHandler(timer_Tick);
 
-			port = PortSetupDialog.getPortName(Common.getParam("logPort",reg));
+			port = Common.getParam("logPort",reg);
 			o2type = Common.getIntParam("logSensor",reg);
 			
 			string str = Common.getParam("logTrace",reg).ToLower();
@@ -329,9 +558,9 @@ namespace zaldaria
 
 			str = Common.getParam("logUnits",reg).ToLower();
 			if (str.Equals("metric"))
-				maptracetype = 1;
+				units = 1;
 			else
-				maptracetype = 0;
+				units = 0;
 			
 			this.header = header;
 			this.rom = rom;
@@ -361,7 +590,7 @@ namespace zaldaria
 		
   
 		public bool connectToPort() {
-			bool good = comport.connectToEcu("COM"+ port ,baudrate ,parity);
+			bool good = comport.connectToEcu(port ,baudrate ,parity);
 			return good;
 		}
 		protected virtual void runDL() {
@@ -441,7 +670,82 @@ namespace zaldaria
 			port = portsetup.getPortName();
 			baudrate = portsetup.getBaud();
 			parity = portsetup.getParity();
-			Common.setParam("logPort","COM"+port,Common.getNewAppSettings());
+			Common.setParam("logPort",port,Common.getNewAppSettings());
+		}
+
+		void connect_Click(object sender, System.EventArgs e)
+		{
+			if (connectToPort()) {
+				connected.Text = "Connected: " + port;
+				start.Enabled = true;
+			}
+			else
+				connected.Text = "Could not open " + port;
+		}
+
+		protected void start_Click(object sender, System.EventArgs e)
+		{
+			if (start.Text.Equals("Start")) {
+				logStart();
+				start.Text = "Stop";
+				timer1.Start();
+			}
+			else {
+				timer1.Stop();
+				start.Text = "Start";
+				logStop();
+			}
+		}
+
+		//opens the log fname for replay: line 1 is the interval, line 2 the header
+		protected void openReplay() {
+			if (replayin != null)
+				replayin.Close();
+			replayin = new StreamReader(fname);
+			timer1.Interval = Convert.ToInt32(replayin.ReadLine());
+			replayin.ReadLine();
+			iteration = 0;
+		}
+
+		//value between two logged rows, iteration/divisions of the way from s to s2
+		protected int getAverage(string s, string s2) {
+			int retVal;
+			int part = divisions-iteration;
+			retVal = Convert.ToInt32(s)*part;
+			retVal = (retVal+(Convert.ToInt32(s2)*iteration))/divisions;
+			return retVal;
+		}
+
+		private void replayOption_CheckedChanged(object sender, System.EventArgs e)
+		{
+			if (replayOption.Checked == true) {
+				OpenFileDialog fileDialog = new OpenFileDialog();
+				fileDialog.Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*" ;
+				if (fileDialog.ShowDialog() == DialogResult.OK) {
+					if (start.Text.Equals("Stop"))
+						clickStart();
+					toFile.Checked = false;
+					fname = fileDialog.FileName;
+					openReplay();
+					replay = true;
+					this.Text = title+" - "+fname;
+					start.Enabled = true;
+					connect.Enabled = false;
+					portSetup.Enabled = false;
+					toFile.Enabled = false;
+					connected.Text = "Replay";
+					gridLog.clearGrid();
+				}
+				else
+					logOption.Checked = true;
+			}
+		}
+
+		private void loggerAnalyze_Click(object sender, System.EventArgs e)
+		{
+			LogAnalyzer analyzer = new LogAnalyzer(rom, fname);
+			analyzer.MdiParent = MdiParent;
+			analyzer.Show();
 		}
 
 		protected void clickStart() {
@@ -581,7 +885,7 @@ namespace zaldaria
 							temp *= change*lastcolper*lastrowper+1.0;
 						else
 							temp += change*lastcolper*lastrowper;
-						rom.setFuelCell(curcol, currow, temp, index);
+						rom.setFuelCell(curcol, currow, (float)temp, index);
 					}
 					if (colper > 0.05 && lastrowper > 0.05) {
 						double temp = rom.getFuelCell(curcol+1, currow, index);
@@ -589,7 +893,7 @@ namespace zaldaria
 							temp *= change*colper*lastrowper+1.0;
 						else
 							temp += change*colper*lastrowper;
-						rom.setFuelCell(curcol+1, currow, temp, index);
+						rom.setFuelCell(curcol+1, currow, (float)temp, index);
 					}
 					if (lastcolper > 0.05 && rowper > 0.05) {
 						double temp = rom.getFuelCell(curcol, currow+1, index);
@@ -597,7 +901,7 @@ namespace zaldaria
 							temp *= change*lastcolper*rowper+1.0;
 						else
 							temp += change*lastcolper*rowper;
-						rom.setFuelCell(curcol, currow+1, temp, index);
+						rom.setFuelCell(curcol, currow+1, (float)temp, index);
 					}
 					if (colper > 0.05 && rowper > 0.05) {
 						double temp = rom.getFuelCell(curcol+1, currow+1, index);
@@ -605,7 +909,7 @@ namespace zaldaria
 							temp *= change*colper*rowper+1.0;
 						else
 							temp += change*colper*rowper;
-						rom.setFuelCell(curcol+1, currow+1, temp, index);
+						rom.setFuelCell(curcol+1, currow+1, (float)temp, index);
 					}
 				}
 
@@ -698,7 +1002,7 @@ namespace zaldaria
 									}
 								}
 								
-								rom.setFuelCell(col, row, target, index);
+								rom.setFuelCell(col, row, (float)target, index);
 								atfreq[index, col, row] = 0;
 								atavg[index, col, row] = 0;
 								isDone = true;

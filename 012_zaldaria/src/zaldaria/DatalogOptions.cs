@@ -94,6 +94,42 @@ namespace zaldaria
 				mtknock.Checked = true;
 		}
 
+		public int getInterval()
+		{
+			return Convert.ToInt32(sampleinterval.Text);
+		}
+
+		// show the saved options
+		private void DatalogOptions_Load(object sender, System.EventArgs e)
+		{
+			AppSettings reg = new AppSettings();
+			string str = Common.getParam("logTrace", reg).ToLower();
+			setInterval(Common.getIntParam("logInterval", reg));
+			setO2Type(Common.getIntParam("logSensor", reg));
+			if(str.Equals("afr"))
+				setTraceType(AFRTRACE);
+			else if(str.Equals("knock"))
+				setTraceType(KNOCKTRACE);
+			else
+				setTraceType(NOTRACE);
+			if(Common.getParam("logUnits", reg).ToLower().Equals("metric"))
+				setUnitsType(METRIC);
+			else
+				setUnitsType(SAE);
+		}
+
+		// save the options
+		private void okbutton_Click(object sender, System.EventArgs e)
+		{
+			AppSettings reg = new AppSettings();
+			string[] traces = {"none", "afr", "knock"};
+			Common.setParam("logInterval", sampleinterval.Text, reg);
+			Common.setParam("logSensor", getO2Type().ToString(), reg);
+			Common.setParam("logTrace", traces[getTraceType()], reg);
+			Common.setParam("logUnits", getUnitsType() == METRIC ? "metric" : "sae", reg);
+			Close();
+		}
+
 		public int getTraceType()
 		{
 			if(mtnothing.Checked == true)

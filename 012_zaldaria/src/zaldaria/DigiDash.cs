@@ -130,23 +130,23 @@ namespace zaldaria
 
 		public virtual void setSpeed(double raw)
 		{
-			speedo.CurrentValue = raw * speedconv;
+			speedo.CurrentValue = (float)(raw * speedconv);
 		}
 		public virtual void setMap(double raw)
 		{
-			pressure.CurrentValue = raw;
+			pressure.CurrentValue = (float)raw;
 		}
 
 		public virtual void setRpm(double rpm)
 		{
-			tach.CurrentValue = rpm/1000;
+			tach.CurrentValue = (float)(rpm/1000);
 		}
 		public virtual void setTps(double raw)
 		{
 			double pct = raw - 20.0;
 			if( pct < 0 ) pct = 0;
 			pct = (pct/207.0)*100;
-			tps.CurrentValue = pct;
+			tps.CurrentValue = (float)pct;
 		}
 
 		// make miles per hour

@@ -9,11 +9,69 @@ namespace zaldaria
 	{
 		private bool na;
 		private int realtick;
-		private int divisions;
-		private int iteration;
 		private string curline;
 		private string nextline;
 		private DataLogger textLog;
+
+		public Obd0Logger(child rom) : base("rpm,speed,tps,map,col,row,afr", rom) {
+			init();
+		}
+
+		private void init() {
+			divisions = 5;
+			realtick = 0;
+			iteration = 0;
+			textLog = new DataLogger();
+			tabControl1.Controls.Add(textLog);
+
+			if (rom != null)
+				this.gridLog = new LogGridPage(rom.getRom().getWidth(), rom.getRom().getHeight());
+			else
+				this.gridLog = new LogGridPage();
+			title = "OBD0 Logger";
+			gridLog.clearGrid();
+			setHeaders();
+			tabControl1.Controls.Add(gridLog);
+
+			this.Text = title;
+			baudrate = 38400;
+			parity = 0;
+			this.Size = new System.Drawing.Size(gridLog.getColumns()*40+70,gridLog.getRows()*17+150);
+		}
+
+		//reads rpm, speed, tps, map, map image (column*16 + interpolation), fuel row, row interpolation, O2
+		protected override void runDL() {
+			byte[] cmdarray = new byte[] { 0x16, 0x17, 0x1f, 0x15, 0x14, 0x1b, 0x25, 0x29, 0x23 };
+			byte[] buffer;
+			int i;
+
+			buffer = comport.sendBlock1b(cmdarray);
+			if (buffer == null) {
+				start_Click(null,null);
+				return;
+			}
+			i = buffer[0]+buffer[1]*256;
+			if (i > 0)
+				i = 1920000/i;
+			textLog.setRpm(i.ToString());
+			textLog.setSpeed(buffer[2].ToString());
+			textLog.setTps(buffer[3].ToString());
+			textLog.setMap(buffer[4].ToString());
+			curcol = buffer[5]/16;
+			colinterp = buffer[5]%16;
+			currow = buffer[6];
+			rowinterp = buffer[7];
+			textLog.setCell(curcol, currow);
+			gridLog.setSelection(curcol, currow, 2, 2);
+			afr = pickO2(buffer[8]);
+			if (maptracetype == 1)
+				gridLog.setValue(curcol, currow, afr);
+			if (tofile) {
+				logout.WriteLine(i+","+buffer[2]+","+buffer[3]+","+buffer[4]+","+curcol+","+currow+","+afr);
+				logout.Flush();
+			}
+			base.runDL();
+		}
 	
 		protected override void runReplay() {
 			string[] fields;
@@ -49,11 +107,7 @@ namespace zaldaria
 	        }
 	        else {	
 				clickStart();
-	            replayin.Close();
-	            replayin = new StreamReader(fname);
-	            timer1.Interval = Convert.ToInt32(replayin.ReadLine());
-	            replayin.ReadLine();
-	            iteration = 0;
+	            openReplay();
 	        }
 	        iteration++;
 	        if (iteration >= 5) 
@@ -73,13 +127,5 @@ namespace zaldaria
 			if (replay) 
 				timer1.Interval = realtick;
 		}
-		
-		private int getAverage(string s, string s2) {
-			int retVal;
-			int part = divisions-iteration;
-			retVal = Convert.ToInt32(s)*part;
-			retVal = (retVal+(Convert.ToInt32(s2)*iteration))/divisions;
-			return retVal;
-		}	
 	}
 }

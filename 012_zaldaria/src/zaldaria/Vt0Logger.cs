@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Security.Cryptography;
@@ -16,6 +17,66 @@ namespace zaldaria
 		private System.Windows.Forms.TextBox knock;
 		private System.Windows.Forms.TextBox vtec;
 		private System.Windows.Forms.Label vteclabel;
+
+		public Vt0LogPage()
+		{
+			calcmaplabel = new Label();
+			calcmap = new TextBox();
+			knocklabel = new Label();
+			knock = new TextBox();
+			vteclabel = new Label();
+			vtec = new TextBox();
+			primaryo2label = new Label();
+			primaryo2 = new TextBox();
+			secondaryo2label = new Label();
+			secondaryo2 = new TextBox();
+
+			this.Controls.Add(calcmaplabel);
+			this.Controls.Add(calcmap);
+			this.Controls.Add(knocklabel);
+			this.Controls.Add(knock);
+			this.Controls.Add(vteclabel);
+			this.Controls.Add(vtec);
+			this.Controls.Add(primaryo2label);
+			this.Controls.Add(primaryo2);
+			this.Controls.Add(secondaryo2label);
+			this.Controls.Add(secondaryo2);
+
+			calcmaplabel.Location = new System.Drawing.Point(130,72);
+			calcmaplabel.Size = new System.Drawing.Size(80,16);
+			calcmaplabel.Text = "Map Image:";
+			calcmap.Location = new System.Drawing.Point(130,88);
+			calcmap.Name = "calcmap";
+			calcmap.Size = new System.Drawing.Size(72,20);
+
+			knocklabel.Location = new System.Drawing.Point(220,24);
+			knocklabel.Size = new System.Drawing.Size(72,16);
+			knocklabel.Text = "Knock:";
+			knock.Location = new System.Drawing.Point(220,40);
+			knock.Name = "knock";
+			knock.Size = new System.Drawing.Size(72,20);
+
+			vteclabel.Location = new System.Drawing.Point(220,72);
+			vteclabel.Size = new System.Drawing.Size(72,16);
+			vteclabel.Text = "Flags:";
+			vtec.Location = new System.Drawing.Point(220,88);
+			vtec.Name = "vtec";
+			vtec.Size = new System.Drawing.Size(72,20);
+
+			primaryo2label.Location = new System.Drawing.Point(310,24);
+			primaryo2label.Size = new System.Drawing.Size(80,16);
+			primaryo2label.Text = "Primary O2:";
+			primaryo2.Location = new System.Drawing.Point(310,40);
+			primaryo2.Name = "primaryo2";
+			primaryo2.Size = new System.Drawing.Size(72,20);
+
+			secondaryo2label.Location = new System.Drawing.Point(310,72);
+			secondaryo2label.Size = new System.Drawing.Size(80,16);
+			secondaryo2label.Text = "AFR:";
+			secondaryo2.Location = new System.Drawing.Point(310,88);
+			secondaryo2.Name = "secondaryo2";
+			secondaryo2.Size = new System.Drawing.Size(72,20);
+		}
 		
 		public virtual void setMapImage(string str) {
 			calcmap.Text = str;
@@ -42,11 +103,18 @@ namespace zaldaria
 	{
 		private bool na;
 		int realtick;
-		int divisions;
-		int iteration;
 		string curline;
 		string nextline;
 		private Vt0LogPage textLog;
+
+		public Vt0Logger(child rom) : this(true, rom) {
+		}
+
+		public Vt0Logger(bool na, child rom)
+			: base("rpm,speed,tps,map,0x20,map image,0x12,0x13,flags,col,row,o2,afr,0x24,0x22-0x21,row interp,0x2a", rom) {
+			this.na = na;
+			init();
+		}
 		
 		private void init() {
 			divisions = 5;
@@ -56,6 +124,7 @@ namespace zaldaria
 			tabControl1.Controls.Add(textLog);
 			
 			dash = new DigiDash();
+			dash.convertUnits(units == 0);
 			tabControl1.Controls.Add(dash);
 
 			if (!na) {	
@@ -98,7 +167,8 @@ namespace zaldaria
 			}
 			i = buffer[1];
 			i += buffer[2]*256;
-			i = 1852000/i-50;
+			if (i > 0)
+				i = 1852000/i-50;
 			txt = i.ToString();
 			textLog.setRpm(txt);
 			dash.setRpm(i);
@@ -215,6 +285,55 @@ namespace zaldaria
 
 			base.runDL();
 		}		
+
+		//plays a row of the log, written as runDL writes it, in divisions steps to the next row
+		protected override void runReplay() {
+			string[] fields;
+			string[] fields2;
+			char[] sep = {','};
+			int val;
+			int x;
+			int y;
+
+			if (iteration == 0) {
+				curline = nextline;
+				nextline = replayin.ReadLine();
+			}
+			if (nextline != null && !nextline.Equals("")) {
+				fields = curline.Split(sep);
+				fields2 = nextline.Split(sep);
+				val = getAverage(fields[0],fields2[0]);
+				textLog.setRpm(val.ToString());
+				dash.setRpm(val);
+				val = getAverage(fields[1],fields2[1]);
+				textLog.setSpeed(val.ToString());
+				dash.setSpeed(val);
+				val = getAverage(fields[2],fields2[2]);
+				textLog.setTps(val.ToString());
+				dash.setTps(val);
+				val = getAverage(fields[3],fields2[3]);
+				textLog.setMap(val.ToString());
+				dash.setMap(val);
+				textLog.setMapImage(fields[4]+" | "+fields[5]);
+				textLog.setKnock(fields[6]+" | "+fields[7]);
+				textLog.setVtec(fields[8]);
+				x = Convert.ToInt32(fields[9]);
+				y = Convert.ToInt32(fields[10]);
+				textLog.setCell(x, y);
+				gridLog.setSelection(x, y, 2, 2);
+				textLog.setPrimaryO2(fields[11]);
+				textLog.setSecondaryO2(fields[12]);
+				if (maptracetype == 1)
+					gridLog.setValue(x, y, Convert.ToDouble(fields[12]));
+			}
+			else {
+				clickStart();
+				openReplay();
+			}
+			iteration++;
+			if (iteration >= divisions)
+				iteration = 0;
+		}
 
 		protected override void logStart() {
 			setHeaders();

@@ -6,13 +6,12 @@ namespace zaldaria {
         }
 
         public virtual bool connectToEcu(string com, int baud, int parity) {
-            int port = getPortName(com);
             base.port.Cnfg.BaudRate = ((LineSpeed)baud);
  
-            base.port.Cnfg.PortName = "COM" + port.ToString();
+            base.port.Cnfg.PortName = com;
             base.port.Cnfg.Parity = getParity(parity);
             base.port.Cnfg.ReceiveMode = true;
-            return base.port.Open(port);
+            return base.port.Open();
         }
 
         public virtual byte[] sendBlock1b(byte[] commands) {

@@ -61,17 +61,16 @@ namespace zaldaria
 				}
 
 				//now, if we are disconnected we want to see if we can find another calc?
-				if(sending == false && connected == false && lookforconnect == true && port != null && portnum > 0)
+				if(sending == false && connected == false && lookforconnect == true && port != null && port.Cnfg.PortName != null)
 				{
 					state = 115200;
 					port.Cnfg.BaudRate = (LineSpeed)state;
 					
-					port.Cnfg.PortName = "COM"+portnum;
 					port.Cnfg.Parity = SerialCom.getParity(0);
 					port.Cnfg.ReceiveMode = true;
 					
 					found = false;
-					if(port != null && !port.IsOpen && port.Available("COM"+portnum))
+					if(port != null && !port.IsOpen && port.Available(port.Cnfg.PortName))
 					{
 						a = new EventArgs();
 
@@ -80,10 +79,13 @@ namespace zaldaria
 						found = true;
 					}
 
-					state = 920000;
-					port.Cnfg.BaudRate = (LineSpeed)state;
+					if(!found)
+					{
+						state = 920000;
+						port.Cnfg.BaudRate = (LineSpeed)state;
+					}
 					
-					if(port != null && !port.IsOpen && port.Available("COM"+portnum) && !found)
+					if(port != null && !port.IsOpen && !found && port.Available(port.Cnfg.PortName))
 					{
 						m = new EventArgs();
 
@@ -115,16 +117,14 @@ namespace zaldaria
 			byte[] buff = null;
 			byte[] temp = null;
 			int state;
-			int comnum;
 
-			comnum = SerialCom.getPortName(com);
 			state = 115200;
 			port.Cnfg.BaudRate = (LineSpeed)state;
-			port.Cnfg.PortName = "COM"+comnum;
+			port.Cnfg.PortName = com;
 			port.Cnfg.Parity = SerialCom.getParity(0);
 			port.Cnfg.ReceiveMode = true;
 
-			if(port.Open(portnum))
+			if(port.Open())
 			{
 				buff = new byte[2];
 				buff[0] = 0x56;
@@ -137,12 +137,12 @@ namespace zaldaria
 					state = 920000;
 					port.Cnfg.BaudRate = (LineSpeed)state;
 
-					if(port.Open(portnum))
+					if(port.Open())
 					{
 						temp = this.send(buff, 3);
-						port.Close();
 						if(temp == null)
 						{
+							port.Close();
 							return false;
 						}
 					}
@@ -151,6 +151,8 @@ namespace zaldaria
 						return false;
 					}
 				}
+				lookforconnect = false;
+				return true;
 			}
 			
 			return false;
@@ -256,6 +258,13 @@ namespace zaldaria
 					wrtbuf = this.send(buf, numsent+1);
 				}
 
+				//no reply in time
+				if(wrtbuf == null)
+				{
+					sending = false;
+					return null;
+				}
+
 				//verify checksum as well
 				sum = 0;
 				for(int j = 0; j < wrtbuf.Length-1 && j+i < ret.Length; j++)
@@ -312,5 +321,11 @@ namespace zaldaria
 		{
 			return bytes.Length / bytestosend;
 		}
+	}
+
+	public class Constants
+	{
+		//read request: command, count, address high, address low, padding, checksum
+		public const int BYTE_WRITE_REQ = 6;
 	}
 }
