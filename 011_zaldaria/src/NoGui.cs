@@ -2,6 +2,9 @@ using System;
 using System.Windows.Forms;
 
 namespace zaldaria {
+    //the O2 sensor types as the logger numbers them (DataLogForm o2type)
+    public enum O2Options { LAMBDA = 1, GPIO1 = 2, GPIO2 = 3, HELLA = 4, LC2 = 5 }
+
     public partial class Common {
         public static void handleIntKeyPress(System.Windows.Forms.TextBox box, System.Windows.Forms.KeyPressEventArgs e, bool isSigned) {
 			bool nolimit = false;
@@ -19,6 +22,10 @@ namespace zaldaria {
 
 		public static int extractInt(string str) {
 			return Convert.ToInt32(new System.Text.RegularExpressions.Regex("-?[0-9]*").Match(str).Value);
+		}
+
+		public static float extractDouble(string str) {
+			return Convert.ToSingle(new System.Text.RegularExpressions.Regex("-?[0-9]*[.,]?[0-9]*").Match(str).Value);
 		}
 
 		// a setting of the program's config file (appSettings), "" when it is not set
@@ -67,9 +74,9 @@ namespace zaldaria {
 		public static float getAfr(byte value, int o2type) {
 			float afr;
 			if (o2type == (int)O2Options.LAMBDA) {
-				float[] keyPointsLambda;
-				float[] keyPointsAfr;
-                keyPointsLambda = new float[Module.jc];
+				double[] keyPointsLambda;
+				double[] keyPointsAfr;
+                keyPointsLambda = new double[Module.jc];
                 keyPointsLambda.Initialize(); 
                     keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 0.8739f;
@@ -101,7 +108,7 @@ namespace zaldaria {
 					keyPointsLambda[27] = 0.033f;
 					keyPointsLambda[28] = 0.031f;
 					keyPointsLambda[29] = 0.000f;
-                keyPointsAfr = new float[Module.jd];
+                keyPointsAfr = new double[Module.jd];
 				keyPointsAfr.Initialize(); 
 						keyPointsAfr[0] = 0.000f;
 						keyPointsAfr[1] = 10.780f;
@@ -133,13 +140,13 @@ namespace zaldaria {
 						keyPointsAfr[27] = 18.700f;
 						keyPointsAfr[28] = 19.570f;
 						keyPointsAfr[29] = 3000.000f;
-                afr = RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
+                afr = (float)RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
             }
             else if (o2type == (int)O2Options.GPIO1 || o2type == (int)O2Options.GPIO2) {
                 afr = (float)RomRep.Engine.rawToVolts(value) * 2 + 9;
 			} else if (o2type == (int)O2Options.HELLA) {
-                float[] keyPointsLambda;
-				keyPointsLambda = new float[Module.je];
+                double[] keyPointsLambda;
+				keyPointsLambda = new double[Module.je];
 				keyPointsLambda.Initialize(); 
 					keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 3.27f;
@@ -165,8 +172,8 @@ namespace zaldaria {
 					keyPointsLambda[21] = 0.31f;
 					keyPointsLambda[22] = 0.15f;
 					keyPointsLambda[23] = 0f;
-                float[] keyPointsAfr;
-				keyPointsAfr = new float[Module.jf];
+                double[] keyPointsAfr;
+				keyPointsAfr = new double[Module.jf];
                 keyPointsAfr.Initialize(); 
 					keyPointsAfr[0] = 3000.000f;
 					keyPointsAfr[1] = 21.200f;
@@ -192,10 +199,10 @@ namespace zaldaria {
 					keyPointsAfr[21] = 9.900f;
 					keyPointsAfr[22] = 9.700f;
 					keyPointsAfr[23] = 0f;
-                afr = RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
+                afr = (float)RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
 			} else if (o2type == (int)O2Options.LC2) {
-                float[] keyPointsLambda;
-				keyPointsLambda = new float[Module.jg];
+                double[] keyPointsLambda;
+				keyPointsLambda = new double[Module.jg];
 				keyPointsLambda.Initialize(); 
 					keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 4.0f;
@@ -214,8 +221,8 @@ namespace zaldaria {
 					keyPointsLambda[14] = 0.75f;
 					keyPointsLambda[15] = 0.5f;
 					keyPointsLambda[16] = 0f;
-                float[] keyPointsAfr;
-				keyPointsAfr = new float[Module.jh];
+                double[] keyPointsAfr;
+				keyPointsAfr = new double[Module.jh];
 				keyPointsAfr.Initialize(); 
 					keyPointsAfr[0] = 3000f;
 					keyPointsAfr[1] = 18f;
@@ -234,7 +241,7 @@ namespace zaldaria {
 					keyPointsAfr[14] = 11.5f;
 					keyPointsAfr[15] = 11f;
 					keyPointsAfr[16] = 10;
-                afr = RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
+                afr = (float)RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
 			}
 			else {
                 afr = (float)value;

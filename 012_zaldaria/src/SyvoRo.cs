@@ -37,6 +37,39 @@ public class DevUtil {
     }
     
     
+    /* Widens the rom by one column: a copy of column col goes in at col in the four maps
+       (the fuel multipliers too) and in the MAP scalars (3 bytes each, the last column's at maxmapadd) */
+    public static void insertColumn(byte[] file, int col, int maxmapadd) {
+	int w = getRomWidth(file);
+	int h = getRomHeight(file);
+	int[] maps = new int[] { igmap, igmapvtec, fmap, fmapvtec };
+	for(int m = 0; m < maps.Length; m++) {
+	    int rows = (m < 2) ? h : h + 1;
+	    byte[] old = new byte[w * rows];
+	    System.Array.Copy(file, maps[m], old, 0, w * rows);
+	    for(int r = 0; r < rows; r++) {
+		for(int c = 0; c <= w; c++) {
+		    file[maps[m] + r * (w + 1) + c] = old[r * w + ((c <= col) ? c : c - 1)];
+		}
+	    }
+	}
+	byte[] sc = new byte[3 * w];
+	for(int i = 0; i < w; i++) {
+	    int from = (i <= col) ? i : i - 1;
+	    int idx = (w - 2 - System.Math.Min(from, w - 2)) * 3 + 25560;
+	    sc[3 * i] = (from < w - 1) ? file[idx] : file[maxmapadd];
+	    sc[3 * i + 1] = file[idx + 1];
+	    sc[3 * i + 2] = file[idx + 2];
+	}
+	for(int i = 0; i < w; i++) {
+	    int idx = (w - 1 - i) * 3 + 25560;
+	    file[idx] = sc[3 * i];
+	    file[idx + 1] = sc[3 * i + 1];
+	    file[idx + 2] = sc[3 * i + 2];
+	}
+	file[32764] = (byte)(w + 1);
+    }
+
     public static int getRomWidth(byte[] file) {
 	byte ret = file[32764];
 	return ret;

@@ -128,6 +128,12 @@ namespace zaldaria
 		
 		}
 
+		private void okbutton_Click(object sender, System.EventArgs e)
+		{
+			code=ParamPage.getBoxVal(textBox1);
+			this.DialogResult=DialogResult.OK;
+		}
+
 		private void cancel_Click(object sender, System.EventArgs e)
 		{
 			this.Visible=false;

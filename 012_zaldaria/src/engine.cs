@@ -60,6 +60,9 @@ public abstract class HondaEcu {
 	target_afr_loc = (int*)System.Runtime.InteropServices.Marshal.AllocHGlobal(nummaps * sizeof(Int32)).ToPointer();
     }
 
+    public HondaEcu() {
+    }
+
     /* subclasses should say which type of ecu they are */
     public HondaEcu(string type) {
 	fuelmaps = new FuelMap[1];
@@ -79,11 +82,11 @@ public abstract class HondaEcu {
 	}
     }
 
-    public virtual ByteChange setByteEx(int loc, byte val) {
+    public virtual ByteChange setByteEx(int loc, int val) {
 	ByteChange ret = null;
 	if(val >= 0 && val < 256) {
 	    thefile[loc] = (byte)val;
-	    ret = new ByteChange(loc, (sbyte)val);
+	    ret = new ByteChange(loc, (byte)val);
 	}
 	else {
 	    ret = null;
@@ -161,7 +164,7 @@ public abstract class HondaEcu {
 	ByteChange ret = null;
 	if(index >= 0 && index < nummaps) {
 	    ret = setByteEx((int)(fuelmaps[index].getCellLocation(x, y)), 
-			       (byte)fuelmaps[index].calculate(x, y, val));
+			       fuelmaps[index].calculate(x, y, val));
 	    fuelmaps[index].setVal(x, y, val);
 	    return ret;
 	}
@@ -185,7 +188,7 @@ public abstract class HondaEcu {
 	ByteChange ret = null;
 	if(index >= 0 && index < nummaps) {
 	    ret = setByteEx((int)(ignmaps[index].getCellLocation(x, y)), 
-			       (byte)ignmaps[index].calculate(x, y, (double)val));
+			       ignmaps[index].calculate(x, y, (double)val));
 	    ignmaps[index].setVal(x, y, (double)val);
 	    return ret;
 	}
@@ -226,7 +229,7 @@ public abstract class HondaEcu {
 
     public virtual ByteChange setMultiplierEx(int mapnum, int column, int val) {
 	ByteChange ret = null;
-	if(column >= 0 && column <= x) {
+	if(column >= 0 && column < x) {
 		ret = setByteEx(fuelmaps[mapnum].getMultiplierLocation(column), 
 				(byte)val);
 		fuelmaps[mapnum].setMultiplier(column, val);
@@ -239,7 +242,7 @@ public abstract class HondaEcu {
 	return ret;
     }
     public virtual void setMultiplier(int mapnum, int column, int val) {
-	if(column >= 0 && column <= x) {
+	if(column >= 0 && column < x) {
 	    setByteEx(fuelmaps[mapnum].getMultiplierLocation(column), 
 		    (byte)val);
 	    fuelmaps[mapnum].setMultiplier(column, val);
@@ -336,6 +339,30 @@ public abstract class HondaEcu {
 	}
 	return ret;
     }
+    /* true when the bytes at loc are head */
+    protected static bool isHeader(byte[] h, int loc, int[] head) {
+	bool ret = true;
+	for(int i = 0; i < head.Length; i++) {
+	    if(head[i] != h[loc + i]) {
+		ret = false;
+	    }
+	}
+	return ret;
+    }
+
+    /* the header of a load column from its MAP sensor byte: inHg below the sensor's crossover, psi above */
+    protected string getPressureHeader(int raw, int sensor) {
+	string ret;
+	double volts = Engine.rawToVolts(raw);
+	if(raw < (int)((DevUtil.getXOver(sensor) * 255) / 5.0)) {
+	    ret = Engine.voltsToInHg(volts, sensor).ToString();
+	}
+	else {
+	    ret = Engine.voltsToPsi(volts, sensor).ToString("0.0");
+	}
+	return ret;
+    }
+
     protected abstract void setupHeaders();
     public abstract ByteChange setAfrCellEx(int x, int y, double val, int index);
 }

@@ -210,7 +210,7 @@ public class Engine {
 	    interp = afr[index] - interp;
 	}
 	else {
-	    interp = afr[index] + interp;
+	    interp = afr[index] - interp;
 	}	
 	return interp;
     }

@@ -10,6 +10,14 @@ namespace RomRep
 		{
 				
 		}
+		public GhdPm6(byte[] rom, int size):base(rom, size, "Ghd Pm6")
+		{
+			launchlimit = new RpmTwoByteValue(0x7046, rom[0x7046], 0x7047, rom[0x7047]);
+		}
+		public static new bool validate(byte[] h)
+		{
+			return isHeader(h, 0, new int[] { 0x38, 0x00, 0x77, 0x0b, 0x77, 0x0b, 0x77, 0x0b, 0x9a, 0x3f });
+		}
 		virtual public int getLaunchLimit()
 		{
 			int val;

@@ -1,9 +1,37 @@
 namespace RomRep
 {
+	//the CEL codes JdmPw0 can disable one by one
+	public class Codeconst
+	{
+		public const int IAFSUNKNOWN = 5;
+		public const int TDC = 10;
+		public const int VSENSOR = 14;
+		public const int IACSENSOR = 17;
+		public const int RADSENSOR = 20;
+		public const int EGR = 21;
+		public const int CKXSENSOR = 22;
+	}
+
 	public class JdmPw0 : RomRep.VT0Ecu
 	{
 		public JdmPw0()
 		{
+		}
+
+		public JdmPw0(byte[] rom, int size) : this(rom, size, "JDM PW0")
+		{
+			setupStock(20, 0x5010);
+		}
+
+		protected JdmPw0(byte[] rom, int size, string type) : base(rom, size, type)
+		{
+			celvecloc = 12222;
+			setupRpm(0x5060, 0x5062, 0x5064, 4);
+		}
+
+		public static bool validate(byte[] h)
+		{
+			return isHeader(h, 0, new int[] { 0x4c, 0x00, 0x6a, 0x0f, 0x6a, 0x0f, 0x6a, 0x0f, 0x21, 0x10 });
 		}
 
         public override void disableChecksum(bool disable)

@@ -6,6 +6,17 @@ namespace RomRep
 		{
 		}
 
+		public Obd0Pr3(byte[] rom, int size) : base(rom, size, "PR3-93")
+		{
+			setupRpm(0x5060, 0x5062, 0x5064, 8);
+			setupStock(16, 0x4000);
+		}
+
+		public static bool validate(byte[] h)
+		{
+			return isHeader(h, 0, new int[] { 0x4c, 0x00, 0x8b, 0x10, 0x8b, 0x10, 0x8b, 0x10, 0x42, 0x11 });
+		}
+
         public override void disableChecksum(bool disable)
         {
             aDisableChecksum(8695,disable);
@@ -16,6 +27,7 @@ namespace RomRep
         }
         public override void disable2ndOxygenSensor(bool disable)
         {
+            aDisable2ndOxygenSensor(0x3116,disable);
         }
         public override void setLaunchRpm(int val)
         {
@@ -31,8 +43,8 @@ namespace RomRep
             if(enable)
             {
                 setByte(offset ,0x32);
-                setByte(offset+1 ,0xfb);
-                setByte(offset+2 ,0x32);
+                setByte(offset+1 ,0xf2);
+                setByte(offset+2 ,0x39);
                 offset = 14834;
                 setByte(offset , 0xc5);
                 setByte(offset+1 ,0xcb);
@@ -128,6 +140,10 @@ namespace RomRep
                 offset = 3250;
                 setByte(offset,0x00);
                 setByte(offset+1,0x00);
+                offset = 0x23f8;
+                setByte(offset,0x00);
+                setByte(offset+1,0x00);
+                setByte(offset+2,0x00);
             }else
             {
                 setByte(offset,0xCA);
@@ -135,6 +151,10 @@ namespace RomRep
                 offset = 3250;
                 setByte(offset,0xCA);
                 setByte(offset+1,0x17);
+                offset = 0x23f8;
+                setByte(offset,0xC4);
+                setByte(offset+1,0x2D);
+                setByte(offset+2,0x3F);
             }
         }
         public override void disableCelCheck(bool disable)
@@ -145,7 +165,7 @@ namespace RomRep
 
         public override void disableKnockSensor(bool disable)
         {
-
+            adisableKnockSensor(0x8f9, 0xb4d, 0x1334, disable);
         }
   
         public override void disableCodes(bool disable)
@@ -198,7 +218,7 @@ namespace RomRep
         }
        public override int isKnockSensorDisabled()
         {
-            int retval = -1;
+            int retval = aisKnockSensorDisabled(0x8f9);
             return retval;
         }
         public override int isCodesDisabled()
@@ -209,7 +229,7 @@ namespace RomRep
        
         public override int is2ndOxygenSensorDisabled()
         {
-            int retval = -1;
+            int retval = ais2ndOxygenSensorDisabled(0x3116);
             return retval;
         }
         

@@ -44,6 +44,21 @@ namespace zaldaria
 			xover.KeyPress += new KeyPressEventHandler(this.xover_KeyPress);
 		}
 		
+		private void xover_Leave(object sender, System.EventArgs e)
+		{
+			int xc = getBoxVal(xover);
+
+			if (xc < 14 && xc >= 0)
+			{
+				((RomRep.JdmPr3ITB)rom).setTPSXOverColumn(xc);
+			}
+			else
+			{
+				int curval = ((RomRep.JdmPr3ITB)rom).getTPSXOverColumn();
+				xover.Text = curval.ToString();
+			}
+		}
+
 		private void xover_KeyPress( Object sender, KeyPressEventArgs e )
 		{
 			if( e.KeyChar == '\r') {

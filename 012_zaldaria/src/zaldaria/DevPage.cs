@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Segment = SimpleGrid.Segment;
-using GridRange = SimpleGrid.GridRange;
 using Grid = SimpleGrid.Grid;
 using RomRep;
 namespace zaldaria {
@@ -164,6 +162,15 @@ namespace zaldaria {
 		grid.Refresh();
 	    }
 	    
+	}
+
+	// a vacuum column header typed in the grid goes into the rom's MAP scalars
+	private void grid_CellChanged(object sender, EventArgs e) {
+	    int col = ((SimpleGrid.CellEvent)e).Column;
+	    if(col <= honecu.getLastNaCol()) {
+		RomRep.DevUtil.setPressureVal(col, grid.getIntValue(col, 0), honecu);
+	    }
+	    updateColHeaders();
 	}
 
 	private void maxpressbox_Leave(object sender, EventArgs e) {

@@ -46,7 +46,6 @@ namespace zaldaria
 		protected int vtecbyte;
 		protected int numvtec;
 		protected int nummaps;		
-      protected RomRep.HondaEcu rom;
       protected string type;
 
 		// Constructor.
@@ -77,6 +76,13 @@ namespace zaldaria
 			setCheckBox(tempCheck, ((RomRep.VT0Ecu)rom).isTempCheckDisabled());
 			setCheckBox(celCheck, ((RomRep.VT0Ecu)rom).isCelCheckDisabled());
 			setCheckBox(psCheck, ((RomRep.VT0Ecu)rom).isPsCheckDisabled());
+			// the handlers go on once the boxes show the rom, so that opening the page writes nothing
+			this.vssCheck.CheckStateChanged += new System.EventHandler(this.vsscheck_CheckStateChanged);
+			this.tempCheck.CheckStateChanged += new System.EventHandler(this.tempcheck_CheckStateChanged);
+			this.celCheck.CheckStateChanged += new System.EventHandler(this.celcheck_CheckStateChanged);
+			this.psCheck.CheckStateChanged += new System.EventHandler(this.pscheck_CheckStateChanged);
+			this.knock.CheckStateChanged += new System.EventHandler(this.knock_CheckStateChanged);
+			this.speedlimiter.CheckStateChanged += new System.EventHandler(this.speedlimiter_CheckStateChanged);
 			revbox.Text = revrlimit.ToString();
 			vtecdisbox.Text = vtecdishold.ToString();
 			vtecenbox.Text = vtecenhold.ToString();
@@ -218,7 +224,6 @@ namespace zaldaria
 			this.vssCheck.Size = new System.Drawing.Size(80, 16);
 			this.vssCheck.TabIndex = 2;
 			this.vssCheck.Text = "Vss check";
-			this.vssCheck.CheckStateChanged += new System.EventHandler(this.vsscheck_CheckStateChanged);
 			// 
 			// tempCheck
 			// 
@@ -227,7 +232,6 @@ namespace zaldaria
 			this.tempCheck.Size = new System.Drawing.Size(88, 16);
 			this.tempCheck.TabIndex = 3;
 			this.tempCheck.Text = "Temp check";
-			this.tempCheck.CheckStateChanged += new System.EventHandler(this.tempcheck_CheckStateChanged);
 			// 
 			// celCheck
 			// 
@@ -236,7 +240,6 @@ namespace zaldaria
 			this.celCheck.Size = new System.Drawing.Size(96, 16);
 			this.celCheck.TabIndex = 4;
 			this.celCheck.Text = "Cel check";
-			this.celCheck.CheckStateChanged += new System.EventHandler(this.celcheck_CheckStateChanged);
 			// 
 			// psCheck
 			// 
@@ -245,7 +248,6 @@ namespace zaldaria
 			this.psCheck.Size = new System.Drawing.Size(96, 16);
 			this.psCheck.TabIndex = 5;
 			this.psCheck.Text = "Press. switch";
-			this.psCheck.CheckStateChanged += new System.EventHandler(this.pscheck_CheckStateChanged);
 			// 
 			// revGroup
 			// 
@@ -295,7 +297,6 @@ namespace zaldaria
 			this.knock.Size = new System.Drawing.Size(100, 16);
 			this.knock.TabIndex = 10;
 			this.knock.Text = "Knocksensor";
-			this.knock.CheckStateChanged += new System.EventHandler(this.knock_CheckStateChanged);
 
          type = rom.getType();
          if(type.Equals("Euro PW0"))
@@ -308,7 +309,6 @@ namespace zaldaria
 			this.o2sensor2.Size = new System.Drawing.Size(100, 16);
 			this.o2sensor2.TabIndex = 10;
 			this.o2sensor2.Text = "2nd O2 sensor";
-			this.o2sensor2.CheckStateChanged += new System.EventHandler(this.o2sensor2_CheckStateChanged);
 		   i = ((RomRep.VT0Ecu)rom).is2ndOxygenSensorDisabled();
 			this.o2sensor2.Visible = true;
 			if(i == 1)
@@ -317,6 +317,7 @@ namespace zaldaria
 				this.o2sensor2.Checked = true;
 			else
 			    this.o2sensor2.Visible = false;
+			this.o2sensor2.CheckStateChanged += new System.EventHandler(this.o2sensor2_CheckStateChanged);
 			// 
 			// o2sensors
 			// 
@@ -325,12 +326,12 @@ namespace zaldaria
 			this.o2sensors.Size = new System.Drawing.Size(110, 16);
 			this.o2sensors.TabIndex = 10;
 			this.o2sensors.Text = "Oxygen Sensors";
-			this.o2sensors.CheckStateChanged += new System.EventHandler(this.o2sensors_CheckStateChanged);
 		   i = ((RomRep.VT0Ecu)rom).isOxygenSensorsDisabled();
 			if(i == 1)
 				this.o2sensors.Checked = false;
 			else
 				this.o2sensors.Checked = true;
+			this.o2sensors.CheckStateChanged += new System.EventHandler(this.o2sensors_CheckStateChanged);
 			// 
 			// speedlimiter
 			// 
@@ -340,7 +341,6 @@ namespace zaldaria
 			this.speedlimiter.TabIndex = 10;
          this.speedlimiter.Checked = true; 
 			this.speedlimiter.Text = "Speed Limiter";
-			this.speedlimiter.CheckStateChanged += new System.EventHandler(this.speedlimiter_CheckStateChanged);
 			// 
 			// checksum
 			// 
@@ -349,12 +349,12 @@ namespace zaldaria
 			this.checksum.Size = new System.Drawing.Size(100, 16);
 			this.checksum.TabIndex = 10;
 			this.checksum.Text = "Checksum";
-			this.checksum.CheckStateChanged += new System.EventHandler(this.checksum_CheckStateChanged);
 		   i = ((RomRep.VT0Ecu)rom).isChecksumDisabled();
 			if(i == 1)
 				this.checksum.Checked = false;
 			else
 				this.checksum.Checked = true;
+			this.checksum.CheckStateChanged += new System.EventHandler(this.checksum_CheckStateChanged);
 			// 
 			// launchSpeedBox
 			// 
@@ -847,6 +847,43 @@ namespace zaldaria
 				((RomRep.VT0Ecu)rom).disableSpeedLimiter(true);
 				
 		}
+
+      private void launchenable_CheckStateChanged(object sender, System.EventArgs e)
+      {
+         ((RomRep.VT0Ecu)rom).enableLaunch(launchEnable.Checked);
+         launchSpeedBox.Enabled = launchEnable.Checked;
+         launchRpmBox.Enabled = launchEnable.Checked;
+         if(launchEnable.Checked)
+         {
+            launchSpeedBox.Text = ((RomRep.VT0Ecu)rom).getLaunchSpeed().ToString();
+            launchRpmBox.Text = ((RomRep.VT0Ecu)rom).getLaunchRpm().ToString();
+         }
+      }
+
+      // codes the rom can disable one by one are switched off there, the others go in the cel vector
+      private void discodeadd_Click(object sender, System.EventArgs e)
+      {
+         AddCode dlg = new AddCode();
+         if(dlg.ShowDialog() == DialogResult.OK && dlg.getCode() > 0)
+         {
+            int code = dlg.getCode();
+            if(((RomRep.VT0Ecu)rom).isCodeBitDisable(code) == 1)
+               ((RomRep.VT0Ecu)rom).codeBitDisable(code, true);
+            else
+               ((RomRep.VT0Ecu)rom).addCelDisable(code);
+            enableDisCodesGroup();
+         }
+      }
+
+      private void discoderemove_Click(object sender, System.EventArgs e)
+      {
+         if(discodesbox.SelectedItem == null)
+            return;
+         int code = Convert.ToInt32(discodesbox.SelectedItem);
+         if(((RomRep.VT0Ecu)rom).removeCelDisable(code) != 1 && ((RomRep.VT0Ecu)rom).isCodeBitDisabled(code) == 1)
+            ((RomRep.VT0Ecu)rom).codeBitDisable(code, false);
+         enableDisCodesGroup();
+      }
 
       private void launchspeed_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
       {

@@ -1,5 +1,4 @@
 using System;
-using IniFileHandler;
 
 namespace RomRep
 {
@@ -188,14 +187,14 @@ namespace RomRep
 
                 if(x == -2)
                 {
-                    for(int i =0; i < map.getXLength(); i++)
+                    for(int i =0; i < map.getX(); i++)
                     {
                         map.SendByteChangeRequest(setColumnHeader(i, args.getValue()[i]));
                     }
                 }
                 else if(y == -2)
                 {
-                    for (int i = 0; i < map.getYLength(); i++)
+                    for (int i = 0; i < map.getY(); i++)
                     {
                         map.SendByteChangeRequest(setRowHeader(i, args.getValue()[i]));
                     }
@@ -277,10 +276,23 @@ namespace RomRep
 
         protected HeaderCalculatorPair headerCalculators;
 
-        public abstract int calculate(int x, int y, float mapval);
-        public abstract float calculate(int x, int y, int intval);
-        public abstract ByteChange setMultiplier(int column, int val);
+        public abstract int calculate(int x, int y, double mapval);
+        public abstract double calculate(int x, int y, int intval);
+        public abstract void setMultiplier(int column, int val);
         public abstract int getMultiplierLocation(int column);
+
+        public Map()
+        {
+            headerCalculators = new HeaderCalculatorPair();
+        }
+
+        public Map(int x, int y, uint loc) : this()
+        {
+            this.x = x;
+            this.y = y;
+            this.location = loc;
+            this.map = new byte[x, y];
+        }
 
         private void setHeaders(MapHeaderChangeArgs change)
         {
@@ -376,10 +388,10 @@ namespace RomRep
 
         protected void RealMapChanged(int xx, int yy, int b)
         {
-            float val = calculate(xx, yy, b);
+            double val = calculate(xx, yy, b);
             if (OnRealMapChanged != null)
             {
-                OnRealMapChanged(this, new RealMapChangeArgs(xx, yy, val));
+                OnRealMapChanged(this, new RealMapChangeArgs(xx, yy, (float)val));
             }
         }
 
@@ -410,9 +422,9 @@ namespace RomRep
             SendByteChangeRequest(new ByteChange(loc, b));
         }
 
-        public float[,] getMap()
+        public double[,] getMap()
         {
-            float[,] map = new float[x, y];
+            double[,] map = new double[x, y];
             map.Initialize();
             for (int i = 0; i < x; i++)
             {
@@ -424,7 +436,7 @@ namespace RomRep
             return map;
         }
 
-        public virtual float getVal(int x, int y)
+        public virtual double getVal(int x, int y)
         {
             if (x < this.x && x > -1 && y < this.y && y > -1)
             {
@@ -434,7 +446,7 @@ namespace RomRep
         }
 
         /** Returns the byteChange info if this wa a valid change. */
-        public virtual ByteChange setVal(int x, int y, float val)
+        public virtual ByteChange setVal(int x, int y, double val)
         {
             int intval = calculate(x, y, val);
             
@@ -460,6 +472,38 @@ namespace RomRep
                     map[i, j] = mapp[i, j];
                 }
             }
+        }
+
+        /** Inserts a column at column, a copy of the column that stood there (or of the last one). */
+        public virtual void insertColumn(int column)
+        {
+            byte[,] newmap = new byte[x + 1, y];
+            for (int i = 0; i <= x; i++)
+            {
+                int from = (i < column) ? i : ((i == column) ? Math.Min(column, x - 1) : i - 1);
+                for (int j = 0; j < y; j++)
+                {
+                    newmap[i, j] = map[from, j];
+                }
+            }
+            map = newmap;
+            x++;
+        }
+
+        /** Inserts a row at row, a copy of the row that stood there (or of the last one). */
+        public virtual void insertRow(int row)
+        {
+            byte[,] newmap = new byte[x, y + 1];
+            for (int j = 0; j <= y; j++)
+            {
+                int from = (j < row) ? j : ((j == row) ? Math.Min(row, y - 1) : j - 1);
+                for (int i = 0; i < x; i++)
+                {
+                    newmap[i, j] = map[i, from];
+                }
+            }
+            map = newmap;
+            y++;
         }
 
         public virtual int getX()
@@ -651,6 +695,77 @@ namespace RomRep
         public void notifyHeaderChanged(object sender, MapHeaderChangeArgs args)
         {
             this.mapHeaderChanged(sender, args);
+        }
+    }
+
+    /**
+    A map with one multiplier byte per column (the fuel maps). The multipliers
+    lie at mltloc, one per column.
+    */
+    public abstract class FuelMap : Map
+    {
+        protected byte[] mult;
+        protected uint mltloc;
+
+        public FuelMap(int x, int y, uint loc, uint mltloc, byte[] mlt) : this(x, y, loc, mltloc)
+        {
+            for (int i = 0; i < x && i < mlt.Length; i++)
+            {
+                mult[i] = mlt[i];
+            }
+        }
+
+        public FuelMap(int x, int y, uint loc, uint mltloc) : base(x, y, loc)
+        {
+            this.mltloc = mltloc;
+            this.mult = new byte[x];
+        }
+
+        public FuelMap(int crap)
+        {
+        }
+
+        public abstract void getMultipliers(int x, double[] mlts);
+
+        public override void setMultiplier(int column, int val)
+        {
+            mult[column] = (byte)val;
+        }
+
+        public override int getMultiplierLocation(int column)
+        {
+            return (int)mltloc + column;
+        }
+
+        public virtual byte[] getIntMultipliers()
+        {
+            return mult;
+        }
+
+        public virtual void populate(byte[,] map, byte[] mlt)
+        {
+            populate(map);
+            for (int i = 0; i < x; i++)
+            {
+                mult[i] = mlt[i];
+            }
+        }
+
+        /** Sets the raw byte of a cell. */
+        public virtual void setVal(int x, int y, int val)
+        {
+            map[x, y] = (byte)val;
+        }
+
+        public override void insertColumn(int column)
+        {
+            byte[] newmult = new byte[x + 1];
+            for (int i = 0; i <= x; i++)
+            {
+                newmult[i] = mult[(i < column) ? i : ((i == column) ? Math.Min(column, x - 1) : i - 1)];
+            }
+            mult = newmult;
+            base.insertColumn(column);
         }
     }
 }

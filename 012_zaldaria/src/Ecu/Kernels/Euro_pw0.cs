@@ -4,56 +4,22 @@ namespace RomRep
     {
         public EuroPw0()
         {
-            logVersion = "2";
+        }
 
-            aConstantsLoc = 7837;
+        public EuroPw0(byte[] rom, int size) : this(rom, size, "Euro PW0")
+        {
+            setupStock(20, 0x5010);
+        }
 
-            aFlagBase = 2276;
+        protected EuroPw0(byte[] rom, int size, string type) : base(rom, size, type)
+        {
+            celvecloc = 11850;
+            setupRpm(0x5060, 0x5062, 0x5064, 4);
+        }
 
-            aChecksumConstantsBase = 8487;
-            aChecksumLoc = 8497;
-
-            aDownloadSpeedBase = 8416;
-
-            aCodesBase = 11990;
-            aCodesDisabledBase = 11850;
-
-            aLaunchLoc = 12877;
-            aLaunchDisabledLoc = 12758;
-
-            aSpeedLimiterDisabledLoc = 2884;
-            aSpeedLimiterLoc = 2894;
-
-            aVssCheckLoc = 2620;
-            aTempCheckLoc = 2618;
-            aCelCheckLoc = 2598;
-            aPsCheckLoc = 1991;
-            aPsCheckLoc2 = 2612;
-
-            aOxygenSensorsLoc = 11774;
-            a2ndOxygenSensorLoc = 11718;
-
-            aVssCheckDisableValue = new byte[] { 0x00, 0x00, 0x00 };
-            aVssCheckEnableValue = new byte[] { 219,41,6 };
-
-            aTempCheckDisableValue = new byte[] { 0x00, 0x00 };
-            aTempCheckEnableValue = new byte[] { 205,9 };
-
-            aPsCheckDisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00 };
-            aPsCheckEnableValue = new byte[] { 202,19,0,202,15 };
-
-            aCelCheckPairsLoc = 1030;
-            aCelCheckLoc = 2598;
-
-            aCelRow1DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-            aCelRow2DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-
-
-
-            aOE4TitleLoc = 8339;
-            aSSMTitleLoc = 8439;
-            aCELTitleLoc = 8414;
-
+        public static bool validate(byte[] h)
+        {
+            return isHeader(h, 0, new int[] { 0x4c, 0x00, 0x4d, 0x0f, 0x4d, 0x0f, 0x4d, 0x0f, 0x04, 0x10 });
         }
 
         public override void disableChecksum(bool disable)

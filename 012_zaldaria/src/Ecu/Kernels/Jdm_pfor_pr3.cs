@@ -4,54 +4,22 @@ namespace RomRep
     {
         public JdmPr3()
         {
-            logVersion = "2";
+        }
 
-            aConstantsLoc = 9232;
+        public JdmPr3(byte[] rom, int size) : this(rom, size, "JDM PR3-58")
+        {
+            setupStock(20, 0x5010);
+        }
 
-            aFlagBase = 3657;
+        protected JdmPr3(byte[] rom, int size, string type) : base(rom, size, type)
+        {
+            celvecloc = 11828;
+            setupRpm(0x5060, 0x5062, 0x5064, 8);
+        }
 
-            aChecksumConstantsBase = 16409;
-            aChecksumLoc = 16420;
-
-            aDownloadSpeedBase = 9791;
-
-            aCodesBase = 11968;
-            aCodesDisabledBase = 11828;
-
-            aLaunchLoc = 16998;
-            aLaunchDisabledLoc = 16879;
-
-            aSpeedLimiterDisabledLoc = 16836;
-            aSpeedLimiterLoc = 16846;
-
-            aVssCheckLoc = 2943;
-            aTempCheckLoc = 2941;
-            aCelCheckLoc = 2921;
-            aPsCheckLoc = 2056;
-            aPsCheckLoc2 = 2935;
-            aPsCheckLoc3 = 8431;
-
-            aOxygenSensorsLoc = 11787;
-            a2ndOxygenSensorLoc = 11731;
-
-            aVssCheckDisableValue = new byte[] { 0x00, 0x00, 0x00 };
-            aVssCheckEnableValue = new byte[] { 0xdb,0x29,0x0e };
-
-            aTempCheckDisableValue = new byte[] { 0x00, 0x00 };
-            aTempCheckEnableValue = new byte[] { 0xcd, 0x11 };
-
-            aPsCheckDisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00 };
-            aPsCheckEnableValue = new byte[] { 0xca, 0x13, 0x00, 0xca, 0x17,  0x00, 0xc4,  0x2d,  0x3f };
-
-            aCelCheckPairsLoc = 1419;
-            aCelCheckLoc = 2921;
-
-            aCelRow1DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-            aCelRow2DisableValue = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-
-            aOE4TitleLoc = 8339;
-            aSSMTitleLoc = 8439;
-            aCELTitleLoc = 8414;
+        public static bool validate(byte[] h)
+        {
+            return isHeader(h, 0, new int[] { 0x4c, 0x00, 0x14, 0x10, 0x14, 0x10, 0x14, 0x10, 0xcb, 0x10 });
         }
 
         public override void disableChecksum(bool disable)

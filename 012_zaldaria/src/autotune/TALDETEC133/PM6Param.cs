@@ -17,7 +17,6 @@ namespace zaldaria
 		protected System.Windows.Forms.Label namelabel;
 		protected int x;
 		protected int nummaps;
-		protected RomRep.HondaEcu rom;
 		public PM6Param(RomRep.HondaEcu ecu) 
 		{
 			rom=ecu;

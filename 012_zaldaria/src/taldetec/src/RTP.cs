@@ -138,6 +138,12 @@ namespace RomRep
 		{
 		}
 
+		public Obd0IgnMap(int x, int y, uint loc, byte[,] map, byte[] file) : base(x, y, loc)
+		{
+			thefile = file;
+			populate(map);
+		}
+
 		public override int calculate(int x, int y, double mapval)
 		{
 			int retval = (int)(mapval*25.0/9 + 15);
@@ -178,6 +184,12 @@ namespace RomRep
 
 		public Obd0FuelMap(int crap) : base(crap)
 		{
+		}
+
+		public Obd0FuelMap(int x, int y, uint loc, byte[,] map, uint mltloc, byte[] mltarray, byte[] file) : base(x,y,loc,mltloc,mltarray)
+		{
+			thefile = file;
+			populate(map, mltarray);
 		}
 
 		
@@ -249,6 +261,17 @@ namespace RomRep
 		
 		protected RpmTwoByteValue revlimit;
 		protected RpmTwoByteValue revrestart;
+
+		public Obd0Ecu()
+		{
+		}
+
+		public Obd0Ecu(byte[] rom, int size, string type) : base(rom, size, 0, false, 1, type)
+		{
+			revconst = 1920000;
+			checksumaddy = 0x7fff;
+			checksumlen = 0x8000;
+		}
 
 		protected virtual void setupMaps()
 		{
@@ -342,6 +365,53 @@ namespace RomRep
 		public Pm6()
 		{
 			
+		}
+
+		public Pm6(byte[] rom, int size) : this(rom, size, "90-91 Pm6")
+		{
+		}
+
+		protected Pm6(byte[] rom, int size, string type) : base(rom, size, type)
+		{
+			unsafe
+			{
+				target_afr_loc[0] = -1; //no target afr table on these
+			}
+			x = 15;
+			y = 20;
+			fmaploc = 0x7100;
+			fmltloc = 0x722c;
+			igmaploc = 0x7240;
+			revlimit = new RpmTwoByteValue(0x7040, rom[0x7040], 0x7041, rom[0x7041]);
+			idle = new RpmTwoByteValue(0x7044, rom[0x7044], 0x7045, rom[0x7045]);
+			setupMaps();
+			setupHeaders();
+		}
+
+		public static bool validate(byte[] h)
+		{
+			return isHeader(h, 0, new int[] { 0x38, 0x00, 0x77, 0x0b, 0x77, 0x0b, 0x77, 0x0b, 0x9a, 0x0c });
+		}
+
+		//columns: MAP sensor bytes at 0x7000, rows: two byte rpm values at 0x7010
+		protected override void setupHeaders()
+		{
+			colheaders = new string[2, x];
+			rowheaders = new string[3, y];
+			lastNACol = -1;
+			for(int i = 0; i < x; i++)
+			{
+				colheaders[0, i] = getPressureHeader(thefile[0x7000 + i], 0);
+				colheaders[1, i] = colheaders[0, i];
+				if(thefile[0x7000 + i] < 142)
+					lastNACol = i;
+			}
+			for(int i = 0; i < y; i++)
+			{
+				RpmTwoByteValue row = new RpmTwoByteValue(0, thefile[0x7010 + 2*i], 0, thefile[0x7011 + 2*i]);
+				for(int j = 0; j < 3; j++)
+					rowheaders[j, i] = getRpmValue(row).ToString();
+			}
 		}
 
 		public virtual int getIdle()
