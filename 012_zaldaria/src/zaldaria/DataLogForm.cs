@@ -885,7 +885,7 @@ namespace zaldaria
 							temp *= change*lastcolper*lastrowper+1.0;
 						else
 							temp += change*lastcolper*lastrowper;
-						rom.setFuelCell(curcol, currow, (float)temp, index);
+						rom.setFuelCell(curcol, currow, temp, index);
 					}
 					if (colper > 0.05 && lastrowper > 0.05) {
 						double temp = rom.getFuelCell(curcol+1, currow, index);
@@ -893,7 +893,7 @@ namespace zaldaria
 							temp *= change*colper*lastrowper+1.0;
 						else
 							temp += change*colper*lastrowper;
-						rom.setFuelCell(curcol+1, currow, (float)temp, index);
+						rom.setFuelCell(curcol+1, currow, temp, index);
 					}
 					if (lastcolper > 0.05 && rowper > 0.05) {
 						double temp = rom.getFuelCell(curcol, currow+1, index);
@@ -901,7 +901,7 @@ namespace zaldaria
 							temp *= change*lastcolper*rowper+1.0;
 						else
 							temp += change*lastcolper*rowper;
-						rom.setFuelCell(curcol, currow+1, (float)temp, index);
+						rom.setFuelCell(curcol, currow+1, temp, index);
 					}
 					if (colper > 0.05 && rowper > 0.05) {
 						double temp = rom.getFuelCell(curcol+1, currow+1, index);
@@ -909,7 +909,7 @@ namespace zaldaria
 							temp *= change*colper*rowper+1.0;
 						else
 							temp += change*colper*rowper;
-						rom.setFuelCell(curcol+1, currow+1, (float)temp, index);
+						rom.setFuelCell(curcol+1, currow+1, temp, index);
 					}
 				}
 
@@ -1002,7 +1002,7 @@ namespace zaldaria
 									}
 								}
 								
-								rom.setFuelCell(col, row, (float)target, index);
+								rom.setFuelCell(col, row, target, index);
 								atfreq[index, col, row] = 0;
 								atavg[index, col, row] = 0;
 								isDone = true;
