@@ -347,7 +347,7 @@ namespace zaldaria {
             this.vtrom = romm;
         }
 
-        public void setFuelCell(int  x, int  y, float  value, int  index) {
+        public void setFuelCell(int  x, int  y, double  value, int  index) {
             CellEvent ce = new CellEvent();
             ce.Column = x;
             ce.Row = y;
