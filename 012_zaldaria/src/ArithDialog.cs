@@ -40,6 +40,14 @@ namespace zaldaria
             return retval;
         }
 
+        //takes the entered number; an entry that is no number leaves the default
+        private void okbutton_Click(object sender, System.EventArgs e)
+        {
+            if (!System.Double.TryParse(numbox.Text, out this.value))
+                this.value = this.defaultv;
+            this.DialogResult = DialogResult.OK;
+        }
+
 		/// <summary>
 		/// Clean up any resources being used.
 		/// </summary>

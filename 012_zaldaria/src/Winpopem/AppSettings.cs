@@ -27,6 +27,10 @@ namespace zaldaria {
 		}
 
 		public String getConfigFileName() { return _configFileName; }
+
+		protected void InitializeConfigFile() {
+			_configFileName = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+		}
 	};
 
 }

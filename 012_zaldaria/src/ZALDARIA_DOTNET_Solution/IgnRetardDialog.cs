@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using System.Runtime.InteropServices;
 
 namespace zaldaria
 {
@@ -46,7 +47,7 @@ namespace zaldaria
 			if(allBoostCol.Checked)
 			{
 				//overhead allocation of new array of ints
-				selectedcells = (int*)MemAlloc(4*sizeof(int));
+				selectedcells = (int*)Marshal.AllocHGlobal(4*sizeof(int)).ToPointer();
 				
 				selectedcells[0] = lastnacol+1; //first bst col
 				selectedcells[1] = 0; //first row of bst cols
@@ -57,7 +58,7 @@ namespace zaldaria
 			{
 				selectedcells = page.getSelectedCells();
 				if(selectedcells == null)return;
-				if(selectedcells[2]<=lastnacol+1)return;
+				if(selectedcells[2]<=lastnacol)return;
 				if(selectedcells[0]<lastnacol+1)
 				{
 					selectedcells[0] = lastnacol+1;
@@ -70,7 +71,7 @@ namespace zaldaria
 			{
 				selectedcells = page.getSelectedCells();
 				if(selectedcells == null)return;
-				if(selectedcells[2]<=lastnacol+1)return;
+				if(selectedcells[2]<=lastnacol)return;
 				if(selectedcells[0]<lastnacol+1)
 				{
 					selectedcells[0] = lastnacol+1;
@@ -82,6 +83,7 @@ namespace zaldaria
 			}
 
 			retardWorker(selectedcells, amount);
+			Marshal.FreeHGlobal((IntPtr)selectedcells);
 			page.Refresh();
 		}
 
@@ -103,7 +105,7 @@ namespace zaldaria
 				for(row=selectedcells[1]; row<=selectedcells[3]; row++)
 				{
 					value = page.getValue(col,row);					
-					page.setValue(col,row,value-mapr);
+					page.setValue(col,row,value-mapr,true);
 
 
 				}
@@ -237,6 +239,23 @@ namespace zaldaria
 				e.Handled = true;
 			}
 
+		}
+
+		private void okButton_Click(object sender, System.EventArgs e)
+		{
+			double amount;
+			if(System.Double.TryParse(retardBox.Text, out amount))
+			{
+				retardIgnition(amount);
+			}
+		}
+
+		private void helpButton_Click(object sender, System.EventArgs e)
+		{
+			MessageBox.Show("Retards the ignition in the boost columns by the given degrees per pound of boost (the column header).\n\n" +
+				"Selected Cells: only the selected cells in boost columns.\n" +
+				"Selected Boost Columns: every row of the selected boost columns.\n" +
+				"All Boost Columns: every row of every boost column.", "Ignition Retard");
 		}
 
 		private void cancelButton_Click(object sender, System.EventArgs e)

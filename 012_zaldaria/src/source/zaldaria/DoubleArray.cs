@@ -1,4 +1,3 @@
-using Microsoft.VisualC;
 using System.Runtime.InteropServices;
 
 namespace zaldaria

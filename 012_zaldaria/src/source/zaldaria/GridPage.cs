@@ -117,6 +117,59 @@ namespace zaldaria
 			grid.Refresh();
 		}
 
+		private void multiply_Click(object sender, System.EventArgs e)
+		{
+			arithRange("Multiply", 1.0, 5);
+		}
+
+		private void add_Click(object sender, System.EventArgs e)
+		{
+			arithRange("Add", 0.0, 6);
+		}
+
+		//asks for a number (default leaves the cells as they are) and changes the selected cells with it
+		private void arithRange(string title, double defaultNum, int changeMode)
+		{
+			ArithDialog ad = null;
+			ad = new ArithDialog(title);
+			ad.setNumber(defaultNum);
+			ad.ShowDialog();
+			changeRange(changeMode, ad.getNumber());
+		}
+
+		//pastes tab separated rows from the clipboard at the selected cell; an entry that is no number is left out
+		unsafe private void paste_Click(object sender, System.EventArgs e)
+		{
+			int *high;
+			int i;
+			int j;
+			double val;
+			string[] lines = null;
+			string[] cells = null;
+			IDataObject data = null;
+
+			high = getSelectedCells();
+			data = Clipboard.GetDataObject();
+			if(high != null)
+			{
+				if(data != null && data.GetDataPresent(DataFormats.Text))
+				{
+					lines = ((string)data.GetData(DataFormats.Text)).Replace("\r", "").Split('\n');
+					for(j = 0; j < lines.Length && high[1]+j < getRows(); j++)
+					{
+						cells = lines[j].Split('\t');
+						for(i = 0; i < cells.Length && high[0]+i < getColumns(); i++)
+						{
+							if(System.Double.TryParse(cells[i], out val))
+								setValue(high[0]+i, high[1]+j, val, true);
+						}
+					}
+				}
+				Marshal.FreeHGlobal((IntPtr)high);
+				grid.Refresh();
+			}
+		}
+
 		//do +1 column
 		private void plus1_Click(object sender, System.EventArgs e)
 		{
@@ -401,6 +454,7 @@ namespace zaldaria
 			this.grid.GridSize = new System.Drawing.Size(columns, rows);
 			this.grid.setAllColumnWidths(gridWidth);
 			this.grid.RowHeight = gridHeight;
+			this.grid.Mode = Grid.MODE_DOUBLE;
 			this.grid.CellChanged += new System.EventHandler(grid_CellChanged);
 
 			this.grid.Size = this.Size;
@@ -490,6 +544,51 @@ namespace zaldaria
 			return this.grid.getValue(column, row);
 		}
 
+		//shows a value; raises no cell changed event (the ROM window calls this after its own change)
+		public virtual void setValue(int column, int row, double val)
+		{
+			this.grid.setValue(column, row, val);
+			this.graph.setValue(column, row, val);
+		}
+
+		//shows a value and, if fire, raises cell changed as an edit in the grid does
+		public virtual void setValue(int column, int row, double val, bool fire)
+		{
+			CellEvent ce = null;
+			setValue(column, row, val);
+			if(fire)
+			{
+				ce = new CellEvent();
+				ce.Column = column;
+				ce.Row = row;
+				onCellChanged(ce);
+			}
+		}
+
+		//returns col1, row1, col2, row2 of the selected cells (free with Marshal.FreeHGlobal), or null
+		public unsafe int* getSelectedCells()
+		{
+			int *high;
+			int col2 = grid.LastSelectedColumn;
+			int row2 = grid.LastSelectedRow;
+
+			if(grid.SelectedRow < 0 || grid.SelectedColumn < 0)
+			{
+				return null;
+			}
+			if(col2 < 0 || row2 < 0)
+			{
+				col2 = grid.SelectedColumn;
+				row2 = grid.SelectedRow;
+			}
+			high = (int*)Marshal.AllocHGlobal(4*sizeof(int)).ToPointer();
+			high[0] = Math.Min(grid.SelectedColumn, col2);
+			high[1] = Math.Min(grid.SelectedRow, row2);
+			high[2] = Math.Max(grid.SelectedColumn, col2);
+			high[3] = Math.Max(grid.SelectedRow, row2);
+			return high;
+		}
+
 		public virtual void setupGraph()
 		{
 			int j;
@@ -561,11 +660,13 @@ namespace zaldaria
 			int gridWidth = 40;
 			this.grid.GridSize = new Size(width, getRows());
 			grid.setAllColumnWidths(gridWidth);
+			graph.setSize(width, getRows());
 		}
 
 		public virtual void setRows(int height)
 		{
 			this.grid.GridSize = new Size(getColumns(), height);
+			graph.setSize(getColumns(), height);
 		}
 
 		public virtual void callCopy()

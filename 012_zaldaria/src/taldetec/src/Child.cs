@@ -68,10 +68,27 @@ namespace zaldaria
 
 		public void insertColumn(int column)
 		{
+			vtrom.insertColumn(column);
+			refillPages();
 		}
 			
 		public void insertRow(int row)
 		{
+			vtrom.insertRow(row);
+			refillPages();
+		}
+
+		//resizes the map pages to the ROM's maps and shows them again
+		private void refillPages()
+		{
+			x = vtrom.getWidth();
+			y = vtrom.getHeight();
+			for(int i = 0; i < pages.Length; i++)
+			{
+				pages[i].setColumns(x);
+				pages[i].setRows(y);
+				fillMap(pages[i], i/2, i%2);
+			}
 		}
 
 		public void scaleFuelMaps(double multiplier)
@@ -152,9 +169,9 @@ namespace zaldaria
 			return retval;
 		}
 	
-		public Byte[] getFile()
+		public byte[] getFile()
 		{
-			Byte[] file = null;
+			byte[] file = null;
 			vtrom.setChecksum();
 			file = vtrom.getArray(vtrom.getFile(), 0, flen);
 			return file;
@@ -180,7 +197,7 @@ namespace zaldaria
 
 		public void addByteChange(ByteChange bc)
 		{
-			Byte[] b = null;
+			byte[] b = null;
 			b = new byte[1];
 			b.Initialize();
 			if(liveedit && emulating && bc != null && emulator != null)
@@ -198,8 +215,28 @@ namespace zaldaria
 			}
 		}
 
+		//changes a cell of the shown map pair's fuel map by 1% (small) or 5%
 		public void changeFuel(int col, int row, bool plus, bool small)
 		{
+			int map = 0;
+			double val;
+			double factor = small ? 1.01 : 1.05;
+			SimpleGrid.CellEvent ce = null;
+			for(int i = 0; i < pages.Length; i++)
+			{
+				if(pages[i] == tabControl1.SelectedTab)
+					map = i/2;
+			}
+			val = pages[map*2].getValue(col, row);
+			if(plus)
+				val = val*factor;
+			else
+				val = val/factor;
+			pages[map*2].setValue(col, row, val);
+			ce = new SimpleGrid.CellEvent();
+			ce.Column = col;
+			ce.Row = row;
+			changeCell(pages[map*2], map, ce, 0);
 		}
 
 		public void setCellColor(GridPage page, int x, int y, double val, int mode)
@@ -258,6 +295,269 @@ namespace zaldaria
 				}
 			}
 			base.Dispose( disposing );
+		}
+
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.mainMenu1 = new System.Windows.Forms.MainMenu();
+			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.copyItem = new System.Windows.Forms.MenuItem();
+			this.pasteItem = new System.Windows.Forms.MenuItem();
+			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.importCsv = new System.Windows.Forms.MenuItem();
+			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.viewTable = new System.Windows.Forms.MenuItem();
+			this.viewGraph = new System.Windows.Forms.MenuItem();
+			this.menuItem6 = new System.Windows.Forms.MenuItem();
+			this.logItem = new System.Windows.Forms.MenuItem();
+			this.analyzeItem = new System.Windows.Forms.MenuItem();
+			this.autoTuneOp = new System.Windows.Forms.MenuItem();
+			this.menuItem7 = new System.Windows.Forms.MenuItem();
+			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.putItm = new System.Windows.Forms.MenuItem();
+			this.verifyItm = new System.Windows.Forms.MenuItem();
+			this.dwnldChangesItm = new System.Windows.Forms.MenuItem();
+			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.emuOptions = new System.Windows.Forms.MenuItem();
+			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.adjustFuelMain = new System.Windows.Forms.MenuItem();
+			this.tabControl1 = new System.Windows.Forms.TabControl();
+			this.status = new System.Windows.Forms.StatusBar();
+			this.ostrichStatus = new System.Windows.Forms.StatusBarPanel();
+			this.timer1 = new System.Windows.Forms.Timer(this.components);
+			((System.ComponentModel.ISupportInitialize)(this.ostrichStatus)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// mainMenu1
+			// 
+			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.menuItem1,
+				this.menuItem5,
+				this.menuItem6,
+				this.menuItem7,
+				this.menuItem8});
+			// 
+			// menuItem1
+			// 
+			this.menuItem1.Index = 0;
+			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.copyItem,
+				this.pasteItem,
+				this.menuItem2,
+				this.importCsv});
+			this.menuItem1.Text = "&Edit";
+			// 
+			// copyItem
+			// 
+			this.copyItem.Index = 0;
+			this.copyItem.Text = "&Copy";
+			this.copyItem.Click += new System.EventHandler(this.menuItem2_Click);
+			// 
+			// pasteItem
+			// 
+			this.pasteItem.Index = 1;
+			this.pasteItem.Text = "&Paste";
+			this.pasteItem.Click += new System.EventHandler(this.pasteItem_Click);
+			// 
+			// menuItem2
+			// 
+			this.menuItem2.Index = 2;
+			this.menuItem2.Text = "-";
+			// 
+			// importCsv
+			// 
+			this.importCsv.Index = 3;
+			this.importCsv.Text = "&Import CSV...";
+			this.importCsv.Click += new System.EventHandler(this.importCsv_Click);
+			// 
+			// menuItem5
+			// 
+			this.menuItem5.Index = 1;
+			this.menuItem5.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.viewTable,
+				this.viewGraph});
+			this.menuItem5.Text = "&View";
+			// 
+			// viewTable
+			// 
+			this.viewTable.Checked = true;
+			this.viewTable.Index = 0;
+			this.viewTable.Text = "&Table";
+			this.viewTable.Click += new System.EventHandler(this.viewTable_Click);
+			// 
+			// viewGraph
+			// 
+			this.viewGraph.Index = 1;
+			this.viewGraph.Text = "&Graph";
+			this.viewGraph.Click += new System.EventHandler(this.viewGraph_Click);
+			// 
+			// menuItem6
+			// 
+			this.menuItem6.Index = 2;
+			this.menuItem6.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.logItem,
+				this.analyzeItem,
+				this.autoTuneOp});
+			this.menuItem6.Text = "&Log";
+			// 
+			// logItem
+			// 
+			this.logItem.Index = 0;
+			this.logItem.Text = "&Datalog";
+			this.logItem.Click += new System.EventHandler(this.logItem_Click);
+			// 
+			// analyzeItem
+			// 
+			this.analyzeItem.Index = 1;
+			this.analyzeItem.Text = "&Analyze Log...";
+			this.analyzeItem.Click += new System.EventHandler(this.analyzeItem_Click);
+			// 
+			// autoTuneOp
+			// 
+			this.autoTuneOp.Index = 2;
+			this.autoTuneOp.Text = "Autotune &Options...";
+			this.autoTuneOp.Click += new System.EventHandler(this.autoTuneOp_Click);
+			// 
+			// menuItem7
+			// 
+			this.menuItem7.Index = 3;
+			this.menuItem7.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+				this.menuItem3,
+				this.putItm,
+				this.verifyItm,
+				this.dwnldChangesItm,
+				this.menuItem4,
+				this.emuOptions});
+			this.menuItem7.Text = "&Ostrich";
+			// 
+			// menuItem3
+			// 
+			this.menuItem3.Index = 0;
+			this.menuItem3.Text = "&Start Session";
+			this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+			// 
+			// putItm
+			// 
+			this.putItm.Index = 1;
+			this.putItm.Text = "&Write ROM";
+			this.putItm.Click += new System.EventHandler(this.putItm_Click);
+			// 
+			// verifyItm
+			// 
+			this.verifyItm.Index = 2;
+			this.verifyItm.Text = "&Verify ROM";
+			this.verifyItm.Click += new System.EventHandler(this.verifyItm_Click);
+			// 
+			// dwnldChangesItm
+			// 
+			this.dwnldChangesItm.Index = 3;
+			this.dwnldChangesItm.Text = "&Download Changes";
+			this.dwnldChangesItm.Click += new System.EventHandler(this.dwnldChangesItm_Click);
+			// 
+			// menuItem4
+			// 
+			this.menuItem4.Index = 4;
+			this.menuItem4.Text = "-";
+			// 
+			// emuOptions
+			// 
+			this.emuOptions.Index = 5;
+			this.emuOptions.Text = "O&ptions...";
+			this.emuOptions.Click += new System.EventHandler(this.emuOptions_Click);
+			// 
+			// menuItem8
+			// 
+			this.menuItem8.Index = 4;
+			this.menuItem8.Text = "F&uel";
+			// 
+			// adjustFuelMain
+			// 
+			this.adjustFuelMain.Text = "&Adjust Fuel...";
+			this.adjustFuelMain.Click += new System.EventHandler(this.adjustFuelMain_Click);
+			// 
+			// tabControl1
+			// 
+			this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tabControl1.Location = new System.Drawing.Point(0, 0);
+			this.tabControl1.Name = "tabControl1";
+			this.tabControl1.SelectedIndex = 0;
+			this.tabControl1.TabIndex = 0;
+			this.tabControl1.Resize += new System.EventHandler(this.tabControl1_Resize);
+			this.tabControl1.MouseUp += new System.Windows.Forms.MouseEventHandler(this.tabControl1_MouseUp);
+			// 
+			// status
+			// 
+			this.status.Name = "status";
+			this.status.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
+				this.ostrichStatus});
+			this.status.ShowPanels = true;
+			this.status.TabIndex = 1;
+			// 
+			// timer1
+			// 
+			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+			// 
+			// child
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.Controls.Add(this.tabControl1);
+			this.Controls.Add(this.status);
+			this.Menu = this.mainMenu1;
+			this.Name = "child";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.child_Closing);
+			this.Resize += new System.EventHandler(this.child_Resize);
+			((System.ComponentModel.ISupportInitialize)(this.ostrichStatus)).EndInit();
+			this.ResumeLayout(false);
+		}
+
+		//a fuel and an ignition page per map, then the parameter page
+		private void setupTabs(HondaEcu ecu)
+		{
+			int i;
+			lastnacol = ecu.getLastNaCol();
+			pages = new GridPage[ecu.getNumMaps()*2];
+			for(i = 0; i < pages.Length/2; i++)
+			{
+				pages[i*2] = new GridPage("Fuel " + (i+1), x, y, 0, i);
+				pages[i*2].CellChanged += new EventHandler(fuelPage_CellChanged);
+				pages[i*2+1] = new GridPage("Ignition " + (i+1), x, y, 1, i);
+				pages[i*2+1].CellChanged += new EventHandler(ignPage_CellChanged);
+			}
+			for(i = 0; i < pages.Length; i++)
+			{
+				fillMap(pages[i], i/2, i%2);
+				pages[i].addExtraContext();
+				pages[i].setLastNaCol(lastnacol);
+				tabControl1.Controls.Add(pages[i]);
+			}
+			tabControl1.Controls.Add(paramPage);
+			tabs = pages.Length + 1;
+
+			boostEff = new System.Windows.Forms.MenuItem[1];
+			boostEff[0] = new System.Windows.Forms.MenuItem("&Boost Efficiency...", new EventHandler(boostEff_Click));
+			adjustFuel = new System.Windows.Forms.MenuItem[2];
+			adjustFuel[0] = adjustFuelMain;
+			adjustFuel[1] = boostEff[0];
+			menuItem8.MenuItems.AddRange(adjustFuel);
+		}
+
+		private void importCsv_Click(object sender, EventArgs e)
+		{
+			GridPage page = null;
+			OpenFileDialog ofd = null;
+			StreamReader sr = null;
+			page = tabControl1.SelectedTab as GridPage;
+			if(page == null)
+				return;
+			ofd = new OpenFileDialog();
+			ofd.Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*";
+			if(ofd.ShowDialog() == DialogResult.OK)
+			{
+				sr = new StreamReader(ofd.FileName);
+				inputCsv(sr, page);
+				sr.Close();
+			}
 		}
 
 		private void displayEmulationStatus()
@@ -505,13 +805,13 @@ namespace zaldaria
 			{
 				if(pages[i*2] == page)
 				{
-					map = i*2;
+					map = i;
 					mode = 0;
 					break;
 				}
 				if(pages[i*2+1] == page)
 				{
-					map = i*2+1;
+					map = i;
 					mode = 1;
 					break;
 				}
