@@ -1,0 +1,128 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using RomRep;
+using Xunit;
+
+namespace zaldaria.Tests
+{
+	public class ParamPageTests
+	{
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+		static T get<T>(object page, Type declaring, string name)
+		{
+			return (T)declaring.GetField(name, Any).GetValue(page);
+		}
+
+		static void leave(object page, Type declaring, string handler)
+		{
+			declaring.GetMethod(handler, Any).Invoke(page, new object[] { null, EventArgs.Empty });
+		}
+
+		// JdmPw0 with every option byte 0: each check box would write its bytes if its handler ran on opening
+		[Fact]
+		public void Vt0PageShowsTheRomWritesChangesAndOpeningWritesNothing()
+		{
+			byte[] b = RomTests.rom(RomTests.JdmPw0Head);
+			b[0x5060] = 231;	// rev limit 1852000/231
+			b[0x5062] = 0xf6;	// rev restart 1852000/246
+			b[0x5065] = 128 + 96;	// vtec engage (byte 1) 96*56.56
+			HondaEcu ecu = RomTests.open(b);
+			byte[] before = (byte[])ecu.getFile().Clone();
+
+			Pw0Param page = new Pw0Param(ecu);
+			Assert.Equal(before, ecu.getFile());
+			Type t = typeof(VT0Param);
+			Assert.Equal("8017", get<TextBox>(page, t, "revbox").Text);
+			Assert.Equal("7528", get<TextBox>(page, t, "restartbox").Text);
+			Assert.Equal("5429", get<TextBox>(page, t, "vtecenbox").Text);
+			Assert.True(get<CheckBox>(page, t, "o2sensors").Checked);
+
+			get<TextBox>(page, t, "revbox").Text = "7500";
+			leave(page, t, "revbox_Leave");
+			Assert.Equal(new byte[] { 246, 0 }, new[] { ecu.getFile()[0x5060], ecu.getFile()[0x5061] });
+			Assert.Equal("7528", get<TextBox>(page, t, "revbox").Text);
+
+			get<TextBox>(page, t, "revbox").Text = "abc";	// not a number: refused, the box shows the rom again
+			leave(page, t, "revbox_Leave");
+			Assert.Equal("7528", get<TextBox>(page, t, "revbox").Text);
+			Assert.Equal(246, ecu.getFile()[0x5060]);
+
+			get<CheckBox>(page, t, "o2sensors").CheckState = CheckState.Unchecked;	// as a click does (mono raises CheckStateChanged from CheckState only)
+			Assert.Equal(new byte[] { 0xcb, 0x1d }, new[] { ecu.getFile()[12146], ecu.getFile()[12147] });
+
+			get<CheckBox>(page, t, "launchEnable").CheckState = CheckState.Checked;
+			Assert.Equal(new byte[] { 0x32, 0xfb, 0x32, 0xc5 }, new[] { ecu.getFile()[3172], ecu.getFile()[3173], ecu.getFile()[3174], ecu.getFile()[13051] });
+			Assert.True(get<TextBox>(page, t, "launchRpmBox").Enabled);
+		}
+
+		// the list holds the cel vector's codes, then the codes switched off one by one
+		[Fact]
+		public void Vt0PageRemovesADisabledCodeFromTheVectorOrSwitchesItBackOn()
+		{
+			byte[] b = RomTests.rom(RomTests.JdmPw0Head);
+			b[12222] = 7;
+			b[12223] = 9;
+			HondaEcu ecu = RomTests.open(b);
+			Pw0Param page = new Pw0Param(ecu);
+			ComboBox box = get<ComboBox>(page, typeof(VT0Param), "discodesbox");
+			Assert.Equal("7", (string)box.Items[0]);
+			Assert.Equal("5", (string)box.Items[2]);
+
+			leave(page, typeof(VT0Param), "discoderemove_Click");
+			Assert.Equal(new byte[] { 9, 0 }, new[] { ecu.getFile()[12222], ecu.getFile()[12223] });
+
+			box.SelectedItem = "5";
+			leave(page, typeof(VT0Param), "discoderemove_Click");
+			Assert.Equal(new byte[] { 0xc4, 0x2c, 0x3b }, new[] { ecu.getFile()[8763], ecu.getFile()[8764], ecu.getFile()[8765] });
+			Assert.DoesNotContain("5", new[] { box.Items[0], box.Items[1] });
+		}
+
+		[Fact]
+		public void ItbPageShowsAndMovesTheTpsCrossover()
+		{
+			HondaEcu ecu = RomTests.open(RomTests.itbRom());
+			byte[] before = (byte[])ecu.getFile().Clone();
+			Pr3ITBParam page = new Pr3ITBParam(ecu);
+			Assert.Equal(before, ecu.getFile());
+			TextBox xover = get<TextBox>(page, typeof(Pr3ITBParam), "xover");
+			Assert.Equal("9", xover.Text);
+
+			xover.Text = "5";
+			leave(page, typeof(Pr3ITBParam), "xover_Leave");
+			Assert.Equal(20 + 5 * 15, ecu.getFile()[0x7ff0]);
+			Assert.Equal(5, ((JdmPr3ITB)ecu).getTPSXOverColumn());
+			Assert.Equal("35%", ecu.getColHeader(0, 6));
+		}
+
+		[Fact]
+		public void Pm6PagesShowTheRomAndWriteRevIdleAndLaunch()
+		{
+			byte[] b = RomTests.rom(RomTests.Pm6Head);
+			b[9] = 0x3f;	// GHD
+			b[0x7041] = 0xf0;	// rev limit 1920000/240
+			b[0x7044] = 0x02;	// idle 1920000/0x0280
+			b[0x7045] = 0x80;
+			b[0x7046] = 0x01;	// launch 1920000/0x01e0
+			b[0x7047] = 0xe0;
+			HondaEcu ecu = RomTests.open(b);
+			byte[] before = (byte[])ecu.getFile().Clone();
+
+			GhdPM6Param page = new GhdPM6Param(ecu);
+			Assert.Equal(before, ecu.getFile());
+			Type t = typeof(PM6Param);
+			Assert.Equal("8000", get<TextBox>(page, t, "revbox").Text);
+			Assert.Equal("3000", get<TextBox>(page, t, "idlebox").Text);
+			TextBox launch = get<TextBox>(page, typeof(GhdPM6Param), "launchbox");
+			Assert.Equal("4000", launch.Text);
+
+			get<TextBox>(page, t, "revbox").Text = "7000";
+			leave(page, t, "revbox_Leave");
+			Assert.Equal(new byte[] { 0x01, 0x12 }, new[] { ecu.getFile()[0x7040], ecu.getFile()[0x7041] });
+			launch.Text = "5000";
+			leave(page, typeof(GhdPM6Param), "launchbox_Leave");
+			Assert.Equal(new byte[] { 0x01, 0x80 }, new[] { ecu.getFile()[0x7046], ecu.getFile()[0x7047] });
+		}
+	}
+}
