@@ -125,5 +125,221 @@ namespace ScriptTest {
 			Assert.Empty(sm.CSScript.Scripts);
 			Assert.Empty(((ListBox)WindowTests.field(sm, "scripts")).Items);
 		}
+	
+		// ---- the scripts of the tree, each loaded (copied with the files beside it) into the program
+
+		static readonly string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ScriptTests).Assembly.CodeBase).LocalPath), "..", ".."));
+		const string menu = "002_source/src/taldetec.scriptmenu/source/ScriptMenu.cs";
+
+		internal static void load(Form1 main, params string[] scripts)
+		{
+			foreach (string s in scripts)
+			{
+				string src = Path.Combine(root, s);
+				string dst = tempDir();
+				foreach (string f in Directory.GetFiles(Path.GetDirectoryName(src), "*.*"))
+					if (!f.EndsWith(".dll"))
+						File.Copy(f, Path.Combine(dst, Path.GetFileName(f)));
+				main.getScriptManager().AddScript(Path.Combine(dst, Path.GetFileName(src)));
+				Assert.NotNull(main.getScriptManager().CSScript.getScript(main.getScriptManager().CSScript.Scripts.Cast<CSScriptLibrary.Script>().Last().ScriptType.FullName));
+			}
+		}
+
+		static byte[] image(int[] head)
+		{
+			byte[] rom = new byte[32768];
+			for (int i = 0; i < head.Length; i++)
+				rom[i] = (byte)head[i];
+			return rom;
+		}
+
+		// a Form1 with one ROM window of the image and the scripts loaded; dialogs go to onDialog, message boxes are
+		// answered Yes and their texts kept in shown
+		static child window(byte[] rom, Action<Form> onDialog, ArrayList shown, params string[] scripts)
+		{
+			string dir = tempDir();
+			File.WriteAllBytes(Path.Combine(dir, "r.bin"), rom);
+			Form1 main = new Form1(new string[] { "" });
+			child ch = null;
+			withDialogs(f => {
+				string text = messageText(f);
+				if (text == null) { onDialog(f); return; }
+				shown.Add(text);
+				foreach (Control c in f.Controls)
+					if (c.Text == "Yes") ((Button)c).PerformClick();
+				if (f.Visible) f.Close();
+			}, () => {
+				load(main, scripts);
+				ch = open(main, Path.Combine(dir, "r.bin"))[0];
+			});
+			return ch;
+		}
+
+		static void click(child ch, string item, Action<Form> onDialog, ArrayList shown)
+		{
+			withDialogs(f => {
+				string text = messageText(f);
+				if (text == null) { onDialog(f); return; }
+				shown.Add(text);
+				foreach (Control c in f.Controls)
+					if (c.Text == "Yes") ((Button)c).PerformClick();
+				if (f.Visible) f.Close();
+			}, () => ManagedUtil.findMenuItem(item, ch.Menu).PerformClick());
+		}
+
+		static void none(Form f) { f.Close(); }
+
+		[Fact]
+		public void ScriptMenuAddsScriptsMenuThatMergesLast()
+		{
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, menu);
+			MenuItem m = ManagedUtil.findMenuItem("Scripts", ch.Menu);
+			Assert.Same(ch.Menu, m.Parent);
+			Assert.Equal(998, m.MergeOrder);
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void NewRomOpensFileOfNoKnownTypeAsJdmPw0()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(new int[] { 1, 2, 3 });
+			rom[0x100] = 0x77;
+			child ch = window(rom, none, shown, "003_part/src/NewRom.cs");
+			Assert.Equal("JDM PW0", ch.getRomType());
+			Assert.Equal(0x77, ch.getRom().getByte(0x100));
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void ScriptArrangeShowsEachControlGroupAdded()
+		{
+			ArrayList shown = new ArrayList();
+			window(image(pr3Head), none, shown, "005_source/src/source/ScriptArrange.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			Assert.Single(shown);
+			Assert.Contains("TestBox", (string)shown[0]);
+		}
+
+		[Fact]
+		public void TesterPutsCheckBoxGroupOnScriptFunctionsTab()
+		{
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			GroupBox g = (GroupBox)ch.getScriptTabPages()[0].Controls[0];
+			Assert.Equal("TestBox", g.Text);
+			withDialogs(f => { shown.Add(messageText(f)); f.Close(); }, () => ((CheckBox)g.Controls[0]).Checked = true);
+			Assert.Equal(new object[] { "checked: True" }, shown.ToArray());
+		}
+
+		[Fact]
+		public void AddLoggingPatchesRomFromItsTypeFile()
+		{
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, menu, "009_AddLogging/src/melvelix/ZenneNia/AddLogging/ScriptMain.cs");
+			click(ch, "Add Datalogging", none, shown);
+			Assert.Single(shown);
+			Assert.Equal(0x01, ch.getRom().getByte(0x7FF7));
+		}
+
+		[Fact]
+		public void FuelScalingEnablesAndSetsScaleWithoutOverflow()
+		{
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, menu, "014_FuelScaling/src/Fuel_Scaling/FuelScaling.cs");
+			click(ch, "Fuel Scaling...", f => {
+				f.GetType().GetProperty("ScalingEnabled").SetValue(f, true, null);
+				f.GetType().GetProperty("MainFuelScale").SetValue(f, 200, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(0x44, ch.getRom().getByte(0x5022));
+			Assert.Equal(255, ch.getRom().getByte(0x7FFB));
+			ch.getRom().setByte(0x7FFB, 129);
+			click(ch, "Fuel Scaling...", f => WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty), shown);
+			Assert.Equal(129, ch.getRom().getByte(0x7FFB));
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void IacvDutyCycleShiftsTheEightWords()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(pr3Head);
+			for (int i = 0x02; i < 0x20; i += 4)
+			{
+				rom[0x33E8 + i] = (byte)(0x4280 + i);
+				rom[0x33E8 + i + 1] = 0x42;
+			}
+			child ch = window(rom, none, shown, menu, "015_scripts/src/scripts/IACVDutyCycle.cs");
+			click(ch, "IACV Duty Cycle Adjust", f => {
+				f.GetType().GetProperty("IACVAdjust").SetValue(f, (0x4280 + 2 - 17039) + 300, null);
+				WindowTests.call(f, "okBtn_Click", null, EventArgs.Empty);
+			}, shown);
+			for (int i = 0x02; i < 0x20; i += 4)
+				Assert.Equal(0x4280 + i + 300, ch.getRom().getByte(0x33E8 + i) + 256 * ch.getRom().getByte(0x33E8 + i + 1));
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void ItbFunctionsWritesTpsVoltsAndLeavesCrossoverAlone()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(pr3Head);
+			int[] itb = { 0xf5, 0xac, 0x60, 0x2f, 0x64, 0x10, 0xcb, 0x29 };
+			for (int i = 0; i < itb.Length; i++)
+				rom[0x4e0 + i] = (byte)itb[i];
+			rom[0x7FF0] = 0x99;
+			child ch = window(rom, none, shown, menu, "016_ZenneNia/src/calsaTo/native/ZenneNia/itbfunctions.cs");
+			click(ch, "ITB Functions...", f => {
+				f.GetType().GetProperty("MinTpsVolts").SetValue(f, 0.5f, null);
+				f.GetType().GetProperty("MaxTpsVolts").SetValue(f, 6.0f, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(25, ch.getRom().getByte(0x7FEE));
+			Assert.Equal(255, ch.getRom().getByte(0x7FEC));
+			Assert.Equal(0x99, ch.getRom().getByte(0x7FF0));
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void O2DisableTogglesKnownTypesOnly()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(pr3Head);
+			rom[597] = 0xCE;
+			rom[598] = 0x0F;
+			child ch = window(rom, none, shown, menu, "018_part/src/O2_Disable.cs");
+			click(ch, "Disable O2 sensors", none, shown);
+			Assert.Equal(new byte[] { 0xCB, 0x0B }, new byte[] { ch.getRom().getByte(597), ch.getRom().getByte(598) });
+			click(ch, "Enable O2 sensors", none, shown);
+			Assert.Equal(new byte[] { 0xCE, 0x0F }, new byte[] { ch.getRom().getByte(597), ch.getRom().getByte(598) });
+
+			rom = image(new int[] { 0x4c, 0x00, 0x8b, 0x10, 0x8b, 0x10, 0x8b, 0x10, 0x42, 0x11 });
+			child pr393 = window(rom, none, shown, menu, "018_part/src/O2_Disable.cs");
+			Assert.Equal("PR3-93", pr393.getRomType());
+			click(pr393, "Enable O2 sensors", none, shown);
+			Assert.Equal(0, pr393.getRom().getByte(597));
+			Assert.Empty(shown);
+		}
+
+		[Fact]
+		public void OutputFunctionsMakesCelAShiftLight()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(pr3Head);
+			rom[0x7FF2] = 1852000 / 6000 % 256;
+			rom[0x7FF3] = 1852000 / 6000 / 256;
+			child ch = window(rom, none, shown, menu, "020_ZenneNia/src/Common/ZenneNia/OutputFunctions.cs");
+			click(ch, "CEL Functions...", f => {
+				f.GetType().GetProperty("FunctionEnabled").SetValue(f, true, null);
+				f.GetType().GetProperty("Function").SetValue(f, 1, null);
+				f.GetType().GetProperty("Rpm").SetValue(f, 7000, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(0xE5, ch.getRom().getByte(0x50A0));
+			Assert.Equal(1, ch.getRom().getByte(0x7FF4));
+			Assert.Equal(1852000 / 7000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
+			Assert.Empty(shown);
+		}
 	}
 }

@@ -11,5 +11,12 @@ namespace zaldaria
 		public string Value;
 		public bool   ToGrid;
 		public bool   ToCsv;
+
+		public LoggerKey(string label, bool toGrid, bool toCsv)
+		{
+			Label = label;
+			ToGrid = toGrid;
+			ToCsv = toCsv;
+		}
 	}
 }

@@ -15,7 +15,7 @@ namespace ZenneNia{
 		private child romWind;
 		private MenuItem mitem;
 		private bool enabled;
-		private int type;
+		private int type = -1;
 		
 		
 		public static Object AppliesTo(){

@@ -132,6 +132,7 @@ namespace ZenneNia
 			log.getLoggerData().addLoggerKey(ect);
 			log.getLoggerData().addLoggerKey(iat);
 			log.getLoggerData().addLoggerKey(fuel);
+			log.getLoggerData().addLoggerKey(ign);
 		}
 
 		public override bool executeRule( Form frm )
@@ -210,6 +211,7 @@ namespace ZenneNia
 				log.setCurrentFuelRow( tempint );
 
 				log.setCurrentIgnitionRow( ((zaldaria.Integer)ht["ign y"]).Value );
+				ign.Value = ecu.getIgnitionMap( vtecsec ).getVal( tempint2, ((zaldaria.Integer)ht["ign y"]).Value ).ToString( "0.0" );
 
 				//set weights
 				setWeights( ht, tempint2, tempint, vtech );
@@ -257,10 +259,8 @@ namespace ZenneNia
 
 		private float calcTemp( bool sae, int raw )
 		{
-			if ( sae && raw > 45 )
-			{ return (-0.8334f * raw) + 194.25f; }
-			else if ( sae && raw <= 45 )
-			{ return (-2.3529f * raw) + 263; }
+			if ( sae )
+			{ return calcTemp( false, raw ) * 1.8f + 32; }
 			else if ( !sae && raw > 66 )
 			{ return (-0.463f * raw) + 125.693f; }
 			else

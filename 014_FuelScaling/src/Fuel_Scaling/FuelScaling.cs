@@ -42,7 +42,7 @@ namespace ZenneNia
       }
       private int calcByte( int real )
       {
-         return real*128/100;
+         return Math.Min(real*128/100, 255);
       }
       private bool isEnabled()
       {
@@ -70,8 +70,10 @@ namespace ZenneNia
 	  private void btnApply_Click(object sender, EventArgs e)
 	  {
 		  setScalingEnabled(dlg.ScalingEnabled);
+		  if( !dlg.ScalingEnabled || dlg.MainFuelScale == calcReal(romWind.getRom().getByte(mainAdd)) )
+			  return;
 		  int realValue = calcByte(dlg.MainFuelScale);
-		  romWind.getRom().setByte(mainAdd, realValue);
+		  romWind.getRom().setByte(mainAdd, (byte)realValue);
 		  dlg.MainFuelScale = calcReal(realValue);
 	  }
      public object mnu_click( params object[] objs )

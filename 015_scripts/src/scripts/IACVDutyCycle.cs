@@ -54,8 +54,8 @@ namespace ZenneNia
 
 		private void setWord(int loc, int val)
 		{
-			romWind.getRom().setByte(loc, val % 256);
-			romWind.getRom().setByte(loc+1, val / 256);
+			romWind.getRom().setByte(loc, (byte)(val % 256));
+			romWind.getRom().setByte(loc+1, (byte)(val / 256));
 		}
 
 		private void setAdjust(int adj)

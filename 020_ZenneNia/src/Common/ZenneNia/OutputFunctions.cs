@@ -41,8 +41,8 @@ namespace ZenneNia
 		}
 		private void set2ByteVal(int addr, int val)
 		{
-			romWind.getRom().setByte(addr, val % 256 );
-			romWind.getRom().setByte(addr+1, val / 256 );
+			romWind.getRom().setByte(addr, (byte)(val % 256) );
+			romWind.getRom().setByte(addr+1, (byte)(val / 256) );
 		}
 		private bool isEnabled()
 		{
@@ -84,7 +84,7 @@ namespace ZenneNia
 			if(dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
 				setFunctionEnabled(dlg.FunctionEnabled);
-				romWind.getRom().setByte(optAdd, dlg.Function);
+				romWind.getRom().setByte(optAdd, (byte)dlg.Function);
 				if(dlg.Function == F_SHIFT)
 					set2ByteVal(rpmAdd, 1852000/dlg.Rpm);
 
