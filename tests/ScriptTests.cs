@@ -22,11 +22,8 @@ namespace zaldaria.Tests
 
 		internal static string romFile(string dir, string name, int[] head)
 		{
-			byte[] rom = new byte[32768];
-			for (int i = 0; i < head.Length; i++)
-				rom[i] = (byte)head[i];
 			string path = Path.Combine(dir, name);
-			File.WriteAllBytes(path, rom);
+			File.WriteAllBytes(path, image(head));
 			return path;
 		}
 
@@ -161,30 +158,27 @@ namespace ScriptTest {
 			File.WriteAllBytes(Path.Combine(dir, "r.bin"), rom);
 			Form1 main = new Form1(new string[] { "" });
 			child ch = null;
-			withDialogs(f => {
-				string text = messageText(f);
-				if (text == null) { onDialog(f); return; }
-				shown.Add(text);
-				foreach (Control c in f.Controls)
-					if (c.Text == "Yes") ((Button)c).PerformClick();
-				if (f.Visible) f.Close();
-			}, () => {
+			withDialogs(f => answer(f, onDialog, shown), () => {
 				load(main, scripts);
 				ch = open(main, Path.Combine(dir, "r.bin"))[0];
 			});
 			return ch;
 		}
 
+		// message boxes are answered Yes and their texts kept; other dialogs go to onDialog
+		static void answer(Form f, Action<Form> onDialog, ArrayList shown)
+		{
+			string text = messageText(f);
+			if (text == null) { onDialog(f); return; }
+			shown.Add(text);
+			foreach (Control c in f.Controls)
+				if (c.Text == "Yes") ((Button)c).PerformClick();
+			if (f.Visible) f.Close();
+		}
+
 		static void click(child ch, string item, Action<Form> onDialog, ArrayList shown)
 		{
-			withDialogs(f => {
-				string text = messageText(f);
-				if (text == null) { onDialog(f); return; }
-				shown.Add(text);
-				foreach (Control c in f.Controls)
-					if (c.Text == "Yes") ((Button)c).PerformClick();
-				if (f.Visible) f.Close();
-			}, () => ManagedUtil.findMenuItem(item, ch.Menu).PerformClick());
+			withDialogs(f => answer(f, onDialog, shown), () => ManagedUtil.findMenuItem(item, ch.Menu).PerformClick());
 		}
 
 		static void none(Form f) { f.Close(); }
