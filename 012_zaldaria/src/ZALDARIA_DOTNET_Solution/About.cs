@@ -89,7 +89,8 @@ namespace zaldaria
 		}
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-			this.Visible = false;
+			//closing (not only hiding) the modal box gives the main window back under mono
+			this.Close();
 		}
 	}
 }
