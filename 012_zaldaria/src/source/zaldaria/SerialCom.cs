@@ -31,7 +31,7 @@ namespace SerialPorts
 
 	/// <summary>
 	/// One serial device, on System.IO.Ports.SerialPort.
-	/// A pseudo-terminal has no modem lines, and mono's SerialPort refuses to open one;
+	/// A pseudo-terminal has no modem lines (nor parity bits), and mono's SerialPort refuses to open one;
 	/// such a device is opened through the same native helpers SerialPort uses, without the modem lines.
 	/// </summary>
 	public class Port
@@ -71,7 +71,7 @@ namespace SerialPorts
 			catch(IOException)
 			{
 				sp = null;
-				fd = openPty(Cnfg.PortName, (int)Cnfg.BaudRate, Cnfg.Parity);
+				fd = openPty(Cnfg.PortName, (int)Cnfg.BaudRate);
 				return fd >= 0;
 			}
 			catch(Exception)
@@ -81,7 +81,7 @@ namespace SerialPorts
 			}
 		}
 
-		private static int openPty(string name, int baud, Parity parity)
+		private static int openPty(string name, int baud)
 		{
 			int dev;
 			if(name == null || !File.Exists(name))
@@ -89,7 +89,7 @@ namespace SerialPorts
 			try
 			{
 				dev = open_serial(name);
-				if(dev >= 0 && !set_attributes(dev, baud, parity, 8, StopBits.One, Handshake.None))
+				if(dev >= 0 && !set_attributes(dev, baud, Parity.None, 8, StopBits.One, Handshake.None))
 				{
 					close_serial(dev);
 					dev = -1;
@@ -115,7 +115,7 @@ namespace SerialPorts
 			}
 			catch(IOException)
 			{
-				dev = openPty(name, (int)Cnfg.BaudRate, Cnfg.Parity);
+				dev = openPty(name, (int)Cnfg.BaudRate);
 				if(dev < 0)
 					return false;
 				close_serial(dev);

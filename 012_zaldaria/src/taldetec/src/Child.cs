@@ -969,7 +969,7 @@ namespace zaldaria
 				senddone = true;
 				if(emufile == null)
 				{
-					readThd.Abort();
+					readThd.Join();
 					MessageBox.Show("The Ostrich did not answer.", "TALDETEC");
 					return;
 				}
@@ -983,7 +983,7 @@ namespace zaldaria
 						differs = true;
 					}
 				}
-				readThd.Abort();
+				readThd.Join();
 				if(differs)
 					MessageBox.Show("The ostrich ROM is NOT the same.", lastdiff.ToString());
 				else

@@ -1,0 +1,164 @@
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace zaldaria.Tests
+{
+	public class LoggerTests
+	{
+		static readonly int[] pr3Head = { 0x4c, 0x00, 0x14, 0x10, 0x14, 0x10, 0x14, 0x10, 0xcb, 0x10 };
+
+		// rpm raw 0x0240 = 576 (1852000/576-50 = 3165), speed 100, TPS 120, MAP 90, map image 0x57 (column 5),
+		// fuel row 6, wideband O2 raw 102 (2.0 V -> 2*2+9 = 13 AFR)
+		const string ram = "0x16=0x40 0x17=0x02 0x1f=100 0x15=120 0x14=90 0x1b=0x57 0x25=6 0x23=102";
+
+		static void settings(string port)
+		{
+			StandIn.setting("logPort", port);
+			StandIn.setting("logInterval", "100");
+			StandIn.setting("logSensor", "2");
+			StandIn.setting("logTrace", "afr");
+			StandIn.setting("logUnits", "sae");
+		}
+
+		static string text(object page, string box)
+		{
+			return ((TextBox)StandIn.field(page, box)).Text;
+		}
+
+		// answers the file dialog a handler opens with path
+		static void withFile(string path, Action act)
+		{
+			ScriptTests.withDialogs(f => {
+				foreach (Control c in f.Controls)
+					if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+						c.Text = path;
+				((Button)f.AcceptButton).PerformClick();
+			}, act);
+		}
+
+		static Vt0Logger openLogger(Form1 main, out child rom)
+		{
+			rom = ScriptTests.open(main, ScriptTests.romFile(ScriptTests.tempDir(), "log.bin", pr3Head))[0];
+			StandIn.call(rom, "logItem_Click", null, EventArgs.Empty);
+			return (Vt0Logger)((Queue)StandIn.field(rom, "childforms")).Peek();
+		}
+
+		// ROM window > Datalog: Connect to the port of the settings, Start, and a tick turns the stand-in's
+		// bytes into rpm, speed, TPS, MAP, cell (column and row) and AFR on the page, the gauges and the trace grid;
+		// the fuel nudge then changes the ROM's cell in use
+		[Fact]
+		public void LoggingRunShowsStandInValues()
+		{
+			using (StandIn ecu = new StandIn("ecu_standin.py", ram)) {
+				settings(ecu.Path);
+				Form1 main = new Form1(new string[] { "" });
+				child rom;
+				Vt0Logger log = openLogger(main, out rom);
+				try {
+					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					Assert.True(((Button)StandIn.field(log, "start")).Enabled);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+
+					Vt0LogPage page = (Vt0LogPage)StandIn.field(log, "textLog");
+					Assert.Equal("3165", text(page, "rpm"));
+					Assert.Equal("100", text(page, "speed"));
+					Assert.Equal("120", text(page, "tps"));
+					Assert.Equal("90", text(page, "map"));
+					Assert.Equal("5, 6", text(page, "cell"));
+					Assert.Equal("13", text(page, "secondaryo2"));
+
+					LogGridPage grid = (LogGridPage)StandIn.field(log, "gridLog");
+					SimpleGrid.Grid g = (SimpleGrid.Grid)StandIn.field(grid, "grid");
+					Assert.Equal(5, g.SelectedColumn);
+					Assert.Equal(6, g.SelectedRow);
+					Assert.Equal(13.0, grid.getValue(5, 6), 3);
+					Assert.Equal(3.165f, ((Gauge.Gauge)StandIn.field(StandIn.field(log, "dash"), "tach")).CurrentValue, 3);
+
+					rom.setFuelCell(5, 6, 1.0, 0);
+					float before = rom.getFuelCell(5, 6, 0);
+					StandIn.call(log, "incFuel_Click", null, EventArgs.Empty);
+					Assert.True(rom.getFuelCell(5, 6, 0) > before, before + " -> " + rom.getFuelCell(5, 6, 0));
+				}
+				finally {
+					log.Close();
+					StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+					main.Dispose();
+				}
+			}
+		}
+
+		// a run logged to a file is played back through the same pages: the replay reader takes the rows
+		// the logger wrote, and steps between two rows in fifths
+		[Fact]
+		public void WrittenLogReplaysThroughSamePages()
+		{
+			string file = Path.Combine(ScriptTests.tempDir(), "run.csv");
+			using (StandIn ecu = new StandIn("ecu_standin.py", ram)) {
+				settings(ecu.Path);
+				Form1 main = new Form1(new string[] { "" });
+				child rom;
+				Vt0Logger log = openLogger(main, out rom);
+				try {
+					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					withFile(file, () => ((CheckBox)StandIn.field(log, "toFile")).Checked = true);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					((CheckBox)StandIn.field(log, "toFile")).Checked = false;
+					// a second row, 500 rpm higher, to step towards
+					string[] lines = File.ReadAllLines(file);
+					Assert.Equal(new[] { "100", "3165" }, new[] { lines[0], lines[2].Split(',')[0] });
+					File.AppendAllText(file, "3665" + lines[2].Substring(4) + "\r\n");
+
+					withFile(file, () => ((RadioButton)StandIn.field(log, "replayOption")).Checked = true);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					Vt0LogPage page = (Vt0LogPage)StandIn.field(log, "textLog");
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					Assert.Equal("3165", text(page, "rpm"));
+					Assert.Equal("5, 6", text(page, "cell"));
+					Assert.Equal("13", text(page, "secondaryo2"));
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					Assert.Equal("3265", text(page, "rpm"));
+				}
+				finally {
+					log.Close();
+					StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+					main.Dispose();
+				}
+			}
+		}
+
+		// Tools > NG Logger opens the OBD0 logger with no ROM (fuel menu off) and logs from the stand-in;
+		// rpm bytes both 0 read as 0 rpm
+		[Fact]
+		public void NgLoggerOpensWithoutRomAndLogs()
+		{
+			using (StandIn ecu = new StandIn("ecu_standin.py", "0x1f=50 0x15=60 0x14=70 0x1b=0x32 0x25=4 0x23=102")) {
+				settings(ecu.Path);
+				Form1 main = new Form1(new string[] { "" });
+				try {
+					StandIn.call(main, "openNgLogger_Click", null, EventArgs.Empty);
+					Obd0Logger log = main.MdiChildren.OfType<Obd0Logger>().Single();
+					Assert.False(((MenuItem)StandIn.field(log, "incFuel")).Enabled);
+					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					DataLogger page = (DataLogger)StandIn.field(log, "textLog");
+					Assert.Equal("0", text(page, "rpm"));
+					Assert.Equal("50", text(page, "speed"));
+					Assert.Equal("3, 4", text(page, "cell"));
+					log.Close();
+				}
+				finally {
+					main.Dispose();
+				}
+			}
+		}
+	}
+}
