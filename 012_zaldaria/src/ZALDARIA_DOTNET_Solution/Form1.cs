@@ -363,8 +363,14 @@ namespace zaldaria
 			obd.Visible = true;
 		}
 
+		//opens a log file in the log analyzer of the active ROM window
 		private void openLog_Click(object sender, System.EventArgs e)
 		{
+			child ch = null;
+			ch = this.ActiveMdiChild as child;
+			if(ch == null)
+				return;
+			ch.openLogAnalyzer(null);
 		}
 
 		private void menuItem4_Click(object sender, System.EventArgs e)

@@ -743,9 +743,11 @@ namespace zaldaria
 
 		private void loggerAnalyze_Click(object sender, System.EventArgs e)
 		{
-			LogAnalyzer analyzer = new LogAnalyzer(rom, fname);
-			analyzer.MdiParent = MdiParent;
-			analyzer.Show();
+			//the file logged to or replayed, else the analyzer asks for one
+			if (fname.Equals(""))
+				rom.openLogAnalyzer(null);
+			else
+				rom.openLogAnalyzer(fname);
 		}
 
 		protected void clickStart() {

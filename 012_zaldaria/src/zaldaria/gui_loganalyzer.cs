@@ -83,6 +83,30 @@ namespace zaldaria
 			}
 		}
 		
+		private double estimateCell(int tbl, int col, int row)
+		{
+			int				dir, found;
+			double			sum, weights;
+			AfrEstimation	est = null;
+
+			sum = 0;
+			weights = 0;
+			found = 0;
+			for( dir = 0; dir < 4; dir++)
+			{
+				est = estimateCell(tbl, col, row, found, dir);
+				if( est != null )
+				{
+					sum += est.getAfr()/est.getSteps();
+					weights += 1.0/est.getSteps();
+					found++;
+				}
+			}
+			if( found < 2 )
+				return -1;
+			return sum/weights;
+		}
+
 		private AfrEstimation estimateCell(int tbl, int col, int row, int count, int dir)
 		{
 			// dir: 0 = right, 1 = down, 2 = left, 3 = up
@@ -252,6 +276,100 @@ namespace zaldaria
 			differenceTabs[i].Refresh();
 			targetTabs[i].Refresh();
 		}
+		}
+
+		private void fillAnalyzer()
+		{
+			int							i, k, col, row, lc, lr, rpmrange;
+			double						val, colper, rowper, w;
+			double[,,]					sum, freq;
+			string						line, str;
+			string[]					fields;
+			char[]						sep = {','};
+			RomRep.HondaEcu				ecu = null;
+
+			ecu = rom.getRom();
+			x = ecu.getWidth();
+			y = ecu.getHeight();
+			nummaps = ecu.getNumMaps();
+			createGraphs();
+
+			file = new StreamReader(new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
+			this.Text = "Log Analyzer - " + filename;
+			file.ReadLine();
+			fields = file.ReadLine().Split(sep);
+			rpmindex = mapindex = xindex = yindex = wbindex = vtecindex = -1;
+			yfuelinterpindex = yigninterpindex = -1;
+			for( k = 0; k < fields.Length; k++)
+			{
+				str = fields[k].Trim().ToLower();
+				if(str.Equals("rpm")) rpmindex = k;
+				else if(str.Equals("map image")) mapindex = k;
+				else if(str.Equals("col")) xindex = k;
+				else if(str.Equals("row")) yindex = k;
+				else if(str.Equals("afr")) wbindex = k;
+				else if(str.Equals("flags")) vtecindex = k;
+				else if(str.Equals("row interp")) yfuelinterpindex = k;
+			}
+
+			sum = new double[nummaps, x, y];
+			freq = new double[nummaps, x, y];
+			while((line = file.ReadLine()) != null)
+			{
+				fields = line.Split(sep);
+				if(fields.Length <= wbindex || fields.Length <= yindex)
+					continue;
+				i = 0;
+				if(vtecindex >= 0 && nummaps > 1 && fields[vtecindex].StartsWith("1"))
+					i = 1;
+				col = Convert.ToInt32(fields[xindex]);
+				row = Convert.ToInt32(fields[yindex]);
+				val = Convert.ToDouble(fields[wbindex]);
+
+				colper = 0;
+				if(mapindex >= 0)
+					colper = (Convert.ToInt32(fields[mapindex])%16)/15.0;
+				rowper = 0;
+				if(yfuelinterpindex >= 0)
+				{
+					rpmrange = ecu.getRpmScalarValue(row, true, (i>0))-1;
+					if (rpmrange <= 0)
+						rpmrange = 1;
+					rowper = Convert.ToInt32(fields[yfuelinterpindex])/(double)rpmrange;
+					if (rowper > 1)
+						rowper = 1;
+				}
+
+				for( lc = 0; lc < 2; lc++)
+				for( lr = 0; lr < 2; lr++)
+				{
+					w = (lc == 0 ? 1-colper : colper) * (lr == 0 ? 1-rowper : rowper);
+					if( col+lc < x && row+lr < y && w > 0.05 )
+					{
+						sum[i, col+lc, row+lr] += val*w;
+						freq[i, col+lc, row+lr] += w;
+					}
+				}
+			}
+			file.Close();
+
+			for( i = 0; i < nummaps; i++)
+			{
+				for( lc = 0; lc < x; lc++)
+				for( lr = 0; lr < y; lr++)
+				{
+					if( freq[i,lc,lr] > 0 && freq[i,lc,lr] >= minDisplayFactor )
+					{
+						val = sum[i,lc,lr]/freq[i,lc,lr];
+						measuredTabs[i].setValue(lc, lr, val);
+						rom.setCellColor(measuredTabs[i], lc, lr, (val - 10) * 3, 1);
+					}
+				}
+				measuredTabs[i].Refresh();
+			}
+
+			fillExtraGraphs();
+			fillFinalArray();
 		}
 
 		public LogAnalyzer(child rom, String fname) 
@@ -476,6 +594,32 @@ namespace zaldaria
 					e.Handled = true;
 				}
 			}			
+		}
+
+		private void autoTune_Click(object sender, System.EventArgs e)
+		{
+			int i, c, r;
+			double fuel;
+
+			for( i = 0; i < nummaps; i++)
+			for( c = 0; c < x; c++)
+			for( r = 0; r < y; r++)
+			{
+				if( finalafr[i,c,r] > 1.0 )
+				{
+					fuel = rom.getFuelCell(c, r, i);
+					rom.setFuelCell(c, r, fuel*finalafr[i,c,r]/targetTabs[i].getValue(c,r), i);
+				}
+			}
+			autotuned = true;
+			autoTune.Enabled = false;
+			rom.Refresh();
+		}
+
+		private void applyBttn_Click(object sender, System.EventArgs e)
+		{
+			minDisplayFactor = Convert.ToDouble(minDispBox.Text);
+			fillAnalyzer();
 		}
 
 		private void atOptions_Click(object sender, System.EventArgs e)
