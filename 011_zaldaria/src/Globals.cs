@@ -4,7 +4,19 @@ namespace zaldaria {
 	/// </summary>
 	public class Globals 
 	{
-		public static LogFileObj LogFile;
-		public static Properties Props;
+		public static Properties Props = new Properties();
+	}
+
+	/// <summary>
+	/// The program's settings (the config file's appSettings), with an event for their changes.
+	/// </summary>
+	public class Properties
+	{
+		public event PropertyEventHandler OnPropertyChanged;
+
+		public string getParam(string name)
+		{
+			return Common.getParam(name, Common.getNewAppSettings());
+		}
 	}
 }

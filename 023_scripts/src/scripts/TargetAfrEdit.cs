@@ -67,15 +67,15 @@ namespace ZenneNia
 			{
 				for (int x = 0; x < ecu.getWidth(); x++)
 				{
-					gp[i].setColumnHeader(x, ecu.getColHeader(0, i, x));
+					gp[i].setColumnHeader(x, ecu.getColHeader(i, x));
 				}
 			}
 
 			//initialize the row headers
 			for (int y = 0; y < ecu.getHeight(); y++)
 			{
-				gp[0].setRowHeader(y, ecu.getRowHeader(child.FUELMODE, 0, y));
-				gp[1].setRowHeader(y, ecu.getRowHeader(child.FUELMODE, 1, y));
+				gp[0].setRowHeader(y, ecu.getRowHeader(2, y));
+				gp[1].setRowHeader(y, ecu.getRowHeader(3, y));
 			}
 
 			//initialize the grid values
@@ -89,12 +89,12 @@ namespace ZenneNia
 			//fill the grids with the values from the map
 			for (int page = 0; page < 2; page++)
 			{
-				float[,] vals = ecu.getLambdaMap(page);
+				double[,] vals = ecu.getLambdaMap(page);
 				for (int x = 0; x < ecu.getWidth(); x++)
 				{
 					for (int y = 0; y < ecu.getHeight(); y++)
 					{
-						float val = vals[x, y];
+						float val = (float)vals[x, y];
 						if (!afropt)
 							val = Common.calcLambda(val);
 						setValue(gp[page], x, y, val);
@@ -125,7 +125,7 @@ namespace ZenneNia
 
 			int index = page.getIndex();
 
-			float val = page.getValue(x, y);
+			float val = (float)page.getValue(x, y);
 			if (!afropt)
 				val = Common.calcAfr(val);
 
