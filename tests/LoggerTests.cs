@@ -134,6 +134,25 @@ namespace zaldaria.Tests
 			}
 		}
 
+		// the needle points at the value: minimum down to the left, maximum down to the right of the face
+		[Fact]
+		public void GaugeNeedleShowsValue()
+		{
+			Gauge.Gauge g = new Gauge.Gauge();
+			g.GaugeSize = new System.Drawing.Size(200, 200);
+			g.MaxValue = 100;
+			foreach (float v in new float[] { 0, 100 }) {
+				g.CurrentValue = v;
+				System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(200, 200);
+				g.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, 200, 200));
+				// half way out along 215 degrees (value 0) and along -35 degrees (value 100)
+				System.Drawing.Color left = bmp.GetPixel(59, 128), right = bmp.GetPixel(141, 128);
+				Assert.Equal(v == 0, left.R > 200 && left.G > 120 && left.B < 60);
+				Assert.Equal(v == 100, right.R > 200 && right.G > 120 && right.B < 60);
+			}
+			g.Dispose();
+		}
+
 		// Tools > NG Logger opens the OBD0 logger with no ROM (fuel menu off) and logs from the stand-in;
 		// rpm bytes both 0 read as 0 rpm
 		[Fact]
