@@ -9,8 +9,10 @@ namespace zaldaria.Tests
 	{
 		internal static object call(object target, string method, params object[] args)
 		{
-			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-				.Invoke(target, args);
+			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
+				if (m.Name == method && m.GetParameters().Length == args.Length)
+					return m.Invoke(target, args);
+			throw new MissingMethodException(method);
 		}
 
 		internal static object field(object target, string name)
@@ -137,6 +139,41 @@ namespace zaldaria.Tests
 				foreach (byte x in saved)
 					sum += x;
 				Assert.Equal(0, sum % 256);
+			}
+			finally
+			{
+				main.Dispose();
+				System.IO.File.Delete(path);
+			}
+		}
+
+		// Insert Column from a map's context menu on a dev ROM (6 x 5 maps): every page gets the new column
+		[Fact]
+		public void InsertColumnWidensEveryPageFromTheRom()
+		{
+			Form1 main;
+			string path;
+			byte[] b = RomTests.rom(RomTests.JdmPr3Head);
+			for (int i = 10; i < 0x7ff0; i++)
+				b[i] = (byte)(i % 97 + 15);
+			b[0x7ffc] = 6;
+			b[0x7ffd] = 5;
+			child ch = openRom(b, out main, out path);
+			try
+			{
+				double[] before = new double[5];
+				for (int r = 0; r < 5; r++)
+					before[r] = page(ch, 1).getValue(2, r);
+				GridPage p = page(ch, 1);
+				call(grid(p), "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, grid(p).RowHeaderWidth + 2 * 40 + 20, 30, 0));
+				call(p, "insertCol_Click", null, EventArgs.Empty);
+				for (int i = 0; i < 4; i++)
+					Assert.Equal(7, page(ch, i).getColumns());
+				for (int r = 0; r < 5; r++)
+				{
+					Assert.Equal(before[r], page(ch, 1).getValue(3, r), 6);
+					Assert.Equal(ch.getRom().getIgnitionMap(0).getVal(6, r), page(ch, 1).getValue(6, r), 6);
+				}
 			}
 			finally
 			{

@@ -95,7 +95,7 @@ namespace zaldaria
 				{
 					for(i = high[0]; i <= high[2]; i++)
 					{
-						sb.Append(this.grid.getValue(i, j));
+						sb.Append(this.grid.getValue(i, j).ToString("R"));
 						if(i != high[2])
 						{
 							sb.Append("\t");

@@ -1,0 +1,194 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+using static zaldaria.Tests.WindowTests;
+
+namespace zaldaria.Tests
+{
+	// the ROM window's map tools on a crafted JDM PW0, checked in the ROM bytes
+	public class MapEditTests : IDisposable
+	{
+		readonly byte[] b = craftRom();
+		readonly Form1 main;
+		readonly string path;
+		readonly child ch;
+
+		public MapEditTests()
+		{
+			ch = openRom(b, out main, out path);
+		}
+
+		public void Dispose()
+		{
+			main.Dispose();
+			File.Delete(path);
+		}
+
+		byte rom(int loc) { return ch.getRom().getFile()[loc]; }
+
+		static double ignDeg(int raw) { return ((double)raw - 15) * 9.0 / 25; }
+
+		void select(GridPage p, int c1, int r1, int c2, int r2)
+		{
+			SimpleGrid.Grid g = grid(p);
+			g.SelectedColumn = c1;
+			g.SelectedRow = r1;
+			g.LastSelectedColumn = c2;
+			g.LastSelectedRow = r2;
+		}
+
+		void edit(GridPage p, int col, int row, double val)
+		{
+			grid(p).setValue(col, row, val);
+			SimpleGrid.CellEvent ce = new SimpleGrid.CellEvent();
+			ce.Column = col;
+			ce.Row = row;
+			call(p, "grid_CellChanged", grid(p), ce);
+		}
+
+		[Theory]
+		[InlineData("plus1_Click", 1.01)]
+		[InlineData("plus5_Click", 1.05)]
+		[InlineData("minus1_Click", 1 / 1.01)]
+		[InlineData("minus5_Click", 1 / 1.05)]
+		public void PercentToolsChangeTheSelectedFuelCells(string tool, double factor)
+		{
+			select(page(ch, 0), 3, 5, 2, 4);	// dragged backwards: cells 2..3 x 4..5
+			call(page(ch, 0), tool, null, EventArgs.Empty);
+			for (int c = 0; c < 15; c++)
+				for (int r = 0; r < 20; r++)
+				{
+					int loc = FUEL0 + r * 15 + c;
+					bool sel = c >= 2 && c <= 3 && r >= 4 && r <= 5;
+					Assert.Equal(sel ? fuelRaw(fuelVal(b[loc]) * factor) : b[loc], rom(loc));
+				}
+		}
+
+		[Fact]
+		public void MultiplyAndAddAskTheNumberAndANonNumberChangesNothing()
+		{
+			GridPage ign = page(ch, 1);
+			select(ign, 0, 0, 1, 0);
+			whenShown<ArithDialog>(d => { ((TextBox)field(d, "numbox")).Text = "2"; ((Button)field(d, "okbutton")).PerformClick(); });
+			call(ign, "multiply_Click", null, EventArgs.Empty);
+			whenShown<ArithDialog>(d => { ((TextBox)field(d, "numbox")).Text = "-1.8"; ((Button)field(d, "okbutton")).PerformClick(); });
+			call(ign, "add_Click", null, EventArgs.Empty);
+			whenShown<ArithDialog>(d => { ((TextBox)field(d, "numbox")).Text = "x"; ((Button)field(d, "okbutton")).PerformClick(); });
+			call(ign, "multiply_Click", null, EventArgs.Empty);
+			for (int c = 0; c < 3; c++)
+			{
+				int raw = (int)(ignDeg(b[IGN0 + c]) * 2 * 25.0 / 9 + 15);	// the grid then shows the ROM's value
+				int want = c < 2 ? (int)((ignDeg(raw) + -1.8) * 25.0 / 9 + 15) : b[IGN0 + c];
+				Assert.Equal(want, rom(IGN0 + c));
+			}
+		}
+
+		[Fact]
+		public void CopyAndPasteThroughTheEditMenuLeaveOutANonNumber()
+		{
+			select(page(ch, 0), 0, 0, 1, 1);
+			call(ch, "menuItem2_Click", null, EventArgs.Empty);
+			select(page(ch, 0), 10, 10, 10, 10);
+			call(ch, "pasteItem_Click", null, EventArgs.Empty);
+			for (int r = 0; r < 2; r++)
+				for (int c = 0; c < 2; c++)
+					Assert.Equal(b[FUEL0 + r * 15 + c], rom(FUEL0 + (10 + r) * 15 + 10 + c));
+
+			Clipboard.SetDataObject("1.5\tabc");
+			select(page(ch, 2), 4, 0, 4, 0);
+			call(page(ch, 2), "paste_Click", null, EventArgs.Empty);
+			Assert.Equal(fuelRaw(1.5), rom(FUEL1 + 4));
+			Assert.Equal(b[FUEL1 + 5], rom(FUEL1 + 5));
+		}
+
+		// a value the multiplier can't hold raises the column's multiplier and writes the column again;
+		// one below the range is not written
+		[Fact]
+		public void FuelEntryBeyondTheMultiplierRaisesIt()
+		{
+			edit(page(ch, 0), 6, 3, 1.0);
+			Assert.Equal(b[FUEL0 + 3 * 15 + 6], rom(FUEL0 + 3 * 15 + 6));
+			Assert.Equal(0, rom(MULT0 + 6));
+
+			edit(page(ch, 0), 6, 3, 2.5);
+			Assert.Equal(1, rom(MULT0 + 6));
+			double k = Math.Pow(2, 1) - .1;
+			for (int r = 0; r < 20; r++)
+			{
+				double v = r == 3 ? 2.5 + .01 : fuelVal(b[FUEL0 + r * 15 + 6]) + .01;
+				Assert.Equal((int)(v * 208 / k - 224 / k), rom(FUEL0 + r * 15 + 6));
+			}
+			Assert.Equal(b[FUEL0 + 3 * 15 + 7], rom(FUEL0 + 3 * 15 + 7));
+		}
+
+		// columns 9..14 are boost (lastnacol 8); the retard is degrees per header unit
+		[Fact]
+		public void IgnitionRetardWritesTheBoostColumnsAndTakesALoneFirstBoostColumn()
+		{
+			GridPage ign = page(ch, 3);
+			IgnRetardDialog d = new IgnRetardDialog(ign, 8);
+			((TextBox)field(d, "retardBox")).Text = "0.5";
+			((RadioButton)field(d, "allBoostCol")).Checked = false;
+			((RadioButton)field(d, "selCells")).Checked = true;
+			select(ign, 7, 2, 9, 2);	// ends at the first boost column
+			call(d, "okButton_Click", null, EventArgs.Empty);
+			for (int c = 7; c < 11; c++)
+			{
+				int loc = IGN1 + 2 * 15 + c;
+				double deg = (b[loc] - 15) * 9.0 / 25 - ign.getColumnHeaderDbl(c) * 0.5;
+				Assert.Equal(c == 9 ? (int)(deg * 25 / 9 + 15) : b[loc], rom(loc));
+			}
+
+			((RadioButton)field(d, "allBoostCol")).Checked = true;
+			call(d, "okButton_Click", null, EventArgs.Empty);
+			Assert.Equal((int)(((b[IGN1 + 14] - 15) * 9.0 / 25 - ign.getColumnHeaderDbl(14) * 0.5) * 25 / 9 + 15), rom(IGN1 + 14));
+			Assert.Equal(b[IGN1 + 8], rom(IGN1 + 8));
+			d.Dispose();
+		}
+
+		[Fact]
+		public void ImportCsvWritesTheShownMap()
+		{
+			string csv = Path.GetTempFileName();
+			File.WriteAllText(csv, "10,20.5\n-3\n");
+			StreamReader sr = new StreamReader(csv);
+			call(ch, "inputCsv", sr, page(ch, 3));
+			sr.Close();
+			File.Delete(csv);
+			Assert.Equal((int)(10.001 * 25 / 9 + 15), rom(IGN1));
+			Assert.Equal((int)(20.50205 * 25 / 9 + 15), rom(IGN1 + 1));
+			Assert.Equal((int)(-3.0003 * 25 / 9 + 15), rom(IGN1 + 15));
+			Assert.Equal(b[IGN0], rom(IGN0));
+			Assert.Equal(b[IGN0 + 1], rom(IGN0 + 1));
+		}
+
+		[Fact]
+		public void BoostEfficiencyFillsTheBoostColumnsFromTheLastNaColumn()
+		{
+			whenShown<BoostEff>(d => { ((LabeledText)field(d, "lt")).setText("1"); ((Button)field(d, "ok")).PerformClick(); });
+			call(ch, "boostEff_Click", null, EventArgs.Empty);
+			for (int m = 0; m < 2; m++)
+				for (int c = 8; c < 15; c++)
+				{
+					int fuel = m == 0 ? FUEL0 : FUEL1;
+					double v = fuelVal(b[fuel + 5 * 15 + 8]) + .565 * .01 * page(ch, m * 2).getColumnHeaderDbl(c);
+					Assert.Equal(c == 8 ? b[fuel + 5 * 15 + 8] : fuelRaw(v), rom(fuel + 5 * 15 + c));
+				}
+		}
+
+		[Fact]
+		public void DraggingAGraphNodeWritesTheCell()
+		{
+			GridPage p = page(ch, 2);
+			((TabControl)field(ch, "tabControl1")).SelectedTab = p;
+			call(ch, "viewGraph_Click", null, EventArgs.Empty);
+			Assert.False(grid(p).Visible);
+			call(p, "mapPlot_NodeMoved", null, new BGraphLib.GraphNodeDragEventArgs(4, 6, 1.6));
+			Assert.Equal(fuelRaw(1.61), rom(FUEL1 + 6 * 15 + 4));
+			Assert.Equal(fuelVal(fuelRaw(1.61)), p.getValue(4, 6), 6);
+			call(ch, "viewTable_Click", null, EventArgs.Empty);
+			Assert.True(grid(p).Visible);
+		}
+	}
+}
