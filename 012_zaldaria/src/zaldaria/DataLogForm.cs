@@ -365,7 +365,7 @@ namespace zaldaria
 			this.menuItem3.Index = 1;
 			this.menuItem3.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 				this.loggerAnalyze});
-			this.menuItem3.Text = "&Tools";
+			this.menuItem3.Text = "&Analyze";
 			// 
 			// loggerAnalyze
 			// 
