@@ -178,6 +178,16 @@ namespace zaldaria.Tests
 		}
 
 		[Fact]
+		public void AdjustFuelScalesBothFuelMapsByTheDisplacement()
+		{
+			whenShown<AdjustFuel>(d => { ((LabeledText)field(d, "newEngine")).setText("1700"); ((Button)field(d, "ok")).PerformClick(); });
+			call(ch, "adjustFuelMain_Click", null, EventArgs.Empty);
+			foreach (int fuel in new[] { FUEL0, FUEL1 })
+				for (int j = 0; j < 300; j += 7)
+					Assert.Equal(fuelRaw(fuelVal(b[fuel + j]) * (1700.0 / 1595 * 240 / 240)), rom(fuel + j));
+		}
+
+		[Fact]
 		public void DraggingAGraphNodeWritesTheCell()
 		{
 			GridPage p = page(ch, 2);
