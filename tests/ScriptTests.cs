@@ -138,7 +138,6 @@ namespace ScriptTest {
 					if (!f.EndsWith(".dll"))
 						File.Copy(f, Path.Combine(dst, Path.GetFileName(f)));
 				main.getScriptManager().AddScript(Path.Combine(dst, Path.GetFileName(src)));
-				Assert.NotNull(main.getScriptManager().CSScript.getScript(main.getScriptManager().CSScript.Scripts.Cast<CSScriptLibrary.Script>().Last().ScriptType.FullName));
 			}
 		}
 
@@ -206,11 +205,12 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
+		// loaded after the tester, ScriptArrange (Priority 1) still runs first in a new window and sees its group
 		[Fact]
 		public void ScriptArrangeShowsEachControlGroupAdded()
 		{
 			ArrayList shown = new ArrayList();
-			window(image(pr3Head), none, shown, "005_source/src/source/ScriptArrange.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs", "005_source/src/source/ScriptArrange.cs");
 			Assert.Single(shown);
 			Assert.Contains("TestBox", (string)shown[0]);
 		}

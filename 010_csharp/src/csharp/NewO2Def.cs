@@ -70,6 +70,11 @@ namespace ZenneNia
             Log.setAfr(Afr);
             return true;
         }
+
+        public override string modifiedFields()
+        {
+            return "";
+        }
     }
 
 }
