@@ -134,6 +134,43 @@ namespace zaldaria.Tests
 			}
 		}
 
+		// Options show the saved settings and set the interval, units and trace; Port Setup names the device
+		[Fact]
+		public void OptionsAndPortSetupAreSavedAndUsed()
+		{
+			settings("/dev/ttyUSB0");
+			Form1 main = new Form1(new string[] { "" });
+			child rom;
+			Vt0Logger log = openLogger(main, out rom);
+			try {
+				ScriptTests.withDialogs(f => {
+					Assert.Equal("100", text(f, "sampleinterval"));
+					((TextBox)StandIn.field(f, "sampleinterval")).Text = "250";
+					((RadioButton)StandIn.field(f, "metric")).Checked = true;
+					((RadioButton)StandIn.field(f, "mtnothing")).Checked = true;
+					StandIn.call(f, "okbutton_Click", null, EventArgs.Empty);
+				}, () => StandIn.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
+				Assert.Equal(250, ((Timer)StandIn.field(log, "timer1")).Interval);
+				Assert.Equal(0, StandIn.field(log, "maptracetype"));
+				Assert.Equal("KPH", ((Gauge.Gauge)StandIn.field(StandIn.field(log, "dash"), "speedo")).Units);
+				Assert.Equal("metric", Common.getParam("logUnits", new AppSettings()));
+
+				ScriptTests.withDialogs(f => {
+					Assert.Equal("/dev/ttyUSB0", text(f, "portname"));
+					((TextBox)StandIn.field(f, "portname")).Text = "/tmp/ecu-link";
+					((Button)StandIn.field(f, "okbutton")).PerformClick();
+				}, () => StandIn.call(log, "portSetup_Click", null, EventArgs.Empty));
+				Assert.Equal("/tmp/ecu-link", Common.getParam("logPort", new AppSettings()));
+				StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+				Assert.Equal("Could not open /tmp/ecu-link", ((StatusBarPanel)StandIn.field(log, "connected")).Text);
+			}
+			finally {
+				log.Close();
+				StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+				main.Dispose();
+			}
+		}
+
 		// the needle points at the value: minimum down to the left, maximum down to the right of the face
 		[Fact]
 		public void GaugeNeedleShowsValue()
