@@ -74,22 +74,19 @@ namespace ScriptTest {
 	}
 }";
 
-		// a script loaded through the Script Manager reaches the open PR3 window (not the PM6 one), its checkbox
-		// runs its handler, and the list is loaded again by the next Script Manager
+		// a script loaded through the Script Manager reaches the open PR3 window (not the PM6 one) and its checkbox
+		// runs its handler
 		[Fact]
-		public void LoadedScriptJoinsMatchingWindowsRunsHandlerAndSurvivesRestart()
+		public void LoadedScriptJoinsMatchingWindowsAndRunsHandler()
 		{
 			string dir = tempDir();
-			string list = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
 			Form1 main = new Form1(new string[] { "" });
 			try
 			{
 				child[] wins = open(main, romFile(dir, "a.bin", pr3Head), romFile(dir, "b.bin", pm6Head));
 				Assert.Equal(2, wins.Length);
 				File.WriteAllText(Path.Combine(dir, "Probe.cs"), probe);
-				ScriptManager sm = main.getScriptManager();
-				sm.AddScript(Path.Combine(dir, "Probe.cs"));
-				WindowTests.call(sm, "SaveScriptsToFile");
+				main.getScriptManager().AddScript(Path.Combine(dir, "Probe.cs"));
 
 				Assert.Null(wins[1].getScriptTabPages());
 				TabPage page = wins[0].getScriptTabPages()[0];
@@ -97,15 +94,33 @@ namespace ScriptTest {
 				CheckBox box = (CheckBox)page.Controls[0].Controls[0];
 				box.Checked = true;
 				Assert.Equal(0x5A, wins[0].getRom().getByte(0x100));
+			}
+			finally
+			{
+				main.Dispose();
+			}
+		}
 
+		// the list is kept beside the program and loaded by the next Script Manager (the script applies to no ROM
+		// type, so other tests' windows are left alone while the list is there)
+		[Fact]
+		public void ScriptListSurvivesRestart()
+		{
+			string dir = tempDir();
+			string list = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
+			File.WriteAllText(Path.Combine(dir, "Kept.cs"), probe.Replace("Probe", "Kept").Replace("\"pr3\"", "\"no such rom\""));
+			try
+			{
+				ScriptManager sm = new ScriptManager();
+				sm.AddScript(Path.Combine(dir, "Kept.cs"));
+				WindowTests.call(sm, "SaveScriptsToFile");
 				ScriptManager next = new ScriptManager();
-				Assert.Equal(new object[] { "Probe script" }, ((ListBox)WindowTests.field(next, "scripts")).Items.Cast<object>().ToArray());
+				Assert.Equal(new object[] { "Kept script" }, ((ListBox)WindowTests.field(next, "scripts")).Items.Cast<object>().ToArray());
 				Assert.Single(next.CSScript.Scripts);
 			}
 			finally
 			{
 				File.Delete(list);
-				main.Dispose();
 			}
 		}
 
