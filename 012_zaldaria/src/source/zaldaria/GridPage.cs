@@ -617,6 +617,8 @@ namespace zaldaria
 			{
 				this.graph.Visible = true;
 				this.grid.Visible = false;
+				//mono does not lay out a hidden control: fit the graph to the page now
+				this.graph.Size = this.ClientSize;
 			}
 		}
 
