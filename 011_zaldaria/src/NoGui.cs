@@ -20,6 +20,28 @@ namespace zaldaria {
 			}
 		}
 
+		// like handleIntKeyPress, with one decimal point allowed
+		public static void handleDoubleKeyPress(System.Windows.Forms.TextBox box, System.Windows.Forms.KeyPressEventArgs e, bool isSigned) {
+			if (e.KeyChar == '.' && box.Text.IndexOf('.') < 0) {
+				return;
+			}
+			handleIntKeyPress(box, e, isSigned);
+		}
+
+		// true when one of the ':'-separated keys is part of the rom type; "all" matches every type
+		public static bool isMatch(string keys, string romType, bool caseSensitive) {
+			if (!caseSensitive) {
+				keys = keys.ToLower();
+				romType = romType.ToLower();
+			}
+			foreach (string key in keys.Split(':')) {
+				if (key.Length > 0 && (key.ToLower().Equals("all") || romType.IndexOf(key) >= 0)) {
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public static int extractInt(string str) {
 			return Convert.ToInt32(new System.Text.RegularExpressions.Regex("-?[0-9]*").Match(str).Value);
 		}

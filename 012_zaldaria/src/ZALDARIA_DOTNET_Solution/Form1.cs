@@ -199,12 +199,15 @@ namespace zaldaria
 					continue;
 				len = (int)new FileInfo(fname).Length;
 				ecu = Engine.getRom(fname, len);
+				OnOpenRomArgs ra = new OnOpenRomArgs(fname);
+				if(ecu == null)
+					ecu = scriptManager.OnOpenRom(ra);
 				if(ecu == null)
 				{
 					MessageBox.Show(fname + " is not a ROM type TALDETEC knows.", "TALDETEC");
 					continue;
 				}
-				ppage = getParamPage(ecu.getType(), ecu);
+				ppage = ra.getParamPage() != null ? ra.getParamPage() : getParamPage(ecu.getType(), ecu);
 				ch = new child(ecu, len, fname, ppage);
 				ch.MdiParent = this;
 				ch.Show();
@@ -383,6 +386,11 @@ namespace zaldaria
 		private void scriptManage_Click(object sender, System.EventArgs e)
 		{
 			scriptManager.Visible = true;			
+		}
+
+		public ScriptManager getScriptManager()
+		{
+			return scriptManager;
 		}
 
 	}//end cless

@@ -64,6 +64,7 @@ namespace zaldaria
 		{
 			for (int i = 0; i < pages.Length; i++)
 				pages[i].setColumnHeader(col, header);
+			for (int i = 0; i < pages.Length; i += 2) fireScriptEvent(pages[i], "OnHeaderChanged", new MapHeaderChangeArgs(col, -1, new string[] {header}));
 		}
 
 		public void insertColumn(int column)
@@ -197,6 +198,7 @@ namespace zaldaria
 
 		public void addByteChange(ByteChange bc)
 		{
+			fireScriptEvent(vtrom, "OnChangeByte", new ByteChangeArgs(bc));
 			byte[] b = null;
 			b = new byte[1];
 			b.Initialize();
@@ -676,6 +678,7 @@ namespace zaldaria
 			x = ((SimpleGrid.CellEvent)e).Column;
 			y = ((SimpleGrid.CellEvent)e).Row;
 			val = page.getValue(x, y);
+			pages_CellChanged(page, (SimpleGrid.CellEvent)e);
 			bc = null;
 			if(mode == 0)
 			{
@@ -877,6 +880,7 @@ namespace zaldaria
 				f = (Form)childforms.Dequeue();
 				f.Close();
 			}
+			fireScriptEvent(sender, "OnChildClosing", new EventArgs());
 			GC.Collect();
 		}
 
@@ -908,7 +912,9 @@ namespace zaldaria
 			childforms.Enqueue(logger);
 			logger.MdiParent = MdiParent;
 			logger.Closed += new EventHandler(logger_Close);
+			fireScriptEvent(logger, "OnDataloggerCreated", new EventArgs());
 			logger.Show();
+			fireScriptEvent(logger, "OnDataloggerOpened", new EventArgs());
 		}
 
 		private void logger_Close(object sender, EventArgs e)
