@@ -147,6 +147,41 @@ namespace zaldaria.Tests
 			}
 		}
 
+		// a file of no known type opens no window; the user is told
+		[Fact]
+		public void OpenRefusesAFileOfNoKnownType()
+		{
+			Form1 main;
+			string path;
+			string told = null;
+			openRom(craftRom(), out main, out path);
+			try
+			{
+				System.IO.File.WriteAllBytes(path, new byte[0x8000]);
+				Timer t = new Timer();
+				t.Interval = 100;
+				t.Tick += delegate {
+					foreach (Form f in Application.OpenForms)
+						if (f.Modal)
+						{
+							t.Stop();
+							told = f.Text;
+							f.Close();
+							return;
+						}
+				};
+				t.Start();
+				call(main, "openFiles", (object)new string[] { path });
+				Assert.Equal("TALDETEC", told);
+				Assert.Single(Array.FindAll(main.MdiChildren, f => f is child));
+			}
+			finally
+			{
+				main.Dispose();
+				System.IO.File.Delete(path);
+			}
+		}
+
 		// Insert Column from a map's context menu on a dev ROM (6 x 5 maps): every page gets the new column
 		[Fact]
 		public void InsertColumnWidensEveryPageFromTheRom()
