@@ -108,6 +108,7 @@ namespace zaldaria
 					}
 				}
 				Clipboard.SetDataObject(sb.ToString());
+				Marshal.FreeHGlobal((IntPtr)high);
 			}
 		}
 
