@@ -124,6 +124,32 @@ namespace ScriptTest {
 			}
 		}
 
+		// Unload (Del) on the selected scripts takes their menu items and controls out of the open windows
+		[Fact]
+		public void UnloadRemovesTheScriptsMenusAndControls()
+		{
+			string list = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, menu, "014_FuelScaling/src/Fuel_Scaling/FuelScaling.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			Assert.Single(ch.getScriptTabPages()[0].Controls);
+			ScriptManager sm = ((Form1)ch.MdiParent).getScriptManager();
+			ListBox lb = (ListBox)WindowTests.field(sm, "scripts");
+			try
+			{
+				for (int i = 0; i < lb.Items.Count; i++)
+					lb.SetSelected(i, true);
+				WindowTests.call(sm, "unload_Click", null, EventArgs.Empty);
+			}
+			finally
+			{
+				File.Delete(list);
+			}
+			Assert.Null(ManagedUtil.findMenuItem("Scripts", ch.Menu));
+			Assert.Empty(ch.getScriptTabPages()[0].Controls);
+			Assert.Empty(sm.CSScript.Scripts);
+			Assert.Empty(lb.Items);
+		}
+
 		[Fact]
 		public void ScriptThatDoesNotCompileIsReportedAndNotLoaded()
 		{

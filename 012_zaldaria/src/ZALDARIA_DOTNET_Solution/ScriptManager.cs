@@ -310,14 +310,14 @@ namespace zaldaria
 
 		private void unload_Click(object sender, System.EventArgs e)
 		{
-			for(int i=0; i<scripts.Items.Count; i++)
+			//from the end, so removing an item leaves the selection of those before it as it was (mono)
+			for(int i=scripts.Items.Count-1; i>=0; i--)
 			{
 				if(scripts.GetSelected(i))
 				{
 					scripting.Unload((string)paths[i]);
 					scripts.Items.RemoveAt(i);
 					paths.RemoveAt(i);
-					i--;
 				}
 			}
 			SaveScriptsToFile();	
