@@ -188,6 +188,16 @@ namespace zaldaria.Tests
 		}
 
 		[Fact]
+		public void ANonNumberTypedIntoAMapIsRefused()
+		{
+			SimpleGrid.Grid g = grid(page(ch, 1));
+			call(g, "startEdit", 2, 2, "abc");
+			call(g, "endEdit");
+			Assert.Equal(b[IGN0 + 32], rom(IGN0 + 32));
+			Assert.Equal(ignDeg(b[IGN0 + 32]), page(ch, 1).getValue(2, 2), 6);
+		}
+
+		[Fact]
 		public void DraggingAGraphNodeWritesTheCell()
 		{
 			GridPage p = page(ch, 2);
