@@ -28,11 +28,11 @@ namespace zaldaria
 			this.Controls.Add(xover);
 			this.Controls.Add(xoverlabel);
 			
-			xoverlabel.Location = new System.Drawing.Point(16,170);
+			xoverlabel.Location = new System.Drawing.Point(252,172);
 			xoverlabel.Name = "xoverlabel";
 			xoverlabel.Size = new System.Drawing.Size(150,16);
 			xoverlabel.Text = "TPS xover (column):";
-			xover.Location = new System.Drawing.Point(16,188);
+			xover.Location = new System.Drawing.Point(252,190);
 			xover.Name = "xover";
 			xover.Size = new System.Drawing.Size(64, 20);
 			xover.Text = "";
