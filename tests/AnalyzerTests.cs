@@ -125,5 +125,25 @@ namespace zaldaria.Tests
 				Assert.Equal(0, meas.getValue(8, 6));	// 2 samples
 			});
 		}
+
+		// Autotune Options without the estimate (a setting, also the ROM window's): the gaps stay empty
+		[Fact]
+		public void AutotuneOptionsTurnTheEstimateOff()
+		{
+			withAnalyzer((ana, rom) => {
+				try {
+					ScriptTests.withDialogs(f => {
+						((CheckBox)WindowTests.field(f, "estimate")).Checked = false;
+						((Button)f.AcceptButton).PerformClick();
+					}, () => WindowTests.call(ana, "atOptions_Click", null, EventArgs.Empty));
+					LogGridPage meas = field<LogGridPage[]>(ana, "measuredTabs")[0];
+					Assert.Equal(0, meas.getValue(5, 6));
+					Assert.Equal(12.6, meas.getValue(8, 6), 6);
+				}
+				finally {
+					Common.setParam("atEstimate", "true", new AppSettings());
+				}
+			});
+		}
 	}
 }

@@ -292,6 +292,7 @@ namespace zaldaria
 			x = ecu.getWidth();
 			y = ecu.getHeight();
 			nummaps = ecu.getNumMaps();
+			estimate = AutotuneOptions.getEstimate();
 			createGraphs();
 
 			file = new StreamReader(new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
@@ -624,7 +625,10 @@ namespace zaldaria
 
 		private void atOptions_Click(object sender, System.EventArgs e)
 		{
-			
+			AutotuneOptions options = null;
+			options = new AutotuneOptions();
+			if(options.ShowDialog() == DialogResult.OK)
+				fillAnalyzer();
 		}
 	}
 }
