@@ -153,6 +153,29 @@ namespace zaldaria.Tests
 			Assert.Equal(1, ecu.getFile()[0x5100 + 314]);
 		}
 
+		// a cell written back with the value it shows keeps its byte (the byte is rounded, not truncated)
+		[Fact]
+		public void CellWrittenBackWithItsShownValueKeepsItsByte()
+		{
+			byte[] b = family("stock");
+			for (int r = 0; r < 256; r++)
+				b[0x5380 + r] = b[0x5100 + r] = (byte)r;
+			for (int c = 0; c < 15; c++)
+				b[0x5100 + 300 + c] = (byte)(c % 4);	// multipliers 0..3
+			HondaEcu ecu = open(b);
+			for (int i = 0; i < 256; i++)
+			{
+				int c = i % 15, r = i / 15;
+				ecu.setIgnitionCellEx(c, r, Math.Round(ecu.getIgnitionMap(0).getVal(c, r), 3), 0);
+				ecu.setFuelCellEx(c, r, Math.Round(ecu.getFuelMap(0).getVal(c, r), 3), 0);
+			}
+			for (int i = 0; i < 256; i++)
+			{
+				Assert.Equal(b[0x5380 + i], ecu.getFile()[0x5380 + i]);
+				Assert.Equal(b[0x5100 + i], ecu.getFile()[0x5100 + i]);
+			}
+		}
+
 		[Fact]
 		public void DevInsertColumnCopiesTheColumnInsideTheRom()
 		{

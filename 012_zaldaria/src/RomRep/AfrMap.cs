@@ -5,7 +5,7 @@ namespace RomRep
 		//implementations of abstract functions defined in base class
 	    public override int calculate(int x, int y, double mapval)
 	    {
-            int val =(int)((mapval-10)*25);
+            int val =(int)System.Math.Round((mapval-10)*25);
             return val;
         }
             

@@ -146,7 +146,7 @@ namespace RomRep
 
 		public override int calculate(int x, int y, double mapval)
 		{
-			int retval = (int)(mapval*25.0/9 + 15);
+			int retval = (int)System.Math.Round(mapval*25.0/9 + 15);
 			return retval;
 		}
 		
@@ -199,7 +199,7 @@ namespace RomRep
 			multipliers = new double[2];
 			multipliers.Initialize();
 			getMultipliers(x, multipliers);
-			int retval = (int)(mapval*multipliers[0]-multipliers[1]);
+			int retval = (int)System.Math.Round(mapval*multipliers[0]-multipliers[1]);
 			return retval;
 		}
 		
