@@ -100,7 +100,7 @@ namespace zaldaria.Tests
 				WindowTests.call(ana, "autoTune_Click", null, EventArgs.Empty);
 				byte[] f = rom.getRom().getFile();
 				Assert.Equal(132, f[0x5100 + 6 * 15 + 4]);	// (100+224)/208 * 1.1 * 208 - 224
-				Assert.Equal(67, f[0x5100 + 6 * 15 + 8]);	// * 0.9
+				Assert.Equal(68, f[0x5100 + 6 * 15 + 8]);	// * 0.9 (67.6)
 				Assert.Equal(116, f[0x5100 + 6 * 15 + 5]);	// estimated, * 1.05
 				Assert.Equal(116, f[0x5240 + 15 * 15 + 2]);
 				Assert.Equal(100, f[0x5100 + 6 * 15 + 3]);

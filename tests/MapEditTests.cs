@@ -78,8 +78,8 @@ namespace zaldaria.Tests
 			call(ign, "multiply_Click", null, EventArgs.Empty);
 			for (int c = 0; c < 3; c++)
 			{
-				int raw = (int)(ignDeg(b[IGN0 + c]) * 2 * 25.0 / 9 + 15);	// the grid then shows the ROM's value
-				int want = c < 2 ? (int)((ignDeg(raw) + -1.8) * 25.0 / 9 + 15) : b[IGN0 + c];
+				int raw = (int)Math.Round(ignDeg(b[IGN0 + c]) * 2 * 25.0 / 9 + 15);	// the grid then shows the ROM's value
+				int want = c < 2 ? (int)Math.Round((ignDeg(raw) + -1.8) * 25.0 / 9 + 15) : b[IGN0 + c];
 				Assert.Equal(want, rom(IGN0 + c));
 			}
 		}
@@ -117,7 +117,7 @@ namespace zaldaria.Tests
 			for (int r = 0; r < 20; r++)
 			{
 				double v = r == 3 ? 2.5 + .01 : fuelVal(b[FUEL0 + r * 15 + 6]) + .01;
-				Assert.Equal((int)(v * 208 / k - 224 / k), rom(FUEL0 + r * 15 + 6));
+				Assert.Equal((int)Math.Round(v * 208 / k - 224 / k), rom(FUEL0 + r * 15 + 6));
 			}
 			Assert.Equal(b[FUEL0 + 3 * 15 + 7], rom(FUEL0 + 3 * 15 + 7));
 		}
@@ -137,12 +137,12 @@ namespace zaldaria.Tests
 			{
 				int loc = IGN1 + 2 * 15 + c;
 				double deg = (b[loc] - 15) * 9.0 / 25 - ign.getColumnHeaderDbl(c) * 0.5;
-				Assert.Equal(c == 9 ? (int)(deg * 25 / 9 + 15) : b[loc], rom(loc));
+				Assert.Equal(c == 9 ? (int)Math.Round(deg * 25 / 9 + 15) : b[loc], rom(loc));
 			}
 
 			((RadioButton)field(d, "allBoostCol")).Checked = true;
 			call(d, "okButton_Click", null, EventArgs.Empty);
-			Assert.Equal((int)(((b[IGN1 + 14] - 15) * 9.0 / 25 - ign.getColumnHeaderDbl(14) * 0.5) * 25 / 9 + 15), rom(IGN1 + 14));
+			Assert.Equal((int)Math.Round(((b[IGN1 + 14] - 15) * 9.0 / 25 - ign.getColumnHeaderDbl(14) * 0.5) * 25 / 9 + 15), rom(IGN1 + 14));
 			Assert.Equal(b[IGN1 + 8], rom(IGN1 + 8));
 			d.Dispose();
 		}
@@ -156,9 +156,9 @@ namespace zaldaria.Tests
 			call(ch, "inputCsv", sr, page(ch, 3));
 			sr.Close();
 			File.Delete(csv);
-			Assert.Equal((int)(10.001 * 25 / 9 + 15), rom(IGN1));
-			Assert.Equal((int)(20.50205 * 25 / 9 + 15), rom(IGN1 + 1));
-			Assert.Equal((int)(-3.0003 * 25 / 9 + 15), rom(IGN1 + 15));
+			Assert.Equal((int)Math.Round(10.001 * 25 / 9 + 15), rom(IGN1));
+			Assert.Equal((int)Math.Round(20.50205 * 25 / 9 + 15), rom(IGN1 + 1));
+			Assert.Equal((int)Math.Round(-3.0003 * 25 / 9 + 15), rom(IGN1 + 15));
 			Assert.Equal(b[IGN0], rom(IGN0));
 			Assert.Equal(b[IGN0 + 1], rom(IGN0 + 1));
 		}

@@ -41,7 +41,7 @@ namespace zaldaria.Tests
 		}
 
 		internal static double fuelVal(int raw) { return (raw + 224) / 208.0; }
-		internal static int fuelRaw(double val) { return (int)(val * 208 - 224); }
+		internal static int fuelRaw(double val) { return (int)Math.Round(val * 208 - 224); }
 
 		// the image written to a file and opened through Form1.openFiles, as File > Open does
 		internal static child openRom(byte[] b, out Form1 main, out string path)
