@@ -279,6 +279,10 @@ namespace zaldaria {
             return this.scriptPages;
         }
         
+        public void openAutoTuneOptions() {
+            this.autoTuneOp_Click(null, null);   
+        }
+        
         public void addLogAnalyzerRule(Rule r) {
             if(this.analyzerules == null) {
                 this.analyzerules = new ArrayList();
