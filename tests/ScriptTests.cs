@@ -376,5 +376,21 @@ namespace ScriptTest {
 			Assert.Equal(1852000 / 7000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
 			Assert.Empty(shown);
 		}
+
+		// a lambda typed in the Low Target AFR tab goes to the ROM's target AFR map as AFR; a change on the ROM side
+		// shows in the tab
+		[Fact]
+		public void TargetAfrEditWritesTargetMapAndFollowsRom()
+		{
+			ArrayList shown = new ArrayList();
+			child ch = window(image(pr3Head), none, shown, "023_scripts/src/scripts/TargetAfrEdit.cs");
+			GridPage low = ch.getTabConrol().TabPages.OfType<GridPage>().First(p => p.Text == "Low Target AFR");
+			low.setValue(2, 3, 1.0, true);
+			Assert.Equal(14.68, ch.getRom().getLambdaMap(0)[2, 3], 3);
+			Assert.Equal(14.68 / 14.7, low.getValue(2, 3), 3);
+			ch.getRom().setAfrCellEx(2, 3, 12.0, 0);
+			Assert.Equal(12.0 / 14.7, low.getValue(2, 3), 3);
+			Assert.Empty(shown);
+		}
 	}
 }

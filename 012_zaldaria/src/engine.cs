@@ -21,6 +21,7 @@ public abstract class HondaEcu {
     protected int maxmapadd;
     protected int lastNACol;
     public static int headlen = 10;
+    public event TargetAfrChangeHandler OnTargetAfrChanged;
     
     protected void setArray(byte[] array, int loc, int len) {
 	for(int i = 0; i < len; i++) {
@@ -211,6 +212,8 @@ public abstract class HondaEcu {
 	ByteChange ret = null;
 	if(index >= 0 && index < nummaps) {
 	    ret = setByteEx((int)Map.getCellLocation(x, y, this.x, target_afr_loc[index]), (byte)val);
+	    if(ret != null && OnTargetAfrChanged != null)
+		OnTargetAfrChanged(this, new AfrChangeArgs(x, y, (float)getLambdaMap(index)[x, y], index));
 	    return ret;
 	}
 	else {

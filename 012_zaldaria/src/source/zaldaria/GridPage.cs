@@ -504,6 +504,23 @@ namespace zaldaria
 			lastnacol = lnac;
 		}
 
+		//the grid mode; mostly used to set the map to display only
+		public virtual void setMode(int mode)
+		{
+			this.mode = mode;
+		}
+
+		//the index of the ROM map the grid shows
+		public virtual int getIndex()
+		{
+			return this.index;
+		}
+
+		public virtual void setIndex(int i)
+		{
+			index = i;
+		}
+
 		public virtual void setCellColor(int column, int row, System.Drawing.Color color)
 		{
 			System.Drawing.Color ourColor;
