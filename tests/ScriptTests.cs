@@ -392,5 +392,34 @@ namespace ScriptTest {
 			Assert.Equal(12.0 / 14.7, low.getValue(2, 3), 3);
 			Assert.Empty(shown);
 		}
+
+		// 010: the O2 type the script adds to the logger (chosen in the settings) works out the AFR the logger shows:
+		// the raw O2 input over 2
+		[Fact]
+		public void NewO2DefWorksOutLoggersAfr()
+		{
+			string sensor = Common.getParam("logSensor", new AppSettings());
+			using (StandIn ecu = new StandIn("ecu_standin.py", "0x16=0x40 0x17=0x02 0x23=31"))
+			{
+				StandIn.setting("logPort", ecu.Path);
+				StandIn.setting("logSensor", "6");
+				child ch = window(image(pr3Head), none, new ArrayList(), "010_csharp/src/csharp/NewO2Def.cs");
+				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
+				DataLogForm log = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
+				try
+				{
+					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					StandIn.call(log, "start_Click", null, EventArgs.Empty);
+					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					Assert.Equal("15.5", ((TextBox)StandIn.field(StandIn.field(log, "textLog"), "secondaryo2")).Text);
+				}
+				finally
+				{
+					StandIn.setting("logSensor", sensor);
+					log.Close();
+					ch.MdiParent.Dispose();
+				}
+			}
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Windows.Forms; 
 
 namespace zaldaria 
@@ -17,6 +18,28 @@ namespace zaldaria
 			Label = label;
 			ToGrid = toGrid;
 			ToCsv = toCsv;
+		}
+	}
+
+	//the keys (label and value) the logger's rules fill, and its current raw values by name
+	public class LoggerData
+	{
+		private ArrayList keys = new ArrayList();
+		private Hashtable values = new Hashtable();
+
+		public void addLoggerKey(LoggerKey key)
+		{
+			keys.Add(key);
+		}
+
+		public LoggerKey getLoggerKey(int index)
+		{
+			return (LoggerKey)keys[index];
+		}
+
+		public Hashtable getHashtable()
+		{
+			return values;
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace ZenneNia
                 return null;
             }
             /*attach our new O2 def to the logger opened*/
-            Logger Log = (Logger)args[2];
+            DataLogForm Log = (DataLogForm)args[2];
             Log.addO2Type(new NewO2Rule("My New O2"));
             return null;
         }
@@ -48,7 +48,7 @@ namespace ZenneNia
 
         public override bool executeRule(Form frm)
         {
-            Logger Log = (Logger)frm; 
+            DataLogForm Log = (DataLogForm)frm; 
             
             if (this.index != Log.getO2Type())
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -84,6 +85,10 @@ namespace zaldaria
 		
 		protected StreamWriter logout = null;
 		protected StreamReader replayin = null;
+
+		protected ArrayList rules;
+		protected LoggerData logdata;
+		protected string[] extrao2;
 		
 		/// <summary>
 		/// Required designer variable.
@@ -586,10 +591,14 @@ namespace zaldaria
 			atmin = 1.0;
 			atmax = 1.0;
 			autotune = false;
+			rules = new ArrayList();
+			logdata = new LoggerData();
+			logdata.addLoggerKey(new LoggerKey("Afr", true, true));
 		}
 		
   
 		public bool connectToPort() {
+			setupRules();
 			bool good = comport.connectToEcu(port ,baudrate ,parity);
 			return good;
 		}
@@ -727,6 +736,7 @@ namespace zaldaria
 					toFile.Checked = false;
 					fname = fileDialog.FileName;
 					openReplay();
+					setupRules();
 					replay = true;
 					this.Text = title+" - "+fname;
 					start.Enabled = true;
@@ -829,6 +839,8 @@ namespace zaldaria
 				else 
 					dash.convertUnits(false);
 			}
+			foreach (Rule r in rules)
+				r.updateRule(this);
 		}
 		
 		private void DataLogForm_Load(object sender, System.EventArgs e)
@@ -1019,6 +1031,74 @@ namespace zaldaria
 		private void statusBar1_PanelClick(object sender, System.Windows.Forms.StatusBarPanelClickEventArgs e)
 		{
 	
+		}
+
+		//takes the rules the ROM window's scripts added for this logger and sets them up against it
+		protected void setupRules() {
+			ArrayList added = null;
+			if (rom != null)
+				added = rom.getLoggerRules();
+			if (added == null)
+				return;
+			foreach (Rule r in added) {
+				rules.Add(r);
+				r.setupRule(this);
+			}
+			added.Clear();
+		}
+
+		//runs the rules on the sample read, its raw values given by name (names[i] for buffer[i], null for none)
+		protected void executeRules(string[] names, byte[] buffer) {
+			for (int i = 0; i < names.Length; i++)
+				if (names[i] != null)
+					logdata.getHashtable()[names[i]] = new Integer(buffer[i]);
+			foreach (Rule r in rules)
+				r.executeRule(this);
+		}
+
+		public LoggerData getLoggerData()
+		{
+			return this.logdata;
+		}
+
+		public int addO2Type(AfrRule newo2)
+		{
+			if (newo2 != null && newo2.getName().Length >= 2 && !this.timer1.Enabled)
+			{
+				int num;
+				if (this.extrao2 == null)
+				{
+					this.extrao2 = new string[1];
+				}
+				else
+				{
+					string[] array = this.extrao2;
+					this.extrao2 = new string[array.Length + 1];
+					for (int i = 0; i < array.Length; i++)
+					{
+						this.extrao2[i] = array[i];
+					}
+				}
+				num = this.extrao2.Length - 1;
+				this.extrao2[num] = newo2.getName();
+				num += 6;
+				newo2.setIndex(num);
+				newo2.setAfrKey(this.logdata.getLoggerKey(0));
+				this.rules.Add(newo2);
+				return num;
+			}
+			return -1;
+		}
+
+		public int getO2Type()
+		{
+			return this.o2type;
+		}
+
+		//the AFR of the sample, as an O2 type's rule works it out
+		public void setAfr(float a)
+		{
+			afr = a;
 		}
 
 		private void DataLogForm_Resize(object sender, System.EventArgs e)

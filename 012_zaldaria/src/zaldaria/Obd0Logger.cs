@@ -12,6 +12,8 @@ namespace zaldaria
 		private string curline;
 		private string nextline;
 		private DataLogger textLog;
+		//the names the logger's rules find the read bytes by
+		private static string[] names = { "rpm low", "rpm high", "speed", "tps", "map", "map image", "fuel y", "frow interp", "o2afr" };
 
 		public Obd0Logger(child rom) : base("rpm,speed,tps,map,col,row,afr", rom) {
 			init();
@@ -64,6 +66,7 @@ namespace zaldaria
 			textLog.setCell(curcol, currow);
 			gridLog.setSelection(curcol, currow, 2, 2);
 			afr = pickO2(buffer[8]);
+			executeRules(names, buffer);
 			if (maptracetype == 1)
 				gridLog.setValue(curcol, currow, afr);
 			if (tofile) {

@@ -106,6 +106,11 @@ namespace zaldaria
 		string curline;
 		string nextline;
 		private Vt0LogPage textLog;
+		//the names the logger's rules find the read bytes by
+		private static string[] names = {
+			null, "rpm low", "rpm high", "speed", "tps", "map", null, "map image", null, "dev x",
+			"vtec", "fuel y", null, "o2afr", null, null, null, "frow interp", null
+		};
 
 		public Vt0Logger(child rom) : this(true, rom) {
 		}
@@ -253,6 +258,7 @@ namespace zaldaria
 			txt = i.ToString();
 			textLog.setPrimaryO2(txt);
 			afr = pickO2(buffer[13]);
+			executeRules(names, buffer);
 			if (maptracetype == 1) {
 				gridLog.setValue(x, y, afr);
 			}

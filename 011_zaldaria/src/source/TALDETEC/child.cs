@@ -290,6 +290,15 @@ namespace zaldaria {
             this.analyzerules.Add(r);
         }
         
+        // the rules the scripts added for the logger (analyzer) opened; that window takes them
+        public ArrayList getLoggerRules() {
+            return this.loggerrules;
+        }
+        
+        public ArrayList getLogAnalyzerRules() {
+            return this.analyzerules;
+        }
+        
         public TabControl getTabConrol() {
             return this.tabControl1;
         }

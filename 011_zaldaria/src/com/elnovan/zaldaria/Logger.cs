@@ -277,11 +277,6 @@ namespace zaldaria
 			return this.comport.connectToEcu("COM" + this.port, this.baudrate, this.parity);
 		}
 
-		public LoggerData getLoggerData()
-		{
-			return this.logdata;
-		}
-
 		public DatalogCom getSerialPort()
 		{
 			return this.comport;
@@ -330,40 +325,6 @@ namespace zaldaria
 		public void setCurrentTps(int tps)
 		{
 			this.logwriter.setTps(tps);
-		}
-
-		public int addO2Type(AfrRule newo2)
-		{
-			if (newo2 != null && newo2.getName().Length >= 2 && !this.logging)
-			{
-				int num;
-				if (this.extrao2 == null)
-				{
-					this.extrao2 = new string[1];
-				}
-				else
-				{
-					string[] array = this.extrao2;
-					this.extrao2 = new string[array.Length + 1];
-					for (int i = 0; i < array.Length; i++)
-					{
-						this.extrao2[i] = array[i];
-					}
-				}
-				num = this.extrao2.Length - 1;
-				this.extrao2[num] = newo2.getName();
-				num += 6;
-				newo2.setIndex(num);
-				newo2.setAfrKey(this.logdata.getLoggerKey(0));
-				this.rules.Add(newo2);
-				return num;
-			}
-			return -1;
-		}
-
-		public int getO2Type()
-		{
-			return this.o2type;
 		}
 
 		public bool isSae()
