@@ -421,5 +421,22 @@ namespace ScriptTest {
 				}
 			}
 		}
+
+		// 006: the rule the script adds when the analyzer opens is taken by that analyzer and run with its next
+		// reading of the log (Apply)
+		[Fact]
+		public void AnalyzerTestRuleRunsInLogAnalyzer()
+		{
+			child ch = window(image(pr3Head), none, new ArrayList(), "006_ZenneNia/src/C_/ZenneNia/AnalyzerTest.cs");
+			string log = Path.Combine(tempDir(), "a.csv");
+			File.WriteAllLines(log, new[] { "100", "rpm,col,row,afr", "3000,2,3,14.0" });
+			ch.openLogAnalyzer(log);
+			LogAnalyzer an = ch.MdiParent.MdiChildren.OfType<LogAnalyzer>().Single();
+			Assert.Single(ch.getLogAnalyzerRules());
+			WindowTests.call(an, "applyBttn_Click", null, EventArgs.Empty);
+			Assert.Equal("ZenneNia.Analyzer", ((ArrayList)WindowTests.field(an, "rules")).Cast<object>().Single().GetType().FullName);
+			Assert.Empty(ch.getLogAnalyzerRules());
+			ch.MdiParent.Dispose();
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Drawing;
 using System.Windows.Forms;
@@ -41,6 +42,7 @@ namespace zaldaria
 		private System.ComponentModel.Container components;
 	
 		private double[,,] finalafr; 
+		protected ArrayList rules = new ArrayList();
 
 		private void fillFinalArray()
 		{
@@ -294,6 +296,7 @@ namespace zaldaria
 			nummaps = ecu.getNumMaps();
 			estimate = AutotuneOptions.getEstimate();
 			createGraphs();
+			setupRules();
 
 			file = new StreamReader(new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 			this.Text = "Log Analyzer - " + filename;
@@ -318,6 +321,8 @@ namespace zaldaria
 			while((line = file.ReadLine()) != null)
 			{
 				fields = line.Split(sep);
+				foreach (Rule r in rules)
+					r.executeRule(this);
 				if(fields.Length <= wbindex || fields.Length <= yindex)
 					continue;
 				i = 0;
@@ -371,6 +376,21 @@ namespace zaldaria
 
 			fillExtraGraphs();
 			fillFinalArray();
+			foreach (Rule r in rules)
+				r.finishRule(this);
+		}
+
+		//takes the rules the ROM window's scripts added for the analyzer and sets them all up for this log
+		private void setupRules()
+		{
+			ArrayList added = rom.getLogAnalyzerRules();
+			if(added != null)
+			{
+				rules.AddRange(added);
+				added.Clear();
+			}
+			foreach (Rule r in rules)
+				r.setupRule(this);
 		}
 
 		public LogAnalyzer(child rom, String fname) 
