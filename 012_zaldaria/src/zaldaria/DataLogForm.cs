@@ -89,6 +89,7 @@ namespace zaldaria
 		protected ArrayList rules;
 		protected LoggerData logdata;
 		protected string[] extrao2;
+		protected string[] replayLabels;
 		
 		/// <summary>
 		/// Required designer variable.
@@ -712,7 +713,7 @@ namespace zaldaria
 				replayin.Close();
 			replayin = new StreamReader(fname);
 			timer1.Interval = Convert.ToInt32(replayin.ReadLine());
-			replayin.ReadLine();
+			replayLabels = replayin.ReadLine().Split(',');
 			iteration = 0;
 		}
 
@@ -1054,6 +1055,15 @@ namespace zaldaria
 					logdata.getHashtable()[names[i]] = new Integer(buffer[i]);
 			foreach (Rule r in rules)
 				r.executeRule(this);
+		}
+
+		//runs the rules on a row of the log replayed, its values by the log's column names
+		protected void executeReplay(string[] fields) {
+			Hashtable values = new Hashtable();
+			for (int i = 0; i < replayLabels.Length && i < fields.Length; i++)
+				values[replayLabels[i]] = fields[i];
+			foreach (Rule r in rules)
+				r.executeReplay(replayLabels, values);
 		}
 
 		public LoggerData getLoggerData()

@@ -91,6 +91,7 @@ namespace zaldaria
 			int val2;
 	        if (nextline != null && !nextline.Equals("")) {
 	            fields = curline.Split(sep);
+	            executeReplay(fields);
 	            fields2 = nextline.Split(sep);
 	            val = getAverage(fields[0],fields2[0]);
 	            textLog.setRpm(val.ToString());

@@ -307,6 +307,7 @@ namespace zaldaria
 			}
 			if (nextline != null && !nextline.Equals("")) {
 				fields = curline.Split(sep);
+				executeReplay(fields);
 				fields2 = nextline.Split(sep);
 				val = getAverage(fields[0],fields2[0]);
 				textLog.setRpm(val.ToString());
