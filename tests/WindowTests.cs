@@ -118,6 +118,7 @@ namespace zaldaria.Tests
 				Assert.Equal(new[] { "Fuel 1", "Ignition 1", "Fuel 2", "Ignition 2" }, new[] { tabs.TabPages[0].Text, tabs.TabPages[1].Text, tabs.TabPages[2].Text, tabs.TabPages[3].Text });
 				Assert.IsAssignableFrom<ParamPage>(tabs.TabPages[4]);
 				Assert.Equal(8, (int)field(ch, "lastnacol"));
+				Assert.False(((MenuItem)field(page(ch, 0), "insertCol")).Enabled);	// a stock ROM's maps have a fixed width
 				Assert.Equal(fuelVal(b[FUEL0 + 2 * 15 + 3]), page(ch, 0).getValue(3, 2), 6);
 				Assert.Equal(fuelVal(b[FUEL1 + 19 * 15 + 14]), page(ch, 2).getValue(14, 19), 6);
 				Assert.Equal((b[IGN1 + 5 * 15 + 7] - 15) * 9.0 / 25, page(ch, 3).getValue(7, 5), 6);
@@ -200,6 +201,7 @@ namespace zaldaria.Tests
 				for (int r = 0; r < 5; r++)
 					before[r] = page(ch, 1).getValue(2, r);
 				GridPage p = page(ch, 1);
+				Assert.True(((MenuItem)field(p, "insertCol")).Enabled);
 				call(grid(p), "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, grid(p).RowHeaderWidth + 2 * 40 + 20, 30, 0));
 				call(p, "insertCol_Click", null, EventArgs.Empty);
 				for (int i = 0; i < 4; i++)

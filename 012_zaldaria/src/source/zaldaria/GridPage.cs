@@ -499,6 +499,12 @@ namespace zaldaria
 			}
 		}
 
+		//Insert Column is offered where the ROM holds its own map width (dev ROMs)
+		public void enableInsertColumn()
+		{
+			insertCol.Enabled = true;
+		}
+
 		public void setLastNaCol(int lnac)
 		{
 			lastnacol = lnac;

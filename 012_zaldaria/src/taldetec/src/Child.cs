@@ -530,6 +530,8 @@ namespace zaldaria
 			{
 				fillMap(pages[i], i/2, i%2);
 				pages[i].addExtraContext();
+				if(Common.isMatch("dev", ecu.getType(), false))
+					pages[i].enableInsertColumn();
 				pages[i].setLastNaCol(lastnacol);
 				tabControl1.Controls.Add(pages[i]);
 			}
