@@ -403,6 +403,7 @@ namespace ScriptTest {
 			{
 				StandIn.setting("logPort", ecu.Path);
 				StandIn.setting("logSensor", "6");
+				StandIn.setting("logInterval", "100");
 				child ch = window(image(pr3Head), none, new ArrayList(), "010_csharp/src/csharp/NewO2Def.cs");
 				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
 				DataLogForm log = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
@@ -478,6 +479,7 @@ namespace ScriptTest {
 			string log = Path.Combine(dir, "run.csv");
 			File.WriteAllLines(log, new[] { "100", "rpm,speed,tps,map,0x20,map image,0x12,0x13,flags,col,row,o2,afr,0x24,0x22-0x21,row interp,0x2a",
 				"3000,77,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0", "3000,78,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0" });
+			StandIn.setting("logInterval", "100");
 			child ch = window(image(pr3Head), none, new ArrayList(), Path.Combine(dir, "Replay.cs"));
 			StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
 			DataLogForm logger = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
