@@ -423,6 +423,38 @@ namespace ScriptTest {
 			}
 		}
 
+		// 019: the logger definition's rule, set up on Connect, works out rpm and TPS from the bytes read and shows
+		// them in its keys and on its gauges on the Digital Dash (the ECU addresses of the temperatures, ignition row
+		// and injector time are nowhere in the tree: the rule stops there with its message)
+		[Fact]
+		public void Vt0LoggerRuleShowsRpmAndTps()
+		{
+			using (StandIn ecu = new StandIn("ecu_standin.py", "0x16=0x40 0x17=0x02 0x15=150"))
+			{
+				StandIn.setting("logPort", ecu.Path);
+				child ch = window(image(pr3Head), none, new ArrayList(), "019_part/src/Vt0Logger.cs");
+				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
+				DataLogForm log = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
+				try
+				{
+					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					withDialogs(f => answer(f, none, new ArrayList()), () => StandIn.call(log, "timer_Tick", null, EventArgs.Empty));
+					object rule = ((ArrayList)StandIn.field(log, "rules")).Cast<object>().Single();
+					Assert.Equal("3215", log.getLoggerData().getLoggerKey(1).Value);
+					Assert.Equal((100 * 100 / 205f).ToString("0.00") + "%", log.getLoggerData().getLoggerKey(6).Value);
+					Gauge.Gauge rpm = (Gauge.Gauge)StandIn.field(rule, "grpm"), tps = (Gauge.Gauge)StandIn.field(rule, "gtps");
+					Assert.Equal(3.215f, rpm.CurrentValue, 3);
+					Assert.Equal(100 * 100 / 205f, tps.CurrentValue, 3);
+					Assert.Same(StandIn.field(log, "dash"), rpm.Parent);
+				}
+				finally
+				{
+					log.Close();
+					ch.MdiParent.Dispose();
+				}
+			}
+		}
+
 		// 006: the rule the script adds when the analyzer opens is taken by that analyzer and run with its next
 		// reading of the log (Apply)
 		[Fact]

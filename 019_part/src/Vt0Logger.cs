@@ -37,7 +37,7 @@ namespace ZenneNia
 
 	public class Vt0LoggerDef : zaldaria.Rule
 	{
-		private zaldaria.Logger log; /**< reference to the logger. */
+		private zaldaria.DataLogForm log; /**< reference to the logger. */
 		private bool dev; /**< Whether this rom is the dev or prod. */
 		private bool sae; /**< whether the user is using sae units. */
 		private bool oldsae;
@@ -78,7 +78,7 @@ namespace ZenneNia
 		public override void setupRule( Form frm )
 		{
 			//cast the form to the correct type.
-			log = (zaldaria.Logger)frm;
+			log = (zaldaria.DataLogForm)frm;
 			tpsmin = 50;
 			tpslen = 205;
 
@@ -152,7 +152,6 @@ namespace ZenneNia
 				{ tempint = 12000; }
 				grpm.CurrentValue = (float)tempint / 1000.0f;
 				rpm.Value = tempint.ToString();
-				log.setCurrentRpm(tempint);
 
 				tempint = ((zaldaria.Integer)ht["tps"]).Value;
 				if (tempint < this.tpsmin)
@@ -167,7 +166,6 @@ namespace ZenneNia
 				float tempfloat = ((float)(tempint * 100)/(float)tpslen);
 				gtps.CurrentValue = tempfloat;
 				tps.Value = tempfloat.ToString("0.00") + "%";
-				log.setCurrentTps((int)tempfloat);
 
 				tempint = ((zaldaria.Integer)ht["water temp"]).Value;
 				int tempint2 = ((zaldaria.Integer)ht["air temp"]).Value;
@@ -194,8 +192,6 @@ namespace ZenneNia
 				gspeed.CurrentValue = tempint;
 				speed.Value = tempint.ToString() + units;
 
-				log.setCurrentSpeed(tempint);
-
 				tempint = ((zaldaria.Integer)ht["fuel y"]).Value;
 				//Only the dev stores where we are currently on the X axis.
 				//revisions store mapimage /16 and it either represents the 
@@ -210,15 +206,11 @@ namespace ZenneNia
 				log.setCurrentColumn( tempint2 );
 				log.setCurrentFuelRow( tempint );
 
-				log.setCurrentIgnitionRow( ((zaldaria.Integer)ht["ign y"]).Value );
 				ign.Value = ecu.getIgnitionMap( vtecsec ).getVal( tempint2, ((zaldaria.Integer)ht["ign y"]).Value ).ToString( "0.0" );
 
-				//set weights
-				setWeights( ht, tempint2, tempint, vtech );
-
 				tempint = ((zaldaria.Integer)ht["map"]).Value;
-				float volts = RomRep.Engine.rawToVolts(tempint);
-				tempfloat = RomRep.Engine.voltsToPsi(volts, mapsensor);
+				float volts = (float)RomRep.Engine.rawToVolts(tempint);
+				tempfloat = (float)RomRep.Engine.voltsToPsi(volts, mapsensor);
 
 				if ( tempfloat < 0 ) { tempfloat = 0; }
 
@@ -233,7 +225,7 @@ namespace ZenneNia
 				tempint = ((zaldaria.Integer)ht["fuel low"]).Value;
 				tempint2 = ((zaldaria.Integer)ht["fuel high"]).Value;
 				tempint += tempint2*256;
-				tempfloat = RomRep.VT0FuelMap.calculateInjMs(tempint);
+				tempfloat = RomRep.Obd0FuelMap.calculateInjMs(tempint);
 				fuel.Value = tempfloat.ToString( "0.00" );
 			}
 			catch( Exception e )
@@ -292,35 +284,6 @@ namespace ZenneNia
 			gect.Units = tempunit;
 			gect.MaxValue = tempmax;
 			giat.MaxValue = tempmax;
-		}
-
-		private void setWeights( Hashtable hash, int col, int row, bool vtech )
-		{
-			//X first.
-			int x = ((zaldaria.Integer)hash["map image"]).Value % 16;
-			int interp = ((zaldaria.Integer)hash["frow interp"]).Value;
-			float left, right;
-			float up, down;
-
-			left = (15 - x) / 15.0f;
-			right = (x) / 15.0f;
-
-			int rpm = ecu.getRpmScalarValue(row, true, vtech) - 1;
-			if ( rpm <= 0 )
-			{ rpm = 1; }
-
-			up = (float)(rpm - interp) / (float)rpm;
-			down = (float)interp / (float)rpm;
-			if (up > 1)
-			{ up = 1; }
-
-			if (down > 1)
-			{ down = 1; }
-
-			log.setCellWeight(0, 0, left * up);
-			log.setCellWeight(1, 0, right * up);
-			log.setCellWeight(1, 1, right * down);
-			log.setCellWeight(0, 1, left * down);
 		}
 
 		public override bool executeReplay( string[] keys, Hashtable values )

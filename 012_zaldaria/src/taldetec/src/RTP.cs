@@ -232,6 +232,16 @@ namespace RomRep
 			byte[] retval = mult;
 			return retval;
 		}
+
+		public static float calculateInjMs(int value)
+		{
+			float tempDub = (float)value * 1.0f / 246.875f;
+			if (tempDub < 0)
+			{
+				tempDub = 0.0f;
+			}
+			return tempDub;
+		}
 		
 		public override void populate(byte[,] map, byte[] mltarray)
 		{

@@ -327,43 +327,9 @@ namespace zaldaria
 			this.logwriter.setTps(tps);
 		}
 
-		public bool isSae()
-		{
-			return this.units == 0;
-		}
-
-		public Gauge.Gauge addGauge(string title, string units, int size, int x, int y, int minval, int maxval, int divisions, int numdecimals)
-		{
-			Gauge.Gauge gauge = new Gauge.Gauge();
-			this.dash.Controls.Add(gauge);
-			gauge.CurrentValue = 0f;
-			gauge.BackColor = Color.Transparent;
-			gauge.GaugeSize = new Size(size, size);
-			gauge.Location = new Point(x, y);
-			gauge.MaxValue = (float)maxval;
-			gauge.MinValue = (float)minval;
-			gauge.NumberDivisions = divisions;
-			gauge.NumberIntermediateLines = 5;
-			gauge.NumberOfDecimals = numdecimals;
-			gauge.Size = new Size(size, size);
-			gauge.Title = title;
-			gauge.Units = units;
-			return gauge;
-		}
-
 		public void addGauge(Gauge.Gauge gauge)
 		{
 			this.dash.Controls.Add(gauge);
-		}
-
-		public void setParity(int p)
-		{
-			this.parity = p;
-		}
-
-		public void setBaud(int baud)
-		{
-			this.baudrate = baud;
 		}
 
 		public void setSendMode(int smode)
