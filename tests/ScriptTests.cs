@@ -393,8 +393,8 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
-		// 010: the O2 type the script adds to the logger (chosen in the settings) works out the AFR the logger shows:
-		// the raw O2 input over 2
+		// 010: the O2 type the script adds to the logger, chosen in the logger's options, works out the AFR the
+		// logger shows: the raw O2 input over 2
 		[Fact]
 		public void NewO2DefWorksOutLoggersAfr()
 		{
@@ -402,7 +402,7 @@ namespace ScriptTest {
 			using (StandIn ecu = new StandIn("ecu_standin.py", "0x16=0x40 0x17=0x02 0x23=31"))
 			{
 				StandIn.setting("logPort", ecu.Path);
-				StandIn.setting("logSensor", "6");
+				StandIn.setting("logSensor", "0");
 				StandIn.setting("logInterval", "100");
 				child ch = window(image(pr3Head), none, new ArrayList(), "010_csharp/src/csharp/NewO2Def.cs");
 				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
@@ -410,6 +410,12 @@ namespace ScriptTest {
 				try
 				{
 					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					withDialogs(f => {
+						ComboBox o2 = (ComboBox)WindowTests.field(f, "o2box");
+						Assert.Equal("My New O2", o2.Items[6]);
+						o2.SelectedIndex = 6;
+						((Button)WindowTests.field(f, "okbutton")).PerformClick();
+					}, () => StandIn.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
 					StandIn.call(log, "start_Click", null, EventArgs.Empty);
 					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
 					Assert.Equal("15.5", ((TextBox)StandIn.field(StandIn.field(log, "textLog"), "secondaryo2")).Text);

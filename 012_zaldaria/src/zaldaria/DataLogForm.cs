@@ -824,7 +824,7 @@ namespace zaldaria
 		}
 		private void LoggerOptions_Click(object sender, System.EventArgs e)
 		{
-			DatalogOptions dopt = new DatalogOptions();
+			DatalogOptions dopt = new DatalogOptions(extrao2);
 			dopt.ShowDialog(this);
 			if (replay) 
 				tminterval = dopt.getInterval();
@@ -834,6 +834,7 @@ namespace zaldaria
 			}
 			o2type = dopt.getO2Type();
 			maptracetype = dopt.getTraceType();
+			units = dopt.getUnitsType();
 			if (dash != null) {
 				if (dopt.getUnitsType() == 0)
 					dash.convertUnits(true);

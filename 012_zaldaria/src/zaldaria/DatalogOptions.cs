@@ -49,6 +49,13 @@ namespace zaldaria
 			o2box.SelectedIndex = 0;
 		}
 
+		//the O2 types that scripts add to the logger follow the built in ones
+		public DatalogOptions(string[] extraO2) : this()
+		{
+			if(extraO2 != null)
+				o2box.Items.AddRange(extraO2);
+		}
+
 		public void setInterval(int inter)
 		{
 			sampleinterval.Text = inter.ToString();
@@ -56,7 +63,7 @@ namespace zaldaria
 
 		public void setO2Type(int type)
 		{
-			if(type > 0 && type <= 5)
+			if(type > 0 && type < o2box.Items.Count)
 				o2box.SelectedIndex = type;
 		}
 
@@ -64,7 +71,7 @@ namespace zaldaria
 		{
 			int temp = o2box.SelectedIndex;
 		
-			if(temp > 5 )
+			if(temp >= o2box.Items.Count)
 				return -1; //error
 			else return temp;
 		}
