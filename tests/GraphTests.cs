@@ -4,20 +4,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using BGraphLib;
 using Xunit;
+using static zaldaria.Tests.WindowTests;
 
 namespace zaldaria.Tests
 {
 	public class GraphTests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-		static object call(object o, string name, params object[] args)
-		{
-			Type t = o.GetType();
-			while (t.GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null) == null)
-				t = t.BaseType;
-			return t.GetMethod(name, Any, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(o, args);
-		}
 
 		// presses the mouse on the node (col,row), moves it dy pixels down and lets go
 		static void drag(Control graph, int col, int row, double value, int dy)

@@ -27,7 +27,7 @@ namespace zaldaria.Tests
 
 		static string text(object page, string box)
 		{
-			return ((TextBox)StandIn.field(page, box)).Text;
+			return ((TextBox)WindowTests.field(page, box)).Text;
 		}
 
 		// answers the file dialog a handler opens with path
@@ -44,8 +44,8 @@ namespace zaldaria.Tests
 		static Vt0Logger openLogger(Form1 main, out child rom)
 		{
 			rom = ScriptTests.open(main, ScriptTests.romFile(ScriptTests.tempDir(), "log.bin", pr3Head))[0];
-			StandIn.call(rom, "logItem_Click", null, EventArgs.Empty);
-			return (Vt0Logger)((Queue)StandIn.field(rom, "childforms")).Peek();
+			WindowTests.call(rom, "logItem_Click", null, EventArgs.Empty);
+			return (Vt0Logger)((Queue)WindowTests.field(rom, "childforms")).Peek();
 		}
 
 		// ROM window > Datalog: Connect to the port of the settings, Start, and a tick turns the stand-in's
@@ -60,12 +60,12 @@ namespace zaldaria.Tests
 				child rom;
 				Vt0Logger log = openLogger(main, out rom);
 				try {
-					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
-					Assert.True(((Button)StandIn.field(log, "start")).Enabled);
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
+					Assert.True(((Button)WindowTests.field(log, "start")).Enabled);
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
 
-					Vt0LogPage page = (Vt0LogPage)StandIn.field(log, "textLog");
+					Vt0LogPage page = (Vt0LogPage)WindowTests.field(log, "textLog");
 					Assert.Equal("3165", text(page, "rpm"));
 					Assert.Equal("100", text(page, "speed"));
 					Assert.Equal("120", text(page, "tps"));
@@ -73,21 +73,21 @@ namespace zaldaria.Tests
 					Assert.Equal("5, 6", text(page, "cell"));
 					Assert.Equal("13", text(page, "secondaryo2"));
 
-					LogGridPage grid = (LogGridPage)StandIn.field(log, "gridLog");
-					SimpleGrid.Grid g = (SimpleGrid.Grid)StandIn.field(grid, "grid");
+					LogGridPage grid = (LogGridPage)WindowTests.field(log, "gridLog");
+					SimpleGrid.Grid g = (SimpleGrid.Grid)WindowTests.field(grid, "grid");
 					Assert.Equal(5, g.SelectedColumn);
 					Assert.Equal(6, g.SelectedRow);
 					Assert.Equal(13.0, grid.getValue(5, 6), 3);
-					Assert.Equal(3.165f, ((Gauge.Gauge)StandIn.field(StandIn.field(log, "dash"), "tach")).CurrentValue, 3);
+					Assert.Equal(3.165f, ((Gauge.Gauge)WindowTests.field(WindowTests.field(log, "dash"), "tach")).CurrentValue, 3);
 
 					rom.setFuelCell(5, 6, 1.0, 0);
 					float before = rom.getFuelCell(5, 6, 0);
-					StandIn.call(log, "incFuel_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "incFuel_Click", null, EventArgs.Empty);
 					Assert.True(rom.getFuelCell(5, 6, 0) > before, before + " -> " + rom.getFuelCell(5, 6, 0));
 				}
 				finally {
 					log.Close();
-					StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+					WindowTests.call(rom, "child_Closing", null, new CancelEventArgs());
 					main.Dispose();
 				}
 			}
@@ -105,30 +105,30 @@ namespace zaldaria.Tests
 				child rom;
 				Vt0Logger log = openLogger(main, out rom);
 				try {
-					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
-					withFile(file, () => ((CheckBox)StandIn.field(log, "toFile")).Checked = true);
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					((CheckBox)StandIn.field(log, "toFile")).Checked = false;
+					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
+					withFile(file, () => ((CheckBox)WindowTests.field(log, "toFile")).Checked = true);
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					((CheckBox)WindowTests.field(log, "toFile")).Checked = false;
 					// a second row, 500 rpm higher, to step towards
 					string[] lines = File.ReadAllLines(file);
 					Assert.Equal(new[] { "100", "3165" }, new[] { lines[0], lines[2].Split(',')[0] });
 					File.AppendAllText(file, "3665" + lines[2].Substring(4) + "\r\n");
 
-					withFile(file, () => ((RadioButton)StandIn.field(log, "replayOption")).Checked = true);
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					Vt0LogPage page = (Vt0LogPage)StandIn.field(log, "textLog");
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					withFile(file, () => ((RadioButton)WindowTests.field(log, "replayOption")).Checked = true);
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					Vt0LogPage page = (Vt0LogPage)WindowTests.field(log, "textLog");
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
 					Assert.Equal("3165", text(page, "rpm"));
 					Assert.Equal("5, 6", text(page, "cell"));
 					Assert.Equal("13", text(page, "secondaryo2"));
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
 					Assert.Equal("3265", text(page, "rpm"));
 				}
 				finally {
 					log.Close();
-					StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+					WindowTests.call(rom, "child_Closing", null, new CancelEventArgs());
 					main.Dispose();
 				}
 			}
@@ -145,28 +145,28 @@ namespace zaldaria.Tests
 			try {
 				ScriptTests.withDialogs(f => {
 					Assert.Equal("100", text(f, "sampleinterval"));
-					((TextBox)StandIn.field(f, "sampleinterval")).Text = "250";
-					((RadioButton)StandIn.field(f, "metric")).Checked = true;
-					((RadioButton)StandIn.field(f, "mtnothing")).Checked = true;
-					StandIn.call(f, "okbutton_Click", null, EventArgs.Empty);
-				}, () => StandIn.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
-				Assert.Equal(250, ((Timer)StandIn.field(log, "timer1")).Interval);
-				Assert.Equal(0, StandIn.field(log, "maptracetype"));
-				Assert.Equal("KPH", ((Gauge.Gauge)StandIn.field(StandIn.field(log, "dash"), "speedo")).Units);
+					((TextBox)WindowTests.field(f, "sampleinterval")).Text = "250";
+					((RadioButton)WindowTests.field(f, "metric")).Checked = true;
+					((RadioButton)WindowTests.field(f, "mtnothing")).Checked = true;
+					WindowTests.call(f, "okbutton_Click", null, EventArgs.Empty);
+				}, () => WindowTests.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
+				Assert.Equal(250, ((Timer)WindowTests.field(log, "timer1")).Interval);
+				Assert.Equal(0, WindowTests.field(log, "maptracetype"));
+				Assert.Equal("KPH", ((Gauge.Gauge)WindowTests.field(WindowTests.field(log, "dash"), "speedo")).Units);
 				Assert.Equal("metric", Common.getParam("logUnits", new AppSettings()));
 
 				ScriptTests.withDialogs(f => {
 					Assert.Equal("/dev/ttyUSB0", text(f, "portname"));
-					((TextBox)StandIn.field(f, "portname")).Text = "/tmp/ecu-link";
-					((Button)StandIn.field(f, "okbutton")).PerformClick();
-				}, () => StandIn.call(log, "portSetup_Click", null, EventArgs.Empty));
+					((TextBox)WindowTests.field(f, "portname")).Text = "/tmp/ecu-link";
+					((Button)WindowTests.field(f, "okbutton")).PerformClick();
+				}, () => WindowTests.call(log, "portSetup_Click", null, EventArgs.Empty));
 				Assert.Equal("/tmp/ecu-link", Common.getParam("logPort", new AppSettings()));
-				StandIn.call(log, "connect_Click", null, EventArgs.Empty);
-				Assert.Equal("Could not open /tmp/ecu-link", ((StatusBarPanel)StandIn.field(log, "connected")).Text);
+				WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
+				Assert.Equal("Could not open /tmp/ecu-link", ((StatusBarPanel)WindowTests.field(log, "connected")).Text);
 			}
 			finally {
 				log.Close();
-				StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+				WindowTests.call(rom, "child_Closing", null, new CancelEventArgs());
 				main.Dispose();
 			}
 		}
@@ -199,13 +199,13 @@ namespace zaldaria.Tests
 				settings(ecu.Path);
 				Form1 main = new Form1(new string[] { "" });
 				try {
-					StandIn.call(main, "openNgLogger_Click", null, EventArgs.Empty);
+					WindowTests.call(main, "openNgLogger_Click", null, EventArgs.Empty);
 					Obd0Logger log = main.MdiChildren.OfType<Obd0Logger>().Single();
-					Assert.False(((MenuItem)StandIn.field(log, "incFuel")).Enabled);
-					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
-					DataLogger page = (DataLogger)StandIn.field(log, "textLog");
+					Assert.False(((MenuItem)WindowTests.field(log, "incFuel")).Enabled);
+					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
+					DataLogger page = (DataLogger)WindowTests.field(log, "textLog");
 					Assert.Equal("0", text(page, "rpm"));
 					Assert.Equal("50", text(page, "speed"));
 					Assert.Equal("3, 4", text(page, "cell"));

@@ -405,20 +405,20 @@ namespace ScriptTest {
 				StandIn.setting("logSensor", "0");
 				StandIn.setting("logInterval", "100");
 				child ch = window(image(pr3Head), none, new ArrayList(), "010_csharp/src/csharp/NewO2Def.cs");
-				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
-				DataLogForm log = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
+				WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
+				DataLogForm log = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 				try
 				{
-					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
 					withDialogs(f => {
 						ComboBox o2 = (ComboBox)WindowTests.field(f, "o2box");
 						Assert.Equal("My New O2", o2.Items[6]);
 						o2.SelectedIndex = 6;
 						((Button)WindowTests.field(f, "okbutton")).PerformClick();
-					}, () => StandIn.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
-					StandIn.call(log, "start_Click", null, EventArgs.Empty);
-					StandIn.call(log, "timer_Tick", null, EventArgs.Empty);
-					Assert.Equal("15.5", ((TextBox)StandIn.field(StandIn.field(log, "textLog"), "secondaryo2")).Text);
+					}, () => WindowTests.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
+					WindowTests.call(log, "start_Click", null, EventArgs.Empty);
+					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
+					Assert.Equal("15.5", ((TextBox)WindowTests.field(WindowTests.field(log, "textLog"), "secondaryo2")).Text);
 				}
 				finally
 				{
@@ -439,19 +439,19 @@ namespace ScriptTest {
 			{
 				StandIn.setting("logPort", ecu.Path);
 				child ch = window(image(pr3Head), none, new ArrayList(), "019_part/src/Vt0Logger.cs");
-				StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
-				DataLogForm log = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
+				WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
+				DataLogForm log = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 				try
 				{
-					StandIn.call(log, "connect_Click", null, EventArgs.Empty);
-					withDialogs(f => answer(f, none, new ArrayList()), () => StandIn.call(log, "timer_Tick", null, EventArgs.Empty));
-					object rule = ((ArrayList)StandIn.field(log, "rules")).Cast<object>().Single();
+					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
+					withDialogs(f => answer(f, none, new ArrayList()), () => WindowTests.call(log, "timer_Tick", null, EventArgs.Empty));
+					object rule = ((ArrayList)WindowTests.field(log, "rules")).Cast<object>().Single();
 					Assert.Equal("3215", log.getLoggerData().getLoggerKey(1).Value);
 					Assert.Equal((100 * 100 / 205f).ToString("0.00") + "%", log.getLoggerData().getLoggerKey(6).Value);
-					Gauge.Gauge rpm = (Gauge.Gauge)StandIn.field(rule, "grpm"), tps = (Gauge.Gauge)StandIn.field(rule, "gtps");
+					Gauge.Gauge rpm = (Gauge.Gauge)WindowTests.field(rule, "grpm"), tps = (Gauge.Gauge)WindowTests.field(rule, "gtps");
 					Assert.Equal(3.215f, rpm.CurrentValue, 3);
 					Assert.Equal(100 * 100 / 205f, tps.CurrentValue, 3);
-					Assert.Same(StandIn.field(log, "dash"), rpm.Parent);
+					Assert.Same(WindowTests.field(log, "dash"), rpm.Parent);
 				}
 				finally
 				{
@@ -519,8 +519,8 @@ namespace ScriptTest {
 				"3000,77,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0", "3000,78,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0" });
 			StandIn.setting("logInterval", "100");
 			child ch = window(image(pr3Head), none, new ArrayList(), Path.Combine(dir, "Replay.cs"));
-			StandIn.call(ch, "logItem_Click", null, EventArgs.Empty);
-			DataLogForm logger = (DataLogForm)((Queue)StandIn.field(ch, "childforms")).Peek();
+			WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
+			DataLogForm logger = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 			try
 			{
 				withDialogs(f => {
@@ -528,9 +528,9 @@ namespace ScriptTest {
 						if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
 							c.Text = log;
 					((Button)f.AcceptButton).PerformClick();
-				}, () => ((RadioButton)StandIn.field(logger, "replayOption")).Checked = true);
-				StandIn.call(logger, "start_Click", null, EventArgs.Empty);
-				StandIn.call(logger, "timer_Tick", null, EventArgs.Empty);
+				}, () => ((RadioButton)WindowTests.field(logger, "replayOption")).Checked = true);
+				WindowTests.call(logger, "start_Click", null, EventArgs.Empty);
+				WindowTests.call(logger, "timer_Tick", null, EventArgs.Empty);
 				Assert.Equal(77, ch.getRom().getByte(0x100));
 			}
 			finally

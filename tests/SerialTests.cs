@@ -73,28 +73,6 @@ namespace zaldaria.Tests
 			return cond();
 		}
 
-		static MemberInfo member(Type t, string name, bool method)
-		{
-			BindingFlags bf = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
-			for (; t != null; t = t.BaseType) {
-				MemberInfo m = method ? (MemberInfo)t.GetMethods(bf).FirstOrDefault(x => x.Name == name) : t.GetField(name, bf);
-				if (m != null)
-					return m;
-			}
-			throw new MissingMemberException(name);
-		}
-
-		// a handler or field of the object or of its base classes
-		internal static object call(object target, string name, params object[] args)
-		{
-			return ((MethodInfo)member(target.GetType(), name, true)).Invoke(target, args);
-		}
-
-		internal static object field(object target, string name)
-		{
-			return ((FieldInfo)member(target.GetType(), name, false)).GetValue(target);
-		}
-
 		internal static void setting(string key, string value)
 		{
 			Common.setParam(key, value, new AppSettings());
@@ -112,12 +90,12 @@ namespace zaldaria.Tests
 
 		static string status(child rom)
 		{
-			return ((StatusBarPanel)StandIn.field(rom, "ostrichStatus")).Text;
+			return ((StatusBarPanel)WindowTests.field(rom, "ostrichStatus")).Text;
 		}
 
 		static string menuText(child rom)
 		{
-			return ((MenuItem)StandIn.field(rom, "menuItem3")).Text;
+			return ((MenuItem)WindowTests.field(rom, "menuItem3")).Text;
 		}
 
 		// the message box a handler shows: "text|caption"
@@ -125,13 +103,13 @@ namespace zaldaria.Tests
 		{
 			string msg = null;
 			ScriptTests.withDialogs(f => { msg = ScriptTests.messageText(f) + "|" + f.Text; f.Close(); },
-				() => StandIn.call(rom, handler, null, EventArgs.Empty));
+				() => WindowTests.call(rom, handler, null, EventArgs.Empty));
 			return msg;
 		}
 
 		static void close(Form1 main, child rom)
 		{
-			StandIn.call(rom, "child_Closing", null, new CancelEventArgs());
+			WindowTests.call(rom, "child_Closing", null, new CancelEventArgs());
 			main.Dispose();
 		}
 
@@ -146,16 +124,16 @@ namespace zaldaria.Tests
 				Form1 main = new Form1(new string[] { "" });
 				child rom = openPr3(main);
 				try {
-					StandIn.call(rom, "menuItem3_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "menuItem3_Click", null, EventArgs.Empty);
 					Assert.Equal("&End Session", menuText(rom));
 					Assert.Equal("Ostrich connected: Live Editing", status(rom));
 
 					Assert.StartsWith("The ostrich ROM is NOT the same.|", message(rom, "verifyItm_Click"));
-					StandIn.call(rom, "putItm_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "putItm_Click", null, EventArgs.Empty);
 					Assert.Equal(128, emu.Seen().Count(l => l.StartsWith("W ")));
 					Assert.Equal("The ROMs are the same|TALDETEC", message(rom, "verifyItm_Click"));
 
-					StandIn.call(rom, "menuItem3_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "menuItem3_Click", null, EventArgs.Empty);
 					Assert.Equal("&Start Session", menuText(rom));
 					Assert.Equal("Ostrich session ended", status(rom));
 				}
@@ -176,7 +154,7 @@ namespace zaldaria.Tests
 				Form1 main = new Form1(new string[] { "" });
 				child rom = openPr3(main);
 				try {
-					StandIn.call(rom, "menuItem3_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "menuItem3_Click", null, EventArgs.Empty);
 					rom.changeFuel(3, 4, true, false);
 					Assert.True(StandIn.waitFor(() => emu.Seen().Length == 1, 2000));
 					string w = emu.Seen().Last();
@@ -187,13 +165,13 @@ namespace zaldaria.Tests
 						RtpOptions o = (RtpOptions)f;
 						Assert.Equal(emu.Path, o.portBox.Text);
 						o.manDl.Checked = true;
-						StandIn.call(o, "okBtn_Click", null, EventArgs.Empty);
-					}, () => StandIn.call(rom, "emuOptions_Click", null, EventArgs.Empty));
+						WindowTests.call(o, "okBtn_Click", null, EventArgs.Empty);
+					}, () => WindowTests.call(rom, "emuOptions_Click", null, EventArgs.Empty));
 					Assert.Equal("Ostrich connected: Manual Download", status(rom));
 					rom.changeFuel(3, 4, true, false);
 					Thread.Sleep(300);
 					Assert.Single(emu.Seen());
-					StandIn.call(rom, "dwnldChangesItm_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "dwnldChangesItm_Click", null, EventArgs.Empty);
 					Assert.True(StandIn.waitFor(() => emu.Seen().Length == 2, 3000));
 					Assert.Equal(string.Format("W {0:x4} {1:x2}", loc, rom.getRom().getByte(loc)), emu.Seen().Last());
 				}
@@ -216,7 +194,7 @@ namespace zaldaria.Tests
 			child rom = openPr3(main);
 			try {
 				using (StandIn emu = new StandIn("emulator_standin.py", "--link " + link))
-					StandIn.call(rom, "menuItem3_Click", null, EventArgs.Empty);
+					WindowTests.call(rom, "menuItem3_Click", null, EventArgs.Empty);
 				Assert.True(StandIn.waitFor(() => status(rom) == "Ostrich Disconnected: Searching...", 6000), status(rom));
 				Assert.Equal("&Start Session", menuText(rom));
 				using (StandIn emu = new StandIn("emulator_standin.py", "--link " + link)) {
@@ -239,17 +217,17 @@ namespace zaldaria.Tests
 			using (StandIn peer = new StandIn(ptyPeer, true)) {
 				SerialTerminal.Terminal term = new SerialTerminal.Terminal();
 				try {
-					((TextBox)StandIn.field(term, "portName")).Text = peer.Path;
-					StandIn.call(term, "openButton_Click", null, EventArgs.Empty);
-					Assert.Equal("Close", ((Button)StandIn.field(term, "openButton")).Text);
-					((TextBox)StandIn.field(term, "input")).Text = "hello";
-					StandIn.call(term, "sendButton_Click", null, EventArgs.Empty);
+					((TextBox)WindowTests.field(term, "portName")).Text = peer.Path;
+					WindowTests.call(term, "openButton_Click", null, EventArgs.Empty);
+					Assert.Equal("Close", ((Button)WindowTests.field(term, "openButton")).Text);
+					((TextBox)WindowTests.field(term, "input")).Text = "hello";
+					WindowTests.call(term, "sendButton_Click", null, EventArgs.Empty);
 					Assert.True(StandIn.waitFor(() => peer.Seen().Contains("hello"), 3000));
-					TextBox output = (TextBox)StandIn.field(term, "output");
+					TextBox output = (TextBox)WindowTests.field(term, "output");
 					Assert.True(StandIn.waitFor(() => output.Text == "pong 42", 3000), output.Text);
 				}
 				finally {
-					StandIn.call(term, "openButton_Click", null, EventArgs.Empty);
+					WindowTests.call(term, "openButton_Click", null, EventArgs.Empty);
 					term.Dispose();
 				}
 			}

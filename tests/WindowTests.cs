@@ -7,17 +7,35 @@ namespace zaldaria.Tests
 {
 	public class WindowTests
 	{
+		const BindingFlags Own = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+
+		// a method (by name and arguments) of the object or of its base classes
 		internal static object call(object target, string method, params object[] args)
 		{
-			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))
-				if (m.Name == method && m.GetParameters().Length == args.Length)
-					return m.Invoke(target, args);
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+				foreach (MethodInfo m in t.GetMethods(Own))
+					if (m.Name == method && fits(m.GetParameters(), args))
+						return m.Invoke(target, args);
 			throw new MissingMethodException(method);
 		}
 
+		static bool fits(ParameterInfo[] ps, object[] args)
+		{
+			if (ps.Length != args.Length)
+				return false;
+			for (int i = 0; i < ps.Length; i++)
+				if (args[i] != null && !ps[i].ParameterType.IsInstanceOfType(args[i]))
+					return false;
+			return true;
+		}
+
+		// a field of the object or of its base classes
 		internal static object field(object target, string name)
 		{
-			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+				if (t.GetField(name, Own) != null)
+					return t.GetField(name, Own).GetValue(target);
+			throw new MissingFieldException(name);
 		}
 
 		internal const int FUEL0 = 0x5100, FUEL1 = 0x5240, IGN0 = 0x5380, IGN1 = 0x54b0, MULT0 = 0x5100 + 300;
