@@ -478,47 +478,15 @@ namespace ScriptTest {
 			ch.MdiParent.Dispose();
 		}
 
-		const string replayProbe = @"using System;
-using System.Collections;
-using System.Windows.Forms;
-using zaldaria;
-namespace ScriptTest {
-	public class Replay {
-		child romWind;
-		public static object AppliesTo() { return ""pr3""; }
-		public static object ScriptTitle() { return ""Replay probe""; }
-		public object ScriptMain(params object[] args) {
-			romWind = (child)args[1];
-			romWind.subscribeToEvent(""OnDataloggerOpened"", ""ScriptTest.Replay.log_Opened"");
-			return null;
-		}
-		public object log_Opened(params object[] args) { romWind.addLoggerRule(new SpeedRule(romWind)); return null; }
-	}
-	public class SpeedRule : Rule {
-		child romWind;
-		public SpeedRule(child c) { romWind = c; }
-		public override void setupRule(Form frm) {}
-		public override bool executeRule(Form frm) { return true; }
-		public override bool updateRule(Form frm) { return true; }
-		public override bool executeReplay(string[] keys, Hashtable values) {
-			romWind.getRom().setByte(0x100, Convert.ToByte((string)values[""speed""]));
-			return true;
-		}
-		public override string modifiedFields() { return """"; }
-	}
-}";
-
-		// a logger rule added by a script gets each row of a replayed log by the log's column names
+		// 019: the rule gets each row of a replayed log by the log's column names and shows its fuel cell
 		[Fact]
-		public void LoggerRuleGetsReplayedRowByColumnName()
+		public void Vt0LoggerRuleGetsReplayedRowByColumnName()
 		{
-			string dir = tempDir();
-			File.WriteAllText(Path.Combine(dir, "Replay.cs"), replayProbe);
-			string log = Path.Combine(dir, "run.csv");
+			string log = Path.Combine(tempDir(), "run.csv");
 			File.WriteAllLines(log, new[] { "100", "rpm,speed,tps,map,0x20,map image,0x12,0x13,flags,col,row,o2,afr,0x24,0x22-0x21,row interp,0x2a",
 				"3000,77,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0", "3000,78,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0" });
 			StandIn.setting("logInterval", "100");
-			child ch = window(image(pr3Head), none, new ArrayList(), Path.Combine(dir, "Replay.cs"));
+			child ch = window(image(pr3Head), none, new ArrayList(), "019_part/src/Vt0Logger.cs");
 			WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
 			DataLogForm logger = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 			try
@@ -531,7 +499,7 @@ namespace ScriptTest {
 				}, () => ((RadioButton)WindowTests.field(logger, "replayOption")).Checked = true);
 				WindowTests.call(logger, "start_Click", null, EventArgs.Empty);
 				WindowTests.call(logger, "timer_Tick", null, EventArgs.Empty);
-				Assert.Equal(77, ch.getRom().getByte(0x100));
+				Assert.Equal("4, 6", logger.getLoggerData().getLoggerKey(2).Value);
 			}
 			finally
 			{

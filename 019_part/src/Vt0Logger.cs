@@ -289,7 +289,7 @@ namespace ZenneNia
 		public override bool executeReplay( string[] keys, Hashtable values )
 		{
 			//in the replay, just write to the fcell element.
-			fcell.Value = (string)values["x"] + ", " + (string)values["fuely"];
+			fcell.Value = (string)values["col"] + ", " + (string)values["row"];
 
 			return true;
 		}
