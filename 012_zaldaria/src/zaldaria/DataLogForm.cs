@@ -1058,8 +1058,11 @@ namespace zaldaria
 				r.executeRule(this);
 		}
 
-		//runs the rules on a row of the log replayed, its values by the log's column names
+		//runs the rules on a row of the log replayed, its values by the log's column names, once a row
+		//(the replay steps divisions times between two rows)
 		protected void executeReplay(string[] fields) {
+			if (iteration > 0)
+				return;
 			Hashtable values = new Hashtable();
 			for (int i = 0; i < replayLabels.Length && i < fields.Length; i++)
 				values[replayLabels[i]] = fields[i];
