@@ -13,7 +13,8 @@ With no RAM arguments it runs a demo sweep: rpm 1000:7000, TPS (0x15) 20:227, MA
 speed (0x1F) 0:200, map image (0x1B) 0:223, fuel row (0x25) 0:14, O2 (0x23) 40:200.
 Addresses used by the 012 Vt0Logger: 1A 16 17 1F 15 14 20 1B 12 13 18 25 27 23 24 22 21 29 2A.
 """
-import os, sys, tty, select, signal, time
+import os, sys, select, time
+from serial_pty import serial_pty
 
 def main():
     args = sys.argv[1:]
@@ -42,15 +43,6 @@ def main():
     for k, v in fixed.items():
         ram[k] = v & 0xFF
 
-    master, slave = os.openpty()
-    tty.setraw(slave)
-    path = os.ttyname(slave)
-    if link:
-        if os.path.lexists(link):
-            os.remove(link)
-        os.symlink(path, link)
-    print(path, flush=True)
-    signal.signal(signal.SIGTERM, lambda *_: sys.exit(0))
     t0 = time.time()
 
     def between(a, b):
@@ -59,7 +51,7 @@ def main():
         f = ph * 2 if ph < 0.5 else 2 - ph * 2
         return a + (b - a) * f
 
-    try:
+    with serial_pty(link) as master:
         while True:
             select.select([master], [], [])
             cmds = os.read(master, 4096)
@@ -70,9 +62,6 @@ def main():
                 raw = int(1852000 / (r + 50))
                 ram[0x16], ram[0x17] = raw & 0xFF, (raw >> 8) & 0xFF
             os.write(master, bytes(ram[c] for c in cmds))
-    finally:
-        if link and os.path.islink(link):
-            os.remove(link)
 
 if __name__ == '__main__':
     main()

@@ -18,7 +18,11 @@ usage: python3 stubs/emulator_standin.py [--link PATH] [--image FILE]
   --image FILE  start with FILE's bytes in the image (else all 0xFF)
 Stop it with Ctrl-C or a signal: the port then goes away, as a pulled cable would.
 """
-import os, sys, tty, select, signal
+import os, sys, select
+from serial_pty import serial_pty
+
+# probe, heartbeat and goodbye: command byte -> (request length, reply)
+FIXED = {0x56: (2, b'V\x02O'), 0x6B: (2, b'O'), 0x53: (3, b'O')}
 
 def main():
     args = sys.argv[1:]
@@ -36,38 +40,19 @@ def main():
         data = open(image_file, 'rb').read()[:0x8000]
         image[:len(data)] = data
 
-    master, slave = os.openpty()
-    tty.setraw(slave)
-    path = os.ttyname(slave)
-    if link:
-        if os.path.lexists(link):
-            os.remove(link)
-        os.symlink(path, link)
-    print(path, flush=True)
-    signal.signal(signal.SIGTERM, lambda *_: sys.exit(0))
-
     buf = bytearray()
-    try:
+    with serial_pty(link) as master:
         while True:
             select.select([master], [], [])
             buf += os.read(master, 4096)
             while buf:
                 c = buf[0]
-                if c == 0x56:
-                    if len(buf) < 2:
+                if c in FIXED:
+                    k, reply = FIXED[c]
+                    if len(buf) < k:
                         break
-                    del buf[:2]
-                    os.write(master, b'V\x02O')
-                elif c == 0x6B:
-                    if len(buf) < 2:
-                        break
-                    del buf[:2]
-                    os.write(master, b'O')
-                elif c == 0x53:
-                    if len(buf) < 3:
-                        break
-                    del buf[:3]
-                    os.write(master, b'O')
+                    del buf[:k]
+                    os.write(master, reply)
                 elif c == 0x52:
                     if len(buf) < 6:
                         break
@@ -97,9 +82,6 @@ def main():
                     os.write(master, b'O')
                 else:
                     del buf[:1]
-    finally:
-        if link and os.path.islink(link):
-            os.remove(link)
 
 if __name__ == '__main__':
     main()
