@@ -305,8 +305,9 @@ namespace zaldaria
 		private void RtpOptions_Load(object sender, System.EventArgs e)
 		{
 			AppSettings reg = new AppSettings();
-			if(!Common.getParam("emuPort", reg).Equals(""))
-				portBox.Text = Common.getParam("emuPort", reg);
+			string port = Common.getParam("emuPort", reg);
+			if(!port.Equals(""))
+				portBox.Text = port;
 			if(Common.getParam("emuLiveEdit", reg).Equals("false"))
 				manDl.Checked = true;
 			else

@@ -105,26 +105,11 @@ namespace SerialPorts
 		//true when the named device is there and can be opened
 		public bool Available(string name)
 		{
-			System.IO.Ports.SerialPort test = new System.IO.Ports.SerialPort(name, (int)Cnfg.BaudRate, Cnfg.Parity, 8, StopBits.One);
-			int dev;
-			try
-			{
-				test.Open();
-				test.Close();
-				return true;
-			}
-			catch(IOException)
-			{
-				dev = openPty(name, (int)Cnfg.BaudRate);
-				if(dev < 0)
-					return false;
-				close_serial(dev);
-				return true;
-			}
-			catch(Exception)
-			{
-				return false;
-			}
+			bool ok;
+			Cnfg.PortName = name;
+			ok = Open();
+			Close();
+			return ok;
 		}
 
 		public void Close()
