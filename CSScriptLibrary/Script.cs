@@ -84,11 +84,6 @@ namespace CSScriptLibrary
 			return inst;
 		}
 
-		public object getInstance(object host)
-		{
-			return instances[host];
-		}
-
 		// calls the method on the host's instance (or the static method) with args
 		public object ExecuteMethod(object host, string method, object[] args)
 		{

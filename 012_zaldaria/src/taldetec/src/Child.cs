@@ -223,22 +223,13 @@ namespace zaldaria
 			int map = 0;
 			double val;
 			double factor = small ? 1.01 : 1.05;
-			SimpleGrid.CellEvent ce = null;
 			for(int i = 0; i < pages.Length; i++)
 			{
 				if(pages[i] == tabControl1.SelectedTab)
 					map = i/2;
 			}
 			val = pages[map*2].getValue(col, row);
-			if(plus)
-				val = val*factor;
-			else
-				val = val/factor;
-			pages[map*2].setValue(col, row, val);
-			ce = new SimpleGrid.CellEvent();
-			ce.Column = col;
-			ce.Row = row;
-			changeCell(pages[map*2], map, ce, 0);
+			setFuelCell(col, row, plus ? val*factor : val/factor, map);
 		}
 
 		public void setCellColor(GridPage page, int x, int y, double val, int mode)
