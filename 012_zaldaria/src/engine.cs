@@ -366,6 +366,18 @@ public abstract class HondaEcu {
 	return ret;
     }
 
+    /* both maps' column headers from the MAP sensor bytes at loc; the last column under 142 is the last NA one */
+    protected void setupPressureColumns(int loc) {
+	colheaders = new string[2, x];
+	lastNACol = -1;
+	for(int i = 0; i < x; i++) {
+	    colheaders[0, i] = getPressureHeader(thefile[loc + i], 0);
+	    colheaders[1, i] = colheaders[0, i];
+	    if(thefile[loc + i] < 142)
+		lastNACol = i;
+	}
+    }
+
     protected abstract void setupHeaders();
     public abstract ByteChange setAfrCellEx(int x, int y, double val, int index);
 }

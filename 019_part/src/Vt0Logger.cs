@@ -225,7 +225,7 @@ namespace ZenneNia
 				tempint = ((zaldaria.Integer)ht["fuel low"]).Value;
 				tempint2 = ((zaldaria.Integer)ht["fuel high"]).Value;
 				tempint += tempint2*256;
-				tempfloat = RomRep.Obd0FuelMap.calculateInjMs(tempint);
+				tempfloat = RomRep.VT0FuelMap.calculateInjMs(tempint);
 				fuel.Value = tempfloat.ToString( "0.00" );
 			}
 			catch( Exception e )

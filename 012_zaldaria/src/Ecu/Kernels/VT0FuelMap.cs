@@ -50,6 +50,16 @@ namespace RomRep
             return retval;
         }
 
+        public static float calculateInjMs(int value)
+        {
+            float tempDub = (float)value * 1.0f / 246.875f;
+            if (tempDub < 0)
+            {
+                tempDub = 0.0f;
+            }
+            return tempDub;
+        }
+
         public override void getMultipliers(int x, double[] mltarray)
         {
             if (this.mult[x] != 0)

@@ -233,15 +233,6 @@ namespace RomRep
 			return retval;
 		}
 
-		public static float calculateInjMs(int value)
-		{
-			float tempDub = (float)value * 1.0f / 246.875f;
-			if (tempDub < 0)
-			{
-				tempDub = 0.0f;
-			}
-			return tempDub;
-		}
 		
 		public override void populate(byte[,] map, byte[] mltarray)
 		{
@@ -406,16 +397,8 @@ namespace RomRep
 		//columns: MAP sensor bytes at 0x7000, rows: two byte rpm values at 0x7010
 		protected override void setupHeaders()
 		{
-			colheaders = new string[2, x];
+			setupPressureColumns(0x7000);
 			rowheaders = new string[3, y];
-			lastNACol = -1;
-			for(int i = 0; i < x; i++)
-			{
-				colheaders[0, i] = getPressureHeader(thefile[0x7000 + i], 0);
-				colheaders[1, i] = colheaders[0, i];
-				if(thefile[0x7000 + i] < 142)
-					lastNACol = i;
-			}
 			for(int i = 0; i < y; i++)
 			{
 				RpmTwoByteValue row = new RpmTwoByteValue(0, thefile[0x7010 + 2*i], 0, thefile[0x7011 + 2*i]);
