@@ -216,9 +216,10 @@ namespace ScriptTest {
 			if (f.Visible) f.Close();
 		}
 
+		// clicks the item in the main window's menu bar, which shows the ROM window's menu merged into it
 		static void click(child ch, string item, Action<Form> onDialog, ArrayList shown)
 		{
-			withDialogs(f => answer(f, onDialog, shown), () => ManagedUtil.findMenuItem(item, ch.Menu).PerformClick());
+			withDialogs(f => answer(f, onDialog, shown), () => ManagedUtil.findMenuItem(item, ch.MergedMenu).PerformClick());
 		}
 
 		static void none(Form f) { f.Close(); }

@@ -134,9 +134,33 @@ namespace zaldaria
 	{
 		protected string methodName;
 		
+		// the window's own item, when this is its copy in the main window's merged menu bar
+		private ScriptMenuItem source;
+		
 		public ScriptMenuItem(string methodName)
 		{
 			this.methodName = methodName;
+		}
+		
+		// the merged menu bar shows a copy of the item: a click on the copy clicks the window's item and
+		// shows the caption its handler left there
+		public override MenuItem CloneMenu()
+		{
+			ScriptMenuItem item = new ScriptMenuItem(methodName);
+			item.CloneMenu(this);
+			item.source = this;
+			return item;
+		}
+		
+		protected override void OnClick(EventArgs e)
+		{
+			if (source == null)
+			{
+				base.OnClick(e);
+				return;
+			}
+			source.PerformClick();
+			Text = source.Text;
 		}
 		
 		public ScriptMenuItem() : base()
