@@ -56,13 +56,34 @@ namespace zaldaria.Tests
 		{
 			select(page(ch, 0), 3, 5, 2, 4);	// dragged backwards: cells 2..3 x 4..5
 			call(page(ch, 0), tool, null, EventArgs.Empty);
+			assertFuelBlock(2, 3, 4, 5, factor);
+		}
+
+		// the first fuel map: the cells of the block scaled by factor, the others as they were
+		void assertFuelBlock(int c1, int c2, int r1, int r2, double factor)
+		{
 			for (int c = 0; c < 15; c++)
 				for (int r = 0; r < 20; r++)
 				{
 					int loc = FUEL0 + r * 15 + c;
-					bool sel = c >= 2 && c <= 3 && r >= 4 && r <= 5;
+					bool sel = c >= c1 && c <= c2 && r >= r1 && r <= r2;
 					Assert.Equal(sel ? fuelRaw(fuelVal(b[loc]) * factor) : b[loc], rom(loc));
 				}
+		}
+
+		// a block dragged with the mouse, then a right-click inside it: the block stays for the context menu's + 5%
+		[Fact]
+		public void RightClickInsideTheSelectionKeepsItForTheContextMenu()
+		{
+			GridPage p = page(ch, 0);
+			SimpleGrid.Grid g = grid(p);
+			Func<MouseButtons, int, int, MouseEventArgs> at = (button, col, row) => new MouseEventArgs(button, 1, g.RowHeaderWidth + col * 40 + 20, (row + 1) * 17 + 8, 0);
+			call(g, "OnMouseDown", at(MouseButtons.Left, 1, 1));
+			call(g, "OnMouseMove", at(MouseButtons.Left, 3, 4));
+			call(g, "OnMouseUp", at(MouseButtons.Left, 3, 4));
+			call(g, "OnMouseDown", at(MouseButtons.Right, 2, 3));
+			((MenuItem)field(p, "plusFive")).PerformClick();
+			assertFuelBlock(1, 3, 1, 4, 1.05);
 		}
 
 		[Fact]

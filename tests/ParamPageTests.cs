@@ -79,21 +79,70 @@ namespace zaldaria.Tests
 			Assert.DoesNotContain("5", new[] { box.Items[0], box.Items[1] });
 		}
 
+		// the ITB ROM window's parameter page moves the crossover; the open window's map headers follow
 		[Fact]
 		public void ItbPageShowsAndMovesTheTpsCrossover()
 		{
-			HondaEcu ecu = RomTests.open(RomTests.itbRom());
-			byte[] before = (byte[])ecu.getFile().Clone();
-			Pr3ITBParam page = new Pr3ITBParam(ecu);
-			Assert.Equal(before, ecu.getFile());
-			TextBox xover = get<TextBox>(page, typeof(Pr3ITBParam), "xover");
-			Assert.Equal("9", xover.Text);
+			byte[] b = RomTests.itbRom();
+			Form1 main;
+			string path;
+			child ch = WindowTests.openRom(b, out main, out path);
+			try
+			{
+				HondaEcu ecu = ch.getRom();
+				Assert.Equal(b, ecu.getFile());
+				Pr3ITBParam page = (Pr3ITBParam)WindowTests.field(ch, "paramPage");
+				TextBox xover = get<TextBox>(page, typeof(Pr3ITBParam), "xover");
+				Assert.Equal("9", xover.Text);
 
-			xover.Text = "5";
-			leave(page, typeof(Pr3ITBParam), "xover_Leave");
-			Assert.Equal(20 + 5 * 15, ecu.getFile()[0x7ff0]);
-			Assert.Equal(5, ((JdmPr3ITB)ecu).getTPSXOverColumn());
-			Assert.Equal("35%", ecu.getColHeader(0, 6));
+				xover.Text = "5";
+				leave(page, typeof(Pr3ITBParam), "xover_Leave");
+				Assert.Equal(20 + 5 * 15, ecu.getFile()[0x7ff0]);
+				Assert.Equal(5, ((JdmPr3ITB)ecu).getTPSXOverColumn());
+				Assert.Equal("35%", ecu.getColHeader(0, 6));
+				Assert.Equal("35%", WindowTests.grid(WindowTests.page(ch, 3)).getHeader(6));
+			}
+			finally
+			{
+				main.Dispose();
+				System.IO.File.Delete(path);
+			}
+		}
+
+		// a fuel multiplier typed on the parameter page is saved, and the map's fuel page shows the cells with it
+		// (the PM6 page writes the byte itself)
+		[Theory]
+		[InlineData(false, 0x5100 + 300)]
+		[InlineData(true, 0x722c)]
+		public void TypedMultiplierIsSavedAndShownOnTheFuelPage(bool ghdPm6, int mult)
+		{
+			byte[] b = WindowTests.craftRom();
+			if (ghdPm6)
+			{
+				b = RomTests.rom(RomTests.Pm6Head);
+				b[9] = 0x3f;
+				for (int j = 0; j < 300; j++)
+					b[0x7100 + j] = (byte)(40 + j % 150);
+			}
+			Form1 main;
+			string path;
+			child ch = WindowTests.openRom(b, out main, out path);
+			try
+			{
+				SimpleGrid.Grid g = (SimpleGrid.Grid)WindowTests.field(WindowTests.field(ch, "paramPage"), "grid");
+				double before = WindowTests.page(ch, 0).getValue(3, 2);
+				WindowTests.call(g, "startEdit", 3, 0, "2");
+				WindowTests.call(g, "endEdit");
+				Assert.NotEqual(before, ch.getRom().getFuelMap(0).getVal(3, 2), 3);
+				Assert.Equal(ch.getRom().getFuelMap(0).getVal(3, 2), WindowTests.page(ch, 0).getValue(3, 2), 6);
+				WindowTests.call(main, "save", path, ch.getFileLength());
+				Assert.Equal(2, System.IO.File.ReadAllBytes(path)[mult + 3]);
+			}
+			finally
+			{
+				main.Dispose();
+				System.IO.File.Delete(path);
+			}
 		}
 
 		[Fact]

@@ -51,6 +51,7 @@ namespace zaldaria
 			if (xc < 14 && xc >= 0)
 			{
 				((RomRep.JdmPr3ITB)rom).setTPSXOverColumn(xc);
+				((child)getParent()).setAllColHeaders();
 			}
 			else
 			{

@@ -130,14 +130,14 @@ namespace GraphTest
                 ClientRectangle.Left + xAxisIndent, ClientRectangle.Bottom - yAxisIndent);
             Font f = new Font("Arial", 6);
             SolidBrush gBrush = new SolidBrush(Color.GhostWhite);
-            int intervalCounter = maxY;
+            int intervalCounter = 0;
             for (float position = yAxisIndent; position < ClientRectangle.Height; position += ClientRectangle.Height / (maxY / yScale))
             {
                 g.DrawString(intervalCounter.ToString(), f, gBrush, ClientRectangle.Left + xAxisIndent - (f.Height + 6),
-                    position);
+                    ClientRectangle.Bottom - position - f.Height / 2);
                 g.DrawLine(gPen, ClientRectangle.Left + xAxisIndent, ClientRectangle.Bottom - position,
                     ClientRectangle.Right, ClientRectangle.Bottom - position);
-                intervalCounter -= yScale;
+                intervalCounter += yScale;
             }
             gPen.Dispose();
             f.Dispose();

@@ -104,7 +104,7 @@ namespace zaldaria
 						pages[map*2].setValue(col, row, pages[map*2].getValue(col, row)*multiplier);
 						changeCell(pages[map*2], map, ee, 0);
 					}
-			Refresh();
+			tabControl1.SelectedTab.Refresh();
 		}
 
 		public child(HondaEcu ecu, int filelen, string filename, ParamPage ppage)
@@ -527,6 +527,7 @@ namespace zaldaria
 				tabControl1.Controls.Add(pages[i]);
 			}
 			tabControl1.Controls.Add(paramPage);
+			paramPage.CellChanged += new EventHandler(paramPage_CellChanged);
 			tabs = pages.Length + 1;
 
 			boostEff = new System.Windows.Forms.MenuItem[1];
@@ -644,6 +645,15 @@ namespace zaldaria
 				if(page == pages[i*2])
 					changeCell(page, i, e, 0);
 			}
+		}
+
+		//a fuel multiplier typed on the parameter page (column, map): the rom takes it and the map's fuel page shows it
+		private void paramPage_CellChanged(object sender, EventArgs e)
+		{
+			int col = ((SimpleGrid.CellEvent)e).Column;
+			int map = ((SimpleGrid.CellEvent)e).Row;
+			addByteChange(vtrom.setMultiplierEx(map, col, paramPage.getGridValue(col, map)));
+			fillMap(pages[map*2], map, 0);
 		}
 
 		private void ignPage_CellChanged(object sender, EventArgs e)
@@ -1099,7 +1109,7 @@ namespace zaldaria
 							pages[map*2].setValue(col, row, newval);
 							changeCell(pages[map*2], map, ce, 0);
 						}
-				Refresh();
+				tabControl1.SelectedTab.Refresh();
 			}
 		}
 
