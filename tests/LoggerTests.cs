@@ -12,9 +12,9 @@ namespace zaldaria.Tests
 	{
 		static readonly int[] pr3Head = { 0x4c, 0x00, 0x14, 0x10, 0x14, 0x10, 0x14, 0x10, 0xcb, 0x10 };
 
-		// rpm raw 0x0240 = 576 (1852000/576-50 = 3165), speed 100, TPS 120, MAP 90, map image 0x57 (column 5),
+		// rpm raw 0x0240 = 576 (1852000/576-50 = 3165), speed 100, TPS 120, MAP 90, map image 0x50 (column 5, on it),
 		// fuel row 6, wideband O2 raw 102 (2.0 V -> 2*2+9 = 13 AFR)
-		const string ram = "0x16=0x40 0x17=0x02 0x1f=100 0x15=120 0x14=90 0x1b=0x57 0x25=6 0x23=102";
+		const string ram = "0x16=0x40 0x17=0x02 0x1f=100 0x15=120 0x14=90 0x1b=0x50 0x25=6 0x23=102";
 
 		static void settings(string port)
 		{
@@ -44,21 +44,29 @@ namespace zaldaria.Tests
 		static Vt0Logger openLogger(Form1 main, out child rom)
 		{
 			rom = ScriptTests.open(main, ScriptTests.romFile(ScriptTests.tempDir(), "log.bin", pr3Head))[0];
+			return openLogger(rom);
+		}
+
+		// ROM window > Log > Datalog
+		static Vt0Logger openLogger(child rom)
+		{
 			WindowTests.call(rom, "logItem_Click", null, EventArgs.Empty);
 			return (Vt0Logger)((Queue)WindowTests.field(rom, "childforms")).Peek();
 		}
 
 		// ROM window > Datalog: Connect to the port of the settings, Start, and a tick turns the stand-in's
 		// bytes into rpm, speed, TPS, MAP, cell (column and row) and AFR on the page, the gauges and the trace grid;
-		// the fuel nudge then changes the ROM's cell in use
+		// with the emulator options' changes (OK on the dialog's 1 and 5 %), Fuel > Increase and Increase Large raise the
+		// ROM's cell under the point by 1 % and 5 %
 		[Fact]
 		public void LoggingRunShowsStandInValues()
 		{
 			using (StandIn ecu = new StandIn("ecu_standin.py", ram)) {
 				settings(ecu.Path);
 				Form1 main = new Form1(new string[] { "" });
-				child rom;
-				Vt0Logger log = openLogger(main, out rom);
+				child rom = ScriptTests.open(main, ScriptTests.romFile(ScriptTests.tempDir(), "log.bin", pr3Head))[0];
+				ScriptTests.withDialogs(f => ((Button)f.AcceptButton).PerformClick(), () => WindowTests.call(rom, "emuOptions_Click", null, EventArgs.Empty));
+				Vt0Logger log = openLogger(rom);
 				try {
 					WindowTests.call(log, "connect_Click", null, EventArgs.Empty);
 					Assert.True(((Button)WindowTests.field(log, "start")).Enabled);
@@ -80,10 +88,15 @@ namespace zaldaria.Tests
 					Assert.Equal(13.0, grid.getValue(5, 6), 3);
 					Assert.Equal(3.165f, ((Gauge.Gauge)WindowTests.field(WindowTests.field(log, "dash"), "tach")).CurrentValue, 3);
 
-					rom.setFuelCell(5, 6, 1.0, 0);
-					float before = rom.getFuelCell(5, 6, 0);
-					WindowTests.call(log, "incFuel_Click", null, EventArgs.Empty);
-					Assert.True(rom.getFuelCell(5, 6, 0) > before, before + " -> " + rom.getFuelCell(5, 6, 0));
+					int cell = WindowTests.FUEL0 + 6 * 15 + 5;
+					rom.setFuelCell(5, 6, 1.5, 0);
+					foreach (string item in new[] { "incFuel_Click", "incFuelLg_Click" }) {
+						int before = rom.getRom().getByte(cell);
+						WindowTests.call(log, item, null, EventArgs.Empty);
+						double factor = item == "incFuel_Click" ? 1.01 : 1.05;
+						Assert.Equal(WindowTests.fuelRaw(WindowTests.fuelVal(before) * factor), rom.getRom().getByte(cell));
+					}
+					Assert.Equal(rom.getRom().getByte(cell - 1), rom.getRom().getByte(cell + 1));
 				}
 				finally {
 					log.Close();
@@ -143,6 +156,11 @@ namespace zaldaria.Tests
 			child rom;
 			Vt0Logger log = openLogger(main, out rom);
 			try {
+				// an interval box left empty keeps the saved interval
+				ScriptTests.withDialogs(f => {
+					((TextBox)WindowTests.field(f, "sampleinterval")).Text = "";
+					WindowTests.call(f, "okbutton_Click", null, EventArgs.Empty);
+				}, () => WindowTests.call(log, "LoggerOptions_Click", null, EventArgs.Empty));
 				ScriptTests.withDialogs(f => {
 					Assert.Equal("100", text(f, "sampleinterval"));
 					((TextBox)WindowTests.field(f, "sampleinterval")).Text = "250";

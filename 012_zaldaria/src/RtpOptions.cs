@@ -301,7 +301,7 @@ namespace zaldaria
 			}
 		}
 
-		// show the saved port and tuning mode
+		// show the saved port, tuning mode and realtime tuning changes
 		private void RtpOptions_Load(object sender, System.EventArgs e)
 		{
 			AppSettings reg = new AppSettings();
@@ -312,14 +312,23 @@ namespace zaldaria
 				manDl.Checked = true;
 			else
 				liveEdit.Checked = true;
+			if(!Common.getParam("emuSmallChange", reg).Equals(""))
+				smChBox.Text = Common.getParam("emuSmallChange", reg);
+			if(!Common.getParam("emuLargeChange", reg).Equals(""))
+				lgChBox.Text = Common.getParam("emuLargeChange", reg);
+			if(Common.getParam("emuChangeType", reg).Equals("add"))
+				rtAdd.Checked = true;
 		}
 
-		// save the port and tuning mode
+		// save the port, tuning mode and realtime tuning changes
 		private void okBtn_Click(object sender, System.EventArgs e)
 		{
 			AppSettings reg = new AppSettings();
 			Common.setParam("emuPort", portBox.Text, reg);
 			Common.setParam("emuLiveEdit", liveEdit.Checked ? "true" : "false", reg);
+			Common.setParam("emuSmallChange", smChBox.Text, reg);
+			Common.setParam("emuLargeChange", lgChBox.Text, reg);
+			Common.setParam("emuChangeType", rtPercent.Checked ? "percent" : "add", reg);
 			Close();
 		}
 

@@ -586,9 +586,9 @@ namespace zaldaria
 			tofile = false;
 			fname = "";
 			replay = false;
-			lgchange = 1.0;
-			smchange = 1.0;
-			percentchange = true;
+			percentchange = !Common.getParam("emuChangeType",reg).Equals("add");
+			lgchange = getChange("emuLargeChange", 5.0, reg);
+			smchange = getChange("emuSmallChange", 1.0, reg);
 			atmin = 1.0;
 			atmax = 1.0;
 			autotune = false;
@@ -933,6 +933,14 @@ namespace zaldaria
 			}
 		}
 		
+		//a change of the emulator options' realtime tuning (the dialog's value when none is saved); in % mode 1 is 1 %
+		private double getChange(string name, double unset, AppSettings reg) {
+			double val;
+			if (!double.TryParse(Common.getParam(name,reg), out val))
+				val = unset;
+			return percentchange ? val/100.0 : val;
+		}
+
 		void incFuel_Click(object sender, System.EventArgs e)
 		{
 			changeFuel(smchange);

@@ -130,6 +130,8 @@ namespace zaldaria
 		{
 			AppSettings reg = new AppSettings();
 			string[] traces = {"none", "afr", "knock"};
+			if(sampleinterval.Text.Equals(""))
+				setInterval(Common.getIntParam("logInterval", reg));
 			Common.setParam("logInterval", sampleinterval.Text, reg);
 			Common.setParam("logSensor", getO2Type().ToString(), reg);
 			Common.setParam("logTrace", traces[getTraceType()], reg);
