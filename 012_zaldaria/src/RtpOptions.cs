@@ -312,10 +312,11 @@ namespace zaldaria
 				manDl.Checked = true;
 			else
 				liveEdit.Checked = true;
-			if(!Common.getParam("emuSmallChange", reg).Equals(""))
-				smChBox.Text = Common.getParam("emuSmallChange", reg);
-			if(!Common.getParam("emuLargeChange", reg).Equals(""))
-				lgChBox.Text = Common.getParam("emuLargeChange", reg);
+			string small = Common.getParam("emuSmallChange", reg), large = Common.getParam("emuLargeChange", reg);
+			if(!small.Equals(""))
+				smChBox.Text = small;
+			if(!large.Equals(""))
+				lgChBox.Text = large;
 			if(Common.getParam("emuChangeType", reg).Equals("add"))
 				rtAdd.Checked = true;
 		}
