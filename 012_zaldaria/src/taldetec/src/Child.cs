@@ -104,7 +104,7 @@ namespace zaldaria
 						pages[map*2].setValue(col, row, pages[map*2].getValue(col, row)*multiplier);
 						changeCell(pages[map*2], map, ee, 0);
 					}
-			tabControl1.SelectedTab.Refresh();
+			Refresh();
 		}
 
 		public child(HondaEcu ecu, int filelen, string filename, ParamPage ppage)
@@ -139,6 +139,13 @@ namespace zaldaria
 			ostrichStatus.Width = pages[0].getColumns()*40+40;
 		}
 		
+		//mono repaints only a control's own children: the shown page's grid lies two levels down
+		public override void Refresh()
+		{
+			base.Refresh();
+			tabControl1.SelectedTab.Refresh();
+		}
+
 		public void setAllColHeaders()
 		{
 			string header;
@@ -1109,7 +1116,7 @@ namespace zaldaria
 							pages[map*2].setValue(col, row, newval);
 							changeCell(pages[map*2], map, ce, 0);
 						}
-				tabControl1.SelectedTab.Refresh();
+				Refresh();
 			}
 		}
 
