@@ -65,5 +65,25 @@ namespace zaldaria.Tests
 			Assert.Equal(other, fuelMap[3, 11]);
 			form.Dispose();
 		}
+
+		// MapPlotControl's value lines stand where its points are drawn, also when every value is under 1.5
+		[Fact]
+		public void MapPlotValueLinesMeetThePoints()
+		{
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "GraphTest", "GraphTest.exe");
+			foreach (double[,] map in new[] { new double[,] { { 2.0 }, { 4.6 } }, new double[,] { { 0.5 }, { 1.4 } } })
+			{
+				Control plot = (Control)Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("GraphTest.MapPlotControl"));
+				plot.Size = new System.Drawing.Size(400, 300);
+				plot.GetType().GetProperty("Map").SetValue(plot, map, null);
+				plot.GetType().GetProperty("RpmList").SetValue(plot, new int[] { 1000, 6000 }, null);
+				System.Drawing.Bitmap b = new System.Drawing.Bitmap(400, 300);
+				plot.DrawToBitmap(b, new System.Drawing.Rectangle(0, 0, 400, 300));
+				// max 4.6 gives lines every 2 of 5 (the 2 at 2.0's point, y 155); max 1.4 only the 0 line (y 275)
+				int y = map[1, 0] > 2 ? 300 - 300 * 2 / 5 - 25 : 275;
+				Assert.Equal(System.Drawing.Color.GhostWhite.ToArgb(), b.GetPixel(300, y).ToArgb());
+				plot.Dispose();
+			}
+		}
 	}
 }

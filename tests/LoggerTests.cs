@@ -107,7 +107,7 @@ namespace zaldaria.Tests
 		}
 
 		// a run logged to a file is played back through the same pages: the replay reader takes the rows
-		// the logger wrote, and steps between two rows in fifths
+		// the logger wrote, and steps between two rows in fifths; closing the window ends the replay
 		[Fact]
 		public void WrittenLogReplaysThroughSamePages()
 		{
@@ -115,6 +115,7 @@ namespace zaldaria.Tests
 			using (StandIn ecu = new StandIn("ecu_standin.py", ram)) {
 				settings(ecu.Path);
 				Form1 main = new Form1(new string[] { "" });
+				ScriptTests.withDialogs(f => f.Close(), main.Show);	// Load's About box
 				child rom;
 				Vt0Logger log = openLogger(main, out rom);
 				try {
@@ -138,6 +139,9 @@ namespace zaldaria.Tests
 					Assert.Equal("13", text(page, "secondaryo2"));
 					WindowTests.call(log, "timer_Tick", null, EventArgs.Empty);
 					Assert.Equal("3265", text(page, "rpm"));
+					// closed while it replays, the window stops its replay (the next tick would read the closed log)
+					log.Close();
+					Assert.False(((Timer)WindowTests.field(log, "timer1")).Enabled);
 				}
 				finally {
 					log.Close();

@@ -190,13 +190,15 @@ namespace ScriptTest {
 			return rom;
 		}
 
-		// a Form1 with one ROM window of the image and the scripts loaded; dialogs go to onDialog, message boxes are
+		// a shown Form1 with one ROM window of the image opened as File > Open does and the scripts loaded; dialogs go to onDialog, message boxes are
 		// answered Yes and their texts kept in shown
 		static child window(byte[] rom, Action<Form> onDialog, ArrayList shown, params string[] scripts)
 		{
 			string dir = tempDir();
 			File.WriteAllBytes(Path.Combine(dir, "r.bin"), rom);
 			Form1 main = new Form1(new string[] { "" });
+			Application.DoEvents();	// mono forgets the windows closed before, whose X ids the new one may take
+			withDialogs(f => f.Close(), main.Show);	// Load's About box
 			child ch = null;
 			withDialogs(f => answer(f, onDialog, shown), () => {
 				load(main, scripts);

@@ -210,8 +210,8 @@ namespace zaldaria
 				ppage = ra.getParamPage() != null ? ra.getParamPage() : getParamPage(ecu.getType(), ecu);
 				ch = new child(ecu, len, fname, ppage);
 				ch.MdiParent = this;
-				ch.Show();
 				scriptManager.AddChild(ch);
+				ch.Show();
 			}
 		}
 

@@ -962,6 +962,7 @@ namespace zaldaria
 	
 		private void DataLogForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			timer1.Stop();
 			if (comport != null)
 				comport.close();
 			if (logout	 != null)

@@ -131,7 +131,7 @@ namespace GraphTest
             Font f = new Font("Arial", 6);
             SolidBrush gBrush = new SolidBrush(Color.GhostWhite);
             int intervalCounter = 0;
-            for (float position = yAxisIndent; position < ClientRectangle.Height; position += ClientRectangle.Height / (maxY / yScale))
+            for (float position = yAxisIndent; position < ClientRectangle.Height; position += ClientRectangle.Height / ((float)maxY / yScale))
             {
                 g.DrawString(intervalCounter.ToString(), f, gBrush, ClientRectangle.Left + xAxisIndent - (f.Height + 6),
                     ClientRectangle.Bottom - position - f.Height / 2);
