@@ -11,6 +11,7 @@ namespace zaldaria.Tests
 	public class GraphTests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+		static readonly string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "GraphTest", "GraphTest.exe");
 
 		// presses the mouse on the node (col,row), moves it dy pixels down and lets go
 		static void drag(Control graph, int col, int row, double value, int dy)
@@ -53,7 +54,6 @@ namespace zaldaria.Tests
 		[Fact]
 		public void MapPlotWritesTheDraggedNodeToTheCellItShows()
 		{
-			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "GraphTest", "GraphTest.exe");
 			Form form = (Form)Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("GraphTest.Form1"));
 			Control graph = (Control)form.GetType().GetField("mapPlot", Any).GetValue(form);
 			double[,] fuelMap = (double[,])form.GetType().GetField("fuelMap", Any).GetValue(form);
@@ -70,7 +70,6 @@ namespace zaldaria.Tests
 		[Fact]
 		public void MapPlotValueLinesMeetThePoints()
 		{
-			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "GraphTest", "GraphTest.exe");
 			foreach (double[,] map in new[] { new double[,] { { 2.0 }, { 4.6 } }, new double[,] { { 0.5 }, { 1.4 } } })
 			{
 				Control plot = (Control)Activator.CreateInstance(Assembly.LoadFrom(exe).GetType("GraphTest.MapPlotControl"));

@@ -190,8 +190,8 @@ namespace ScriptTest {
 			return rom;
 		}
 
-		// a shown Form1 with one ROM window of the image opened as File > Open does and the scripts loaded; dialogs go to onDialog, message boxes are
-		// answered Yes and their texts kept in shown
+		// a shown Form1 with one ROM window of the image opened as File > Open does and the scripts loaded; dialogs
+		// go to onDialog, message boxes are answered Yes and their texts kept in shown
 		static child window(byte[] rom, Action<Form> onDialog, ArrayList shown, params string[] scripts)
 		{
 			string dir = tempDir();
