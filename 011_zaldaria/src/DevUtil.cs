@@ -173,7 +173,7 @@ namespace RomRep
 			for ( x = 0; x <= naHeaders; x++)
 			{
 				k = (width + 8518 - counter++)*3;
-				currval = x*start / naHeaders;
+				currval = naHeaders == 0 ? 0 : x*start / naHeaders;
 				if (currval >= start)
 				{
 					currval = start - 3;
@@ -188,7 +188,7 @@ namespace RomRep
 				int scaled = start + (counter - naHeaders) * diff - 255;
 				do
 				{
-					currval = scaled / ( width - naHeaders - 2 ) + start;
+					currval = width - naHeaders - 2 == 0 ? 255 : scaled / ( width - naHeaders - 2 ) + start;
 					if (currval <= start){
 						currval = start + 1;
 					}

@@ -130,7 +130,7 @@ namespace zaldaria
                 string[] valsArr = vals.Split(this.delimArr);
                 int count = Math.Min (valsArr.Length,this.labels.Length);
                 for(int j=0;j<count;j++){
-                    this.hash[labels[j]]=valsArr[j];
+                    this.hash[labels[j].Trim()]=valsArr[j];
                 }
             }
         }
@@ -340,6 +340,7 @@ namespace zaldaria
                     this.executeRule(rd);
                 }
                 this.finishRule(null);
+                rd.closeFile();
             }
         }
 

@@ -190,6 +190,7 @@ namespace zaldaria
 			if ( af.ShowDialog() == DialogResult.OK ) {
 				scaleFuelMaps(af.getFactor());
 			}
+			af.Dispose();
 		}
 		
 		private void boostEff_Click(object sender, EventArgs e)
@@ -214,16 +215,19 @@ namespace zaldaria
 				}
 				tabControl1.Refresh();
 			}
+			be.Dispose();
 		}
 
 		public void copy()
 		{
-			((GridPage)tabControl1.SelectedTab).callCopy();
+			if ( tabControl1.SelectedTab is GridPage )
+				((GridPage)tabControl1.SelectedTab).callCopy();
 		}
 		
 		public void paste()
 		{
-			((GridPage)tabControl1.SelectedTab).callPaste();
+			if ( tabControl1.SelectedTab is GridPage )
+				((GridPage)tabControl1.SelectedTab).callPaste();
 		}
 		
 		public void doBoostEfficiency()

@@ -53,16 +53,22 @@ namespace zaldaria
 			}
 			else
 			{
-				Size sz = box.Size;
-				setup(str,"",sz.Width);
+				TextBox old = box;
+				this.Controls.Remove(old);
+				setup(str,"",this.Size.Width-1);
+				box.Text = old.Text;
+				if(tt != null)
+					tt.SetToolTip(box,tt.GetToolTip(old));
 			}
 		}
 		public String getCaption() 
 		{
-			return label.Text;
+			return label != null ? label.Text : "";
 		}
 		public void setToolTip(String str) 
 		{
+			if(tt == null)
+				tt = new ToolTip();
 			tt.SetToolTip(this.box,str);
 		}
 		public void setMode(int m) 

@@ -95,7 +95,7 @@ namespace zaldaria
 
 		public void setO2Type(int type)
 		{
-			if (type > 0 & type <= WBMAX)
+			if (type >= STOCKO2 & type <= WBMAX)
 			{
 				o2box.SelectedIndex = type;
 			}

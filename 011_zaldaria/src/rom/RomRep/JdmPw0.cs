@@ -281,6 +281,9 @@ namespace RomRep
                     case 17:
                         loc = 8795;
                         break;
+                    case 20:
+                        loc = 6761;
+                        break;
                     case 21:
                         loc = 8840;
                         break;
@@ -365,6 +368,9 @@ namespace RomRep
                     break;
                 case 17:
                     loc = 8795;
+                    break;
+                case 20:
+                    loc = 6761;
                     break;
                 case 21:
                     loc = 8840;

@@ -443,9 +443,11 @@ namespace zaldaria {
                 OpenFileDialog ofd = new OpenFileDialog();
                 ofd.Filter = "Log files (*.csv)|*.csv|All files (*.*)|*.*";
                 if (ofd.ShowDialog() != DialogResult.OK) {
+                    ofd.Dispose();
                     return;
                 }
                 fname = ofd.FileName;
+                ofd.Dispose();
             }
             LogAnalyzer analyzer = new LogAnalyzer(this, fname);
             this.childforms.Enqueue(analyzer);

@@ -166,6 +166,8 @@ namespace RomRep
 		public override void setTwoByteRpm(int highloc, int lowloc, int rpm) 
 		{ 
 			int rawval;
+			if(rpm <= 0)
+				return;
 			rawval = revconst / rpm;
 			setByte(lowloc, rawval % 256);
 			setByte(highloc, rawval / 256);
@@ -1224,16 +1226,16 @@ namespace RomRep
 			if(sae)
 			{
 				if(temp < 156.8f)
-					return (int)((temp - (-233.08134f)));
+					return (int)((temp - 194.25f) / (-0.8334f));
 				if(temp >= 156.8f)
-					return (int)((temp - (-111.776955f)));
+					return (int)((temp - 263f) / (-2.3529f));
 			}
 			else
 			{
 				if(temp < 95.1f)
-					return (int)((temp - (-271.47516f)));
+					return (int)((temp - 125.693f) / (-0.463f));
 			}
-			return (int)((temp - (-158.04051f)));
+			return (int)((temp - 163.888f) / (-1.037f));
 		}
 
 		public override float calcTemp(int raw, bool sae)

@@ -68,6 +68,8 @@ namespace zaldaria
 				{
 					components.Dispose();
 				}
+				if(m_dyno != null)
+					m_dyno.getDynoPage().getGraph().RunsChanged -= new RunsChangedHandler(dyno_RunsChanged);
 			}
 			base.Dispose( disposing );
 		}
@@ -195,6 +197,7 @@ namespace zaldaria
 				colorBox.BackColor = pick.Color;
 				m_dyno.getDynoPage().getGraph().Refresh();
 			}
+			pick.Dispose();
 		}
 
 		/// <summary>

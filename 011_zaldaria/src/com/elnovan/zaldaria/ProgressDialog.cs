@@ -28,7 +28,7 @@ namespace zaldaria
 		{
 			if (this.progressBar.Value < value)
 			{
-				while (this.progressBar.Value < value)
+				while (this.progressBar.Value < value && this.progressBar.Value < this.progressBar.Maximum)
 				{
 					this.progressBar.PerformStep();
 				}

@@ -64,6 +64,8 @@ namespace RomRep
 
         public virtual int getTwoByteRpm(int loc)
         {
+            if (thefile[loc + 1] == 0 && thefile[loc] == 0)
+                return -1;
             return revconst / ((thefile[loc + 1] * 256) + thefile[loc]);
         }
 

@@ -18,6 +18,11 @@ namespace zaldaria
 		private string magic;								// what will be returned for the pw
 		private System.ComponentModel.Container components;	// required
 
+		public PwBox()
+		{
+			InitializeComponent();
+		}
+
 		public string getText()
 		{
 			return magic;
