@@ -212,6 +212,18 @@ namespace zaldaria.Tests
 			g.Dispose();
 		}
 
+		// a gauge given a new size draws its face at that size: the corner of a 120 gauge is off the face
+		[Fact]
+		public void GaugeFaceFollowsItsSize()
+		{
+			Gauge.Gauge g = new Gauge.Gauge();
+			g.GaugeSize = new System.Drawing.Size(120, 120);
+			System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(120, 120);
+			g.DrawToBitmap(bmp, new System.Drawing.Rectangle(0, 0, 120, 120));
+			Assert.NotEqual(System.Drawing.Color.Black.ToArgb(), bmp.GetPixel(117, 117).ToArgb());
+			g.Dispose();
+		}
+
 		// Tools > NG Logger opens the OBD0 logger with no ROM (fuel menu off) and logs from the stand-in;
 		// rpm bytes both 0 read as 0 rpm
 		[Fact]

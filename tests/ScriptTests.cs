@@ -380,6 +380,24 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
+		// turning the function on, then choosing the shift light, shows and keeps the ROM's rpm target
+		[Fact]
+		public void OutputFunctionsEnablingKeepsRomsRpm()
+		{
+			ArrayList shown = new ArrayList();
+			byte[] rom = image(pr3Head);
+			rom[0x7FF2] = 1852000 / 6000 % 256;
+			rom[0x7FF3] = 1852000 / 6000 / 256;
+			child ch = window(rom, none, shown, menu, "020_ZenneNia/src/Common/ZenneNia/OutputFunctions.cs");
+			click(ch, "CEL Functions...", f => {
+				f.GetType().GetProperty("FunctionEnabled").SetValue(f, true, null);
+				f.GetType().GetProperty("Function").SetValue(f, 1, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(1852000 / 6000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
+			Assert.Empty(shown);
+		}
+
 		// a lambda typed in the Low Target AFR tab goes to the ROM's target AFR map as AFR; a change on the ROM side
 		// shows in the tab
 		[Fact]

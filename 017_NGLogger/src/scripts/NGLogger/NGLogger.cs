@@ -85,7 +85,8 @@ namespace ZenneNia
             int revconstant = Pm6Ng.getRevConstant();
             int rlow = ((Integer)hash["rpm low"]).Value;
             int rhigh = ((Integer)hash["rpm high"]).Value;
-            int rpm = revconstant / (rlow + (256 * rhigh));
+            int rpm = rlow + (256 * rhigh);
+            if(rpm > 0) rpm = revconstant / rpm;
 
             grpm.CurrentValue = rpm / (float)1000;
             this.rpm.Value = "" + rpm;

@@ -277,7 +277,7 @@ namespace ZenneNia
 		#region Subfunctions
 		private void setEnabled(bool enabled)
 		{
-			rpm = 0x1F51;
+			if(rpm <= 0) rpm = 0x1F51;
 			grpOptions.Enabled = enabled;
 		}
 		#endregion

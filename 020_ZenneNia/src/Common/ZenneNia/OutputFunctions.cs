@@ -74,7 +74,8 @@ namespace ZenneNia
 		public object mnu_click(params object[] objs)
 		{
 			int function = romWind.getRom().getByte(optAdd);
-			int rpm = 1852000/get2ByteVal(rpmAdd);
+			int rpm = get2ByteVal(rpmAdd);
+			if(rpm > 0) rpm = 1852000/rpm;
 
 			dlg = new OutputFunctionDlg();
 			dlg.FunctionEnabled = isEnabled();
