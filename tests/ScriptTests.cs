@@ -380,7 +380,8 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
-		// turning the function on, then choosing the shift light, shows and keeps the ROM's rpm target
+		// turning the function on, then choosing the shift light, shows and keeps the ROM's rpm target; so does OK
+		// on an emptied rpm box
 		[Fact]
 		public void OutputFunctionsEnablingKeepsRomsRpm()
 		{
@@ -392,6 +393,11 @@ namespace ScriptTest {
 			click(ch, "CEL Functions...", f => {
 				f.GetType().GetProperty("FunctionEnabled").SetValue(f, true, null);
 				f.GetType().GetProperty("Function").SetValue(f, 1, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(1852000 / 6000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
+			click(ch, "CEL Functions...", f => {
+				((TextBox)WindowTests.field(f, "txtRpm")).Text = "";
 				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
 			}, shown);
 			Assert.Equal(1852000 / 6000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));

@@ -139,6 +139,7 @@ namespace DynoLib
 		private void button1_Click(object sender, System.EventArgs e) {
 			DynoRun run = (DynoRun)dyno.Runs[0];
 			dyno.Runs.Remove(run);
+			hp.Enabled = tq.Enabled = mix.Enabled = vis.Enabled = button1.Enabled = dyno.Runs.Count > 0;
 			dyno.Refresh();
 		}
 

@@ -128,7 +128,7 @@ namespace ZenneNia
 				}
 				catch
 				{
-					return 0;
+					return int.MaxValue;
 				}
 			}
 

@@ -172,7 +172,8 @@ namespace ScriptTesting
 
 		private void open_Click(object sender, System.EventArgs e)
 		{
-			if (this.openFileDialog1.ShowDialog() == DialogResult.OK) this.path.Text = openFileDialog1.FileName;
+			if (this.openFileDialog1.ShowDialog() != DialogResult.OK) return;
+			this.path.Text = openFileDialog1.FileName;
 			manager.AddScript(this.path.Text);
 		}
 

@@ -162,7 +162,12 @@ namespace SerialTerminal
 				return;
 			}
 			port.Cnfg.PortName = portName.Text;
-			port.Cnfg.BaudRate = (LineSpeed)Convert.ToInt32(baud.Text);
+			int rate;
+			if (!int.TryParse(baud.Text, out rate)) {
+				status.Text = "Bad baud rate " + baud.Text;
+				return;
+			}
+			port.Cnfg.BaudRate = (LineSpeed)rate;
 			if (!port.Open()) {
 				status.Text = "Could not open " + portName.Text;
 				return;

@@ -93,6 +93,7 @@ namespace GraphTest
                 }
             }
             gPen.Dispose();
+            gBrush.Dispose();
         }
 
         private void DrawXAxis(Graphics g)

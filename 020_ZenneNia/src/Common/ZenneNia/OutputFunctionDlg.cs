@@ -262,7 +262,7 @@ namespace ZenneNia
 		{
 			get
 			{
-				rpm = Common.extractInt(txtRpm.Text);
+				if(txtRpm.Text.Length > 0) rpm = Common.extractInt(txtRpm.Text);
 				return rpm <= 0 ? 1 : rpm;
 			}
 			set
