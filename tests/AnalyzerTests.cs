@@ -53,14 +53,17 @@ namespace zaldaria.Tests
 			return (T)WindowTests.field(o, name);
 		}
 
-		// the main window's Tools > Open Log... opens a log file in the analyzer of the active ROM window
-		static void withAnalyzer(Action<LogAnalyzer, child> act)
+		// the main window's Tools > Open Log... opens a log file (the one above, or what edit makes of its text) in the
+		// analyzer of the active ROM window
+		static void withAnalyzer(Action<LogAnalyzer, child> act, Func<string, string> edit = null)
 		{
 			Form1 main = new Form1(new string[] { "" });
 			ScriptTests.withDialogs(f => f.Close(), () => main.Show());	// Load's About box
 			string dir = ScriptTests.tempDir();
 			child rom = ScriptTests.open(main, romFile(dir))[0];
 			string log = logFile(dir);
+			if (edit != null)
+				File.WriteAllText(log, edit(File.ReadAllText(log)));
 			try {
 				ScriptTests.withDialogs(f => {
 					foreach (Control c in f.Controls)
@@ -123,6 +126,29 @@ namespace zaldaria.Tests
 				Assert.Equal(new[] { 13.0, 0, 13.0, 0 }, new[] { meas.getValue(10, 12), meas.getValue(11, 12), meas.getValue(10, 13), meas.getValue(11, 13) }.Select(v => Math.Round(v, 6)));
 				Assert.Equal(15.4, meas.getValue(4, 6), 6);
 				Assert.Equal(0, meas.getValue(8, 6));	// 2 samples
+			});
+		}
+
+		// a last line cut short (a log read while it is written) is left out, as is everything of an empty file
+		[Fact]
+		public void ALastLineCutShortOrAnEmptyLogIsLeftOut()
+		{
+			string cut = row(64, "00000000", 4, 6, 15.4, 0);
+			withAnalyzer((ana, rom) => Assert.Equal(15.4, field<LogGridPage[]>(ana, "measuredTabs")[0].getValue(4, 6), 6),
+				text => text + cut.Substring(0, cut.Length - 6));
+			withAnalyzer((ana, rom) => Assert.Equal(0, field<LogGridPage[]>(ana, "measuredTabs")[0].getValue(4, 6)), text => "");
+		}
+
+		// Apply with a box left empty or a lone point keeps the factor
+		[Fact]
+		public void ApplyWithNoNumberKeepsTheFactor()
+		{
+			withAnalyzer((ana, rom) => {
+				foreach (string s in new[] { "", "." }) {
+					field<TextBox>(ana, "minDispBox").Text = s;
+					WindowTests.call(ana, "applyBttn_Click", null, EventArgs.Empty);
+					Assert.Equal(2.0, field<double>(ana, "minDisplayFactor"));
+				}
 			});
 		}
 

@@ -151,6 +151,42 @@ namespace zaldaria.Tests
 			}
 		}
 
+		// Replay of an empty file or of a CSV this logger did not write: the user is told, the logger stays on Log
+		[Fact]
+		public void ReplayRefusesAFileThatIsNoLog()
+		{
+			settings("/dev/ttyUSB0");
+			Form1 main = new Form1(new string[] { "" });
+			child rom;
+			Vt0Logger log = openLogger(main, out rom);
+			string file = Path.Combine(ScriptTests.tempDir(), "other.csv");
+			try {
+				foreach (string content in new[] { "", "rpm,afr\n3000,14.7\n" }) {
+					File.WriteAllText(file, content);
+					string told = null;
+					ScriptTests.withDialogs(f => {
+						if (ScriptTests.messageText(f) != null) {
+							told = ScriptTests.messageText(f);
+							f.Close();
+							return;
+						}
+						foreach (Control c in f.Controls)
+							if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+								c.Text = file;
+						((Button)f.AcceptButton).PerformClick();
+					}, () => ((RadioButton)WindowTests.field(log, "replayOption")).Checked = true);
+					Assert.Equal(file + " is not a log written by this logger.", told);
+					Assert.True(((RadioButton)WindowTests.field(log, "logOption")).Checked);
+					Assert.False((bool)WindowTests.field(log, "replay"));
+				}
+			}
+			finally {
+				log.Close();
+				WindowTests.call(rom, "child_Closing", null, new CancelEventArgs());
+				main.Dispose();
+			}
+		}
+
 		// Options show the saved settings and set the interval, units and trace; Port Setup names the device
 		[Fact]
 		public void OptionsAndPortSetupAreSavedAndUsed()

@@ -184,6 +184,22 @@ namespace zaldaria.Tests
 			Assert.Equal(b[IGN0 + 1], rom(IGN0 + 1));
 		}
 
+		// a token that is no number (an empty one too) is left out, the others are written
+		[Fact]
+		public void ImportCsvLeavesOutANonNumber()
+		{
+			string csv = Path.GetTempFileName();
+			File.WriteAllText(csv, "10,abc,,20.5\n");
+			StreamReader sr = new StreamReader(csv);
+			call(ch, "inputCsv", sr, page(ch, 3));
+			sr.Close();
+			File.Delete(csv);
+			Assert.Equal((int)Math.Round(10.001 * 25 / 9 + 15), rom(IGN1));
+			Assert.Equal(b[IGN1 + 1], rom(IGN1 + 1));
+			Assert.Equal(b[IGN1 + 2], rom(IGN1 + 2));
+			Assert.Equal((int)Math.Round(20.50205 * 25 / 9 + 15), rom(IGN1 + 3));
+		}
+
 		[Fact]
 		public void BoostEfficiencyFillsTheBoostColumnsFromTheLastNaColumn()
 		{
@@ -206,6 +222,17 @@ namespace zaldaria.Tests
 			foreach (int fuel in new[] { FUEL0, FUEL1 })
 				for (int j = 0; j < 300; j += 7)
 					Assert.Equal(fuelRaw(fuelVal(b[fuel + j]) * (1700.0 / 1595 * 240 / 240)), rom(fuel + j));
+		}
+
+		// OK with a box left empty changes nothing
+		[Fact]
+		public void BoostEfficiencyAndAdjustFuelWithAnEmptyBoxChangeNothing()
+		{
+			whenShown<BoostEff>(d => { ((LabeledText)field(d, "lt")).setText(""); ((Button)field(d, "ok")).PerformClick(); });
+			call(ch, "boostEff_Click", null, EventArgs.Empty);
+			whenShown<AdjustFuel>(d => { ((LabeledText)field(d, "newEngine")).setText(""); ((Button)field(d, "ok")).PerformClick(); });
+			call(ch, "adjustFuelMain_Click", null, EventArgs.Empty);
+			Assert.Equal(b, ch.getRom().getFile());
 		}
 
 		[Fact]

@@ -145,6 +145,37 @@ namespace zaldaria.Tests
 			}
 		}
 
+		// the dev page's MAP sensor buttons set the sensor and work the headers out again (every column but the last
+		// is vacuum here); the ROM window's maps show them
+		[Fact]
+		public void DevPageMapSensorRecalculatesTheHeaders()
+		{
+			byte[] b = RomTests.rom(RomTests.JdmPr3Head);
+			b[0x7ffc] = 6;
+			b[0x7ffd] = 5;
+			Form1 main;
+			string path;
+			child ch = WindowTests.openRom(b, out main, out path);
+			try
+			{
+				HondaEcu ecu = ch.getRom();
+				Assert.Equal(4, ecu.getLastNaCol());
+				DevPage page = new DevPage(ecu);
+				((TabControl)WindowTests.field(ch, "tabControl1")).Controls.Add(page);
+				get<RadioButton>(page, typeof(DevPage), "map2bar").Checked = true;
+				Assert.Equal(1, ecu.getFile()[32752]);
+				int xbyte = (int)(2.5 * 255 / 5.0);
+				Assert.Equal(Engine.voltsToPsi(Engine.rawToVolts(xbyte + 1), 1).ToString(), ecu.getColHeader(0, 5));
+				Assert.Equal(Engine.voltsToInHg(Engine.rawToVolts(xbyte / 4), 1).ToString(), ecu.getColHeader(0, 1));
+				Assert.Equal(ecu.getColHeader(0, 5), WindowTests.grid(WindowTests.page(ch, 0)).getHeader(5));
+			}
+			finally
+			{
+				main.Dispose();
+				System.IO.File.Delete(path);
+			}
+		}
+
 		[Fact]
 		public void Pm6PagesShowTheRomAndWriteRevIdleAndLaunch()
 		{

@@ -196,6 +196,16 @@ namespace zaldaria.Tests
 			Assert.Equal(b[0x6d08 + 30 + 2], ecu.getFuelMap(0).getIntMultipliers()[3]);
 		}
 
+		// a PM6 has no rev restart byte: none to read, none to write
+		[Fact]
+		public void Pm6HasNoRevRestart()
+		{
+			Pm6 ecu = (Pm6)open(rom(Pm6Head));
+			Assert.Equal(-1, ecu.getRevRestart());
+			ecu.setRevRestart(7000);
+			Assert.Equal(rom(Pm6Head), ecu.getFile());
+		}
+
 		// narrow band table: AFR rises as the volts fall
 		[Fact]
 		public void RawToAfrInterpolatesARisingTable()

@@ -111,7 +111,7 @@ public class DevUtil {
 	setMapSensor(thefile, mapsensor);
 	for(i = 0; i <= lastNaCol; i++) {
 	    int index =  (romWidth - 2 - i)*3 + 25560;
-	    k = (i * xbyte) / (lastNaCol);
+	    k = (i * xbyte) / System.Math.Max(lastNaCol, 1);
 	    if(k >= xbyte) {
 		k = xbyte - 3;
 	    }
@@ -127,7 +127,7 @@ public class DevUtil {
 	    int y = getRomWidth(thefile) - (lastNaCol + 2);
 	   
 	    int index =  (romWidth - 2 - i)*3 + 25560;
-	    k = (pclass * x) / y + xbyte;
+	    k = (pclass * x) / System.Math.Max(y, 1) + xbyte;
 	    if(k <= xbyte) {
 		k = xbyte+1;
 	    }

@@ -38,9 +38,13 @@ namespace zaldaria {
 			newEngine.setText(cc.ToString());
 		}
 
-		// more displacement wants more fuel, bigger injectors less pulse
+		// more displacement wants more fuel, bigger injectors less pulse; a box left empty changes nothing
 		public double getFactor() {
-			return newEngine.getDblValue() / engine.getDblValue() * injectors.getDblValue() / newInjectors.getDblValue();
+			try {
+				return newEngine.getDblValue() / engine.getDblValue() * injectors.getDblValue() / newInjectors.getDblValue();
+			} catch (FormatException) {
+				return 1;
+			}
 		}
 
 	private void InitializeComponent() {

@@ -102,7 +102,9 @@ namespace zaldaria {
 	#endregion
 
         private void ok_Click(Object sender, EventArgs e) {
-            perc = lt.getDblValue();
+            //an entry that is no number (an empty box, a lone point) changes nothing
+            if (!double.TryParse(lt.getBox().Text, out perc))
+                DialogResult = DialogResult.Cancel;
             Close();
 		}
 

@@ -707,14 +707,19 @@ namespace zaldaria
 			}
 		}
 
-		//opens the log fname for replay: line 1 is the interval, line 2 the header
-		protected void openReplay() {
+		//opens the log fname for replay: line 1 is the interval, line 2 the header; false for a file without them
+		protected bool openReplay() {
+			int interval;
+			string labels;
 			if (replayin != null)
 				replayin.Close();
 			replayin = new StreamReader(fname);
-			timer1.Interval = Convert.ToInt32(replayin.ReadLine());
-			replayLabels = replayin.ReadLine().Split(',');
+			if (!int.TryParse(replayin.ReadLine(), out interval) || interval <= 0 || (labels = replayin.ReadLine()) == null)
+				return false;
+			timer1.Interval = interval;
+			replayLabels = labels.Split(',');
 			iteration = 0;
+			return true;
 		}
 
 		//value between two logged rows, iteration/divisions of the way from s to s2
@@ -736,7 +741,11 @@ namespace zaldaria
 						clickStart();
 					toFile.Checked = false;
 					fname = fileDialog.FileName;
-					openReplay();
+					if (!openReplay()) {
+						MessageBox.Show(fname + " is not a log written by this logger.", title);
+						logOption.Checked = true;
+						return;
+					}
 					setupRules();
 					replay = true;
 					this.Text = title+" - "+fname;
@@ -1027,10 +1036,12 @@ namespace zaldaria
 									}
 								}
 								
-								rom.setFuelCell(col, row, target, index);
-								atfreq[index, col, row] = 0;
-								atavg[index, col, row] = 0;
-								isDone = true;
+								if (withinDev) {
+									rom.setFuelCell(col, row, target, index);
+									atfreq[index, col, row] = 0;
+									atavg[index, col, row] = 0;
+									isDone = true;
+								}
 							}
 						}
 					}

@@ -20,7 +20,8 @@ namespace zaldaria {
 	protected HondaEcu honecu;
 	protected string type;
 
-	public DevPage() {
+	public DevPage(HondaEcu ecu) {
+	    honecu = ecu;
 	    setupPage();
 	}
 
@@ -86,6 +87,11 @@ namespace zaldaria {
 	    map3bar.Size = new System.Drawing.Size(72, 20);
 	    map3bar.TabIndex = 3;
 	    map3bar.Text = "3 Bar";
+	    stock.CheckedChanged += new System.EventHandler(this.stock_CheckedChanged);
+	    map2bar.CheckedChanged += new System.EventHandler(this.map2bar_CheckedChanged);
+	    map25bar.CheckedChanged += new System.EventHandler(this.map25bar_CheckedChanged);
+	    motorola25bar.CheckedChanged += new System.EventHandler(this.motorola25bar_CheckedChanged);
+	    map3bar.CheckedChanged += new System.EventHandler(this.map3bar_CheckedChanged);
 
 
 	    

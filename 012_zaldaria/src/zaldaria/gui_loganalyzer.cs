@@ -301,7 +301,7 @@ namespace zaldaria
 			file = new StreamReader(new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 			this.Text = "Log Analyzer - " + filename;
 			file.ReadLine();
-			fields = file.ReadLine().Split(sep);
+			fields = (file.ReadLine() ?? "").Split(sep);
 			rpmindex = mapindex = xindex = yindex = wbindex = vtecindex = -1;
 			yfuelinterpindex = yigninterpindex = -1;
 			for( k = 0; k < fields.Length; k++)
@@ -323,7 +323,9 @@ namespace zaldaria
 				fields = line.Split(sep);
 				foreach (Rule r in rules)
 					r.executeRule(this);
-				if(fields.Length <= wbindex || fields.Length <= yindex)
+				//a log without the col, row or afr column, or a line cut short before a column used, gives nothing
+				if(xindex < 0 || yindex < 0 || wbindex < 0 || fields.Length <= wbindex || fields.Length <= yindex
+					|| fields.Length <= xindex || fields.Length <= mapindex || fields.Length <= vtecindex || fields.Length <= yfuelinterpindex)
 					continue;
 				i = 0;
 				if(vtecindex >= 0 && nummaps > 1 && fields[vtecindex].StartsWith("1"))
@@ -639,7 +641,10 @@ namespace zaldaria
 
 		private void applyBttn_Click(object sender, System.EventArgs e)
 		{
-			minDisplayFactor = Convert.ToDouble(minDispBox.Text);
+			double val;
+			//a box that holds no number keeps the factor
+			if(System.Double.TryParse(minDispBox.Text, out val))
+				minDisplayFactor = val;
 			fillAnalyzer();
 		}
 

@@ -20,7 +20,7 @@ namespace zaldaria
 			int i;
 			double *ptr;
 
-			values = (double **)Marshal.AllocHGlobal(x * 4).ToPointer();
+			values = (double **)Marshal.AllocHGlobal(x * sizeof(double *)).ToPointer();
 			for(i = 0; i < x; i++)
 			{
 				ptr = (double *)Marshal.AllocHGlobal(y * 8).ToPointer();

@@ -118,7 +118,7 @@ namespace zaldaria
 			emulating = false;
 			emusending = false;
 			findcon = false;
-			emuqueue = new Queue();
+			emuqueue = Queue.Synchronized(new Queue());
 			childforms = new Queue();
 			emulator = new EmulatorUtil();
 			emulator.Disconnect += new EventHandler(emu_disconnect);
@@ -806,6 +806,7 @@ namespace zaldaria
 			int map = 0;
 			int mode = 0;
 			int y;
+			double val;
 			string line;
 			string[] tokens;
 			char[] delim;
@@ -839,7 +840,10 @@ namespace zaldaria
 				tokens = line.Split(delim);
 				for(int x = 0; x < vtrom.getWidth() && x < tokens.Length; x++)
 				{
-					page.setValue(x, y, 1.0001*Convert.ToDouble(tokens[x]));
+					//an entry that is no number is left out
+					if(!System.Double.TryParse(tokens[x], out val))
+						continue;
+					page.setValue(x, y, 1.0001*val);
 					e = new SimpleGrid.CellEvent();
 					e.Column = x;
 					e.Row = y;

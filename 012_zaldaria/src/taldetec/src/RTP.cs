@@ -384,6 +384,7 @@ namespace RomRep
 			fmltloc = 0x722c;
 			igmaploc = 0x7240;
 			revlimit = new RpmTwoByteValue(0x7040, rom[0x7040], 0x7041, rom[0x7041]);
+			revrestart = new RpmTwoByteValue(); //no rev restart on these: no byte of the rom
 			idle = new RpmTwoByteValue(0x7044, rom[0x7044], 0x7045, rom[0x7045]);
 			setupMaps();
 			setupHeaders();
