@@ -61,6 +61,10 @@ public abstract class HondaEcu {
 	target_afr_loc = (int*)System.Runtime.InteropServices.Marshal.AllocHGlobal(nummaps * sizeof(Int32)).ToPointer();
     }
 
+    unsafe ~HondaEcu() {
+	System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)target_afr_loc);
+    }
+
     public HondaEcu() {
     }
 

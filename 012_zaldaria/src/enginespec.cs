@@ -21,7 +21,7 @@ public class Engine {
 	HondaEcu ret = null;
 
 	thefile = getFile(fname, size);
-	if(thefile == null) {
+	if(thefile == null || thefile.Length < HondaEcu.headlen) {
 	    return null;
 	}
 	ret = null;

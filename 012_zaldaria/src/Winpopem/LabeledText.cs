@@ -58,8 +58,10 @@ namespace zaldaria {
 		if (label != null) {
 			label.Text = str;
 		} else {
-			Size size = box.Size;
-			setup(str, "", size.Width);
+			String txt = box.Text;
+			box.Dispose();
+			setup(str, "", Size.Width - 1);
+			box.Text = txt;
 		}
 	}
 

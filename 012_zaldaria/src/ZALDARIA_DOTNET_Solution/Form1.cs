@@ -247,13 +247,15 @@ namespace zaldaria
 		{
 			int i, length;
 			sbyte *temp;
+			//in the system code page, which new string(sbyte*) reads back
+			byte[] bytes = System.Text.Encoding.Default.GetBytes(str);
 
-			length = str.Length;
+			length = bytes.Length;
 			temp = (sbyte*)Marshal.AllocHGlobal(length+1).ToPointer();
 
 			for(i=0; i<length; i++)
 			{
-				temp[i] = (sbyte)str[i];
+				temp[i] = (sbyte)bytes[i];
 			}
 			
 			//cstyle string ending

@@ -58,7 +58,11 @@ namespace zaldaria
 			{
 				selectedcells = page.getSelectedCells();
 				if(selectedcells == null)return;
-				if(selectedcells[2]<=lastnacol)return;
+				if(selectedcells[2]<=lastnacol)
+				{
+					Marshal.FreeHGlobal((IntPtr)selectedcells);
+					return;
+				}
 				if(selectedcells[0]<lastnacol+1)
 				{
 					selectedcells[0] = lastnacol+1;
@@ -71,7 +75,11 @@ namespace zaldaria
 			{
 				selectedcells = page.getSelectedCells();
 				if(selectedcells == null)return;
-				if(selectedcells[2]<=lastnacol)return;
+				if(selectedcells[2]<=lastnacol)
+				{
+					Marshal.FreeHGlobal((IntPtr)selectedcells);
+					return;
+				}
 				if(selectedcells[0]<lastnacol+1)
 				{
 					selectedcells[0] = lastnacol+1;

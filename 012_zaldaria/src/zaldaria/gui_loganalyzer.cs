@@ -574,9 +574,9 @@ namespace zaldaria
 			
 			if(measuredTabs[i].getValue(l,k) > 1.0)
 			{
-				perc = System.Math.Abs(((measuredTabs[i].getValue(l,k)/val)*100)-100);
+				perc = ((measuredTabs[i].getValue(l,k)/val)*100)-100;
 				differenceTabs[i].setValue(l, k, perc);						
-				rom.setCellColor(differenceTabs[i], l, k, perc, (int)('C'-'A'));
+				rom.setCellColor(differenceTabs[i], l, k, perc + 30, (int)('C'-'A'));
 			}
 
 				change = rom.getRom().setAfrCellEx(l, k, val, i);

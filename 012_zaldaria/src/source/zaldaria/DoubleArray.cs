@@ -35,6 +35,13 @@ namespace zaldaria
 			mode = 0;
 		}
 
+		unsafe ~DoubleArray()
+		{
+			for(int i = 0; values != null && i < width; i++)
+				Marshal.FreeHGlobal((System.IntPtr)values[i]);
+			Marshal.FreeHGlobal((System.IntPtr)values);
+		}
+
 		public int getWidth()
 		{
 			return width;

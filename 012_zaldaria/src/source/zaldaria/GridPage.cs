@@ -136,6 +136,7 @@ namespace zaldaria
 			ad.setNumber(defaultNum);
 			ad.ShowDialog();
 			changeRange(changeMode, ad.getNumber());
+			ad.Dispose();
 		}
 
 		//pastes tab separated rows from the clipboard at the selected cell; an entry that is no number is left out

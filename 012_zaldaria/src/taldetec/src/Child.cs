@@ -1021,6 +1021,7 @@ namespace zaldaria
 			Thread queueThd = null;
 			if(!emusending && !liveedit)
 			{
+				emusending = true;
 				queueThd = new Thread(new ThreadStart(writeEmuQueue));
 				queueThd.Start();
 			}
