@@ -134,8 +134,9 @@ namespace zaldaria.Tests
 		public void ALastLineCutShortOrAnEmptyLogIsLeftOut()
 		{
 			string cut = row(64, "00000000", 4, 6, 15.4, 0);
-			withAnalyzer((ana, rom) => Assert.Equal(15.4, field<LogGridPage[]>(ana, "measuredTabs")[0].getValue(4, 6), 6),
-				text => text + cut.Substring(0, cut.Length - 6));
+			foreach (int n in new[] { 6, 3 })	// cut before the row interp column, or right after its comma
+				withAnalyzer((ana, rom) => Assert.Equal(15.4, field<LogGridPage[]>(ana, "measuredTabs")[0].getValue(4, 6), 6),
+					text => text + cut.Substring(0, cut.Length - n));
 			withAnalyzer((ana, rom) => Assert.Equal(0, field<LogGridPage[]>(ana, "measuredTabs")[0].getValue(4, 6)), text => "");
 		}
 

@@ -121,6 +121,11 @@ namespace zaldaria.Tests
 			call(page(ch, 2), "paste_Click", null, EventArgs.Empty);
 			Assert.Equal(fuelRaw(1.5), rom(FUEL1 + 4));
 			Assert.Equal(b[FUEL1 + 5], rom(FUEL1 + 5));
+
+			TabControl tabs = (TabControl)field(ch, "tabControl1");	// the parameter tab: nothing to copy or paste
+			tabs.SelectedIndex = tabs.TabCount - 1;
+			call(ch, "menuItem2_Click", null, EventArgs.Empty);
+			call(ch, "pasteItem_Click", null, EventArgs.Empty);
 		}
 
 		// a value the multiplier can't hold raises the column's multiplier and writes the column again;

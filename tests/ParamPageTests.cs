@@ -77,6 +77,10 @@ namespace zaldaria.Tests
 			leave(page, typeof(VT0Param), "discoderemove_Click");
 			Assert.Equal(new byte[] { 0xc4, 0x2c, 0x3b }, new[] { ecu.getFile()[8763], ecu.getFile()[8764], ecu.getFile()[8765] });
 			Assert.DoesNotContain("5", new[] { box.Items[0], box.Items[1] });
+
+			ecu.getFile()[12223] = 0xFF;	// the list is full: adding a code is refused, the end marker stays
+			Assert.Equal(-1, ((VT0Ecu)ecu).addCelDisable(12));
+			Assert.Equal(new byte[] { 9, 0xFF, 0 }, new[] { ecu.getFile()[12222], ecu.getFile()[12223], ecu.getFile()[12224] });
 		}
 
 		// the ITB ROM window's parameter page moves the crossover; the open window's map headers follow

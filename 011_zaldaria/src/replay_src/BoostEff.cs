@@ -109,7 +109,9 @@ namespace zaldaria
 		
 		private void ok_Click(object sender, EventArgs e)
 		{
-			perc = (float) lt.getDblValue();
+			//an entry that is no number (an empty box, a lone point) changes nothing
+			if (!float.TryParse(lt.getBox().Text, out perc))
+				this.DialogResult = DialogResult.Cancel;
 			this.Close();
 		}
 		

@@ -323,9 +323,11 @@ namespace zaldaria
 				fields = line.Split(sep);
 				foreach (Rule r in rules)
 					r.executeRule(this);
-				//a log without the col, row or afr column, or a line cut short before a column used, gives nothing
+				//a log without the col, row or afr column, or a line cut short before or right after the comma of a column
+				//used, gives nothing
 				if(xindex < 0 || yindex < 0 || wbindex < 0 || fields.Length <= wbindex || fields.Length <= yindex
-					|| fields.Length <= xindex || fields.Length <= mapindex || fields.Length <= vtecindex || fields.Length <= yfuelinterpindex)
+					|| fields.Length <= xindex || fields.Length <= mapindex || fields.Length <= vtecindex || fields.Length <= yfuelinterpindex
+					|| fields[fields.Length - 1].Length == 0 && System.Array.IndexOf(new int[] {xindex, yindex, wbindex, mapindex, yfuelinterpindex}, fields.Length - 1) >= 0)
 					continue;
 				i = 0;
 				if(vtecindex >= 0 && nummaps > 1 && fields[vtecindex].StartsWith("1"))

@@ -742,15 +742,17 @@ namespace zaldaria
 		private void menuItem2_Click(object sender, EventArgs e)
 		{
 			GridPage page = null;
-			page = (GridPage)tabControl1.SelectedTab;
-			page.callCopy();
+			page = tabControl1.SelectedTab as GridPage;
+			if(page != null)
+				page.callCopy();
 		}
 
 		private void pasteItem_Click(object sender, EventArgs e)
 		{
 			GridPage page = null;
-			page = (GridPage)tabControl1.SelectedTab;
-			page.callPaste();
+			page = tabControl1.SelectedTab as GridPage;
+			if(page != null)
+				page.callPaste();
 		}
 		
 		private void resetOstrichLabel()
