@@ -37,6 +37,9 @@ namespace zaldaria.Tests
 		// runs act; each modal dialog that comes up is handed to onDialog (which must close it)
 		internal static void withDialogs(Action<Form> onDialog, Action act)
 		{
+			// mono's file dialog starts in the folder it last used, or on the Desktop when that folder is gone; with
+			// neither there, Open refuses the typed path with a message box that nothing here closes
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			Timer t = new Timer();
 			t.Interval = 100;
 			t.Tick += delegate {
