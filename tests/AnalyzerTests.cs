@@ -65,12 +65,7 @@ namespace zaldaria.Tests
 			if (edit != null)
 				File.WriteAllText(log, edit(File.ReadAllText(log)));
 			try {
-				ScriptTests.withDialogs(f => {
-					foreach (Control c in f.Controls)
-						if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
-							c.Text = log;
-					((Button)f.AcceptButton).PerformClick();
-				}, () => WindowTests.call(main, "openLog_Click", null, EventArgs.Empty));
+				LoggerTests.withFile(log, () => WindowTests.call(main, "openLog_Click", null, EventArgs.Empty));
 				act((LogAnalyzer)((Queue)WindowTests.field(rom, "childforms")).ToArray().Last(), rom);
 			}
 			finally {

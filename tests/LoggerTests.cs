@@ -30,10 +30,18 @@ namespace zaldaria.Tests
 			return ((TextBox)WindowTests.field(page, box)).Text;
 		}
 
-		// answers the file dialog a handler opens with path
-		static void withFile(string path, Action act)
+		// answers the file dialog a handler opens with path; a message box after it is closed and its text handed to told
+		internal static void withFile(string path, Action act, Action<string> told = null)
 		{
+			// mono's file dialog starts in the folder it last used, or on the Desktop when that folder is gone; with
+			// neither there, Open refuses the typed path with a message box inside the dialog that nothing closes
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			ScriptTests.withDialogs(f => {
+				if (told != null && ScriptTests.messageText(f) != null) {
+					told(ScriptTests.messageText(f));
+					f.Close();
+					return;
+				}
 				foreach (Control c in f.Controls)
 					if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
 						c.Text = path;
@@ -164,17 +172,7 @@ namespace zaldaria.Tests
 				foreach (string content in new[] { "", "rpm,afr\n3000,14.7\n" }) {
 					File.WriteAllText(file, content);
 					string told = null;
-					ScriptTests.withDialogs(f => {
-						if (ScriptTests.messageText(f) != null) {
-							told = ScriptTests.messageText(f);
-							f.Close();
-							return;
-						}
-						foreach (Control c in f.Controls)
-							if (c.GetType() == typeof(ComboBox) && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
-								c.Text = file;
-						((Button)f.AcceptButton).PerformClick();
-					}, () => ((RadioButton)WindowTests.field(log, "replayOption")).Checked = true);
+					withFile(file, () => ((RadioButton)WindowTests.field(log, "replayOption")).Checked = true, m => told = m);
 					Assert.Equal(file + " is not a log written by this logger.", told);
 					Assert.True(((RadioButton)WindowTests.field(log, "logOption")).Checked);
 					Assert.False((bool)WindowTests.field(log, "replay"));

@@ -173,15 +173,17 @@ namespace zaldaria.Tests
 			d.Dispose();
 		}
 
+		// File > Import CSV's reader, on the ignition page
+		void importCsv(string text)
+		{
+			using (StreamReader sr = new StreamReader(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(text))))
+				call(ch, "inputCsv", sr, page(ch, 3));
+		}
+
 		[Fact]
 		public void ImportCsvWritesTheShownMap()
 		{
-			string csv = Path.GetTempFileName();
-			File.WriteAllText(csv, "10,20.5\n-3\n");
-			StreamReader sr = new StreamReader(csv);
-			call(ch, "inputCsv", sr, page(ch, 3));
-			sr.Close();
-			File.Delete(csv);
+			importCsv("10,20.5\n-3\n");
 			Assert.Equal((int)Math.Round(10.001 * 25 / 9 + 15), rom(IGN1));
 			Assert.Equal((int)Math.Round(20.50205 * 25 / 9 + 15), rom(IGN1 + 1));
 			Assert.Equal((int)Math.Round(-3.0003 * 25 / 9 + 15), rom(IGN1 + 15));
@@ -193,12 +195,7 @@ namespace zaldaria.Tests
 		[Fact]
 		public void ImportCsvLeavesOutANonNumber()
 		{
-			string csv = Path.GetTempFileName();
-			File.WriteAllText(csv, "10,abc,,20.5\n");
-			StreamReader sr = new StreamReader(csv);
-			call(ch, "inputCsv", sr, page(ch, 3));
-			sr.Close();
-			File.Delete(csv);
+			importCsv("10,abc,,20.5\n");
 			Assert.Equal((int)Math.Round(10.001 * 25 / 9 + 15), rom(IGN1));
 			Assert.Equal(b[IGN1 + 1], rom(IGN1 + 1));
 			Assert.Equal(b[IGN1 + 2], rom(IGN1 + 2));

@@ -37,9 +37,6 @@ namespace zaldaria.Tests
 		// runs act; each modal dialog that comes up is handed to onDialog (which must close it)
 		internal static void withDialogs(Action<Form> onDialog, Action act)
 		{
-			// mono's file dialog starts in the folder it last used, or on the Desktop when that folder is gone; with
-			// neither there, Open refuses the typed path with a message box that nothing here closes
-			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
 			Timer t = new Timer();
 			t.Interval = 100;
 			t.Tick += delegate {
@@ -363,30 +360,10 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
+		// turning the function on, then choosing the shift light, shows and keeps the ROM's rpm target; so does OK
+		// on an emptied rpm box; a typed rpm is written as the ECU's period
 		[Fact]
 		public void OutputFunctionsMakesCelAShiftLight()
-		{
-			ArrayList shown = new ArrayList();
-			byte[] rom = image(pr3Head);
-			rom[0x7FF2] = 1852000 / 6000 % 256;
-			rom[0x7FF3] = 1852000 / 6000 / 256;
-			child ch = window(rom, none, shown, menu, "020_ZenneNia/src/Common/ZenneNia/OutputFunctions.cs");
-			click(ch, "CEL Functions...", f => {
-				f.GetType().GetProperty("FunctionEnabled").SetValue(f, true, null);
-				f.GetType().GetProperty("Function").SetValue(f, 1, null);
-				f.GetType().GetProperty("Rpm").SetValue(f, 7000, null);
-				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
-			}, shown);
-			Assert.Equal(0xE5, ch.getRom().getByte(0x50A0));
-			Assert.Equal(1, ch.getRom().getByte(0x7FF4));
-			Assert.Equal(1852000 / 7000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
-			Assert.Empty(shown);
-		}
-
-		// turning the function on, then choosing the shift light, shows and keeps the ROM's rpm target; so does OK
-		// on an emptied rpm box
-		[Fact]
-		public void OutputFunctionsEnablingKeepsRomsRpm()
 		{
 			ArrayList shown = new ArrayList();
 			byte[] rom = image(pr3Head);
@@ -404,6 +381,13 @@ namespace ScriptTest {
 				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
 			}, shown);
 			Assert.Equal(1852000 / 6000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
+			click(ch, "CEL Functions...", f => {
+				f.GetType().GetProperty("Rpm").SetValue(f, 7000, null);
+				WindowTests.call(f, "btnOk_Click", null, EventArgs.Empty);
+			}, shown);
+			Assert.Equal(0xE5, ch.getRom().getByte(0x50A0));
+			Assert.Equal(1, ch.getRom().getByte(0x7FF4));
+			Assert.Equal(1852000 / 7000, ch.getRom().getByte(0x7FF2) + 256 * ch.getRom().getByte(0x7FF3));
 			Assert.Empty(shown);
 		}
 
@@ -521,12 +505,7 @@ namespace ScriptTest {
 			DataLogForm logger = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 			try
 			{
-				withDialogs(f => {
-					foreach (Control c in f.Controls)
-						if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
-							c.Text = log;
-					((Button)f.AcceptButton).PerformClick();
-				}, () => ((RadioButton)WindowTests.field(logger, "replayOption")).Checked = true);
+				LoggerTests.withFile(log, () => ((RadioButton)WindowTests.field(logger, "replayOption")).Checked = true);
 				WindowTests.call(logger, "start_Click", null, EventArgs.Empty);
 				WindowTests.call(logger, "timer_Tick", null, EventArgs.Empty);
 				Assert.Equal("4, 6", logger.getLoggerData().getLoggerKey(2).Value);
