@@ -167,7 +167,7 @@ namespace ScriptTest {
 		// ---- the scripts of the tree, each loaded (copied with the files beside it) into the program
 
 		static readonly string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ScriptTests).Assembly.CodeBase).LocalPath), "..", ".."));
-		const string menu = "002_source/src/taldetec.scriptmenu/source/ScriptMenu.cs";
+		const string menu = "ZenneNia/ScriptMenu/ScriptMenu.cs";
 
 		internal static void load(Form1 main, params string[] scripts)
 		{
