@@ -243,7 +243,7 @@ namespace ScriptTest {
 			ArrayList shown = new ArrayList();
 			byte[] rom = image(new int[] { 1, 2, 3 });
 			rom[0x100] = 0x77;
-			child ch = window(rom, none, shown, "003_part/src/NewRom.cs");
+			child ch = window(rom, none, shown, "ZenneNia/NewRom/NewRom.cs");
 			Assert.Equal("JDM PW0", ch.getRomType());
 			Assert.Equal(0x77, ch.getRom().getByte(0x100));
 			Assert.Empty(shown);
