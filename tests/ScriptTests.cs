@@ -254,7 +254,7 @@ namespace ScriptTest {
 		public void ScriptArrangeShowsEachControlGroupAdded()
 		{
 			ArrayList shown = new ArrayList();
-			window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs", "005_source/src/source/ScriptArrange.cs");
+			window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs", "ZenneNia/ScriptArrange/ScriptArrange.cs");
 			Assert.Single(shown);
 			Assert.Contains("TestBox", (string)shown[0]);
 		}
