@@ -480,7 +480,7 @@ namespace ScriptTest {
 		[Fact]
 		public void AnalyzerTestRuleRunsInLogAnalyzer()
 		{
-			child ch = window(image(pr3Head), none, new ArrayList(), "006_ZenneNia/src/C_/ZenneNia/AnalyzerTest.cs");
+			child ch = window(image(pr3Head), none, new ArrayList(), "ZenneNia/AnalyzerTest/AnalyzerTest.cs");
 			string log = Path.Combine(tempDir(), "a.csv");
 			File.WriteAllLines(log, new[] { "100", "rpm,col,row,afr", "3000,2,3,14.0" });
 			ch.openLogAnalyzer(log);
