@@ -418,7 +418,7 @@ namespace ScriptTest {
 				StandIn.setting("logPort", ecu.Path);
 				StandIn.setting("logSensor", "0");
 				StandIn.setting("logInterval", "100");
-				child ch = window(image(pr3Head), none, new ArrayList(), "010_csharp/src/csharp/NewO2Def.cs");
+				child ch = window(image(pr3Head), none, new ArrayList(), "ZenneNia/NewO2Def/NewO2Def.cs");
 				WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
 				DataLogForm log = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 				try
