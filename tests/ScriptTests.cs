@@ -130,7 +130,7 @@ namespace ScriptTest {
 		{
 			string list = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, menu, "014_FuelScaling/src/Fuel_Scaling/FuelScaling.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/FuelScaling/FuelScaling.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
 			Assert.Single(ch.getScriptTabPages()[0].Controls);
 			ScriptManager sm = ((Form1)ch.MdiParent).getScriptManager();
 			ListBox lb = (ListBox)WindowTests.field(sm, "scripts");
@@ -284,7 +284,7 @@ namespace ScriptTest {
 		public void FuelScalingEnablesAndSetsScaleWithoutOverflow()
 		{
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, menu, "014_FuelScaling/src/Fuel_Scaling/FuelScaling.cs");
+			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/FuelScaling/FuelScaling.cs");
 			click(ch, "Fuel Scaling...", f => {
 				f.GetType().GetProperty("ScalingEnabled").SetValue(f, true, null);
 				f.GetType().GetProperty("MainFuelScale").SetValue(f, 200, null);
