@@ -308,7 +308,7 @@ namespace ScriptTest {
 				rom[0x33E8 + i] = (byte)(0x4280 + i);
 				rom[0x33E8 + i + 1] = 0x42;
 			}
-			child ch = window(rom, none, shown, menu, "015_scripts/src/scripts/IACVDutyCycle.cs");
+			child ch = window(rom, none, shown, menu, "ZenneNia/IACVDutyCycle/IACVDutyCycle.cs");
 			click(ch, "IACV Duty Cycle Adjust", f => {
 				f.GetType().GetProperty("IACVAdjust").SetValue(f, (0x4280 + 2 - 17039) + 300, null);
 				WindowTests.call(f, "okBtn_Click", null, EventArgs.Empty);
