@@ -327,7 +327,7 @@ namespace ScriptTest {
 			for (int i = 0; i < itb.Length; i++)
 				rom[0x4e0 + i] = (byte)itb[i];
 			rom[0x7FF0] = 0x99;
-			child ch = window(rom, none, shown, menu, "016_ZenneNia/src/calsaTo/native/ZenneNia/itbfunctions.cs");
+			child ch = window(rom, none, shown, menu, "ZenneNia/ITBFunctions/itbfunctions.cs");
 			click(ch, "ITB Functions...", f => {
 				f.GetType().GetProperty("MinTpsVolts").SetValue(f, 0.5f, null);
 				f.GetType().GetProperty("MaxTpsVolts").SetValue(f, 6.0f, null);
