@@ -346,14 +346,14 @@ namespace ScriptTest {
 			byte[] rom = image(pr3Head);
 			rom[597] = 0xCE;
 			rom[598] = 0x0F;
-			child ch = window(rom, none, shown, menu, "018_part/src/O2_Disable.cs");
+			child ch = window(rom, none, shown, menu, "ZenneNia/O2Disable/O2_Disable.cs");
 			click(ch, "Disable O2 sensors", none, shown);
 			Assert.Equal(new byte[] { 0xCB, 0x0B }, new byte[] { ch.getRom().getByte(597), ch.getRom().getByte(598) });
 			click(ch, "Enable O2 sensors", none, shown);
 			Assert.Equal(new byte[] { 0xCE, 0x0F }, new byte[] { ch.getRom().getByte(597), ch.getRom().getByte(598) });
 
 			rom = image(new int[] { 0x4c, 0x00, 0x8b, 0x10, 0x8b, 0x10, 0x8b, 0x10, 0x42, 0x11 });
-			child pr393 = window(rom, none, shown, menu, "018_part/src/O2_Disable.cs");
+			child pr393 = window(rom, none, shown, menu, "ZenneNia/O2Disable/O2_Disable.cs");
 			Assert.Equal("PR3-93", pr393.getRomType());
 			click(pr393, "Enable O2 sensors", none, shown);
 			Assert.Equal(0, pr393.getRom().getByte(597));
