@@ -452,7 +452,7 @@ namespace ScriptTest {
 			using (StandIn ecu = new StandIn("ecu_standin.py", "0x16=0x40 0x17=0x02 0x15=150"))
 			{
 				StandIn.setting("logPort", ecu.Path);
-				child ch = window(image(pr3Head), none, new ArrayList(), "019_part/src/Vt0Logger.cs");
+				child ch = window(image(pr3Head), none, new ArrayList(), "ZenneNia/Vt0Logger/Vt0Logger.cs");
 				WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
 				DataLogForm log = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 				try
@@ -500,7 +500,7 @@ namespace ScriptTest {
 			File.WriteAllLines(log, new[] { "100", "rpm,speed,tps,map,0x20,map image,0x12,0x13,flags,col,row,o2,afr,0x24,0x22-0x21,row interp,0x2a",
 				"3000,77,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0", "3000,78,120,90,0,64,0,0,00000000,4,6,0,14.7,0,0,0,0" });
 			StandIn.setting("logInterval", "100");
-			child ch = window(image(pr3Head), none, new ArrayList(), "019_part/src/Vt0Logger.cs");
+			child ch = window(image(pr3Head), none, new ArrayList(), "ZenneNia/Vt0Logger/Vt0Logger.cs");
 			WindowTests.call(ch, "logItem_Click", null, EventArgs.Empty);
 			DataLogForm logger = (DataLogForm)((Queue)WindowTests.field(ch, "childforms")).Peek();
 			try
