@@ -369,7 +369,7 @@ namespace ScriptTest {
 			byte[] rom = image(pr3Head);
 			rom[0x7FF2] = 1852000 / 6000 % 256;
 			rom[0x7FF3] = 1852000 / 6000 / 256;
-			child ch = window(rom, none, shown, menu, "020_ZenneNia/src/Common/ZenneNia/OutputFunctions.cs");
+			child ch = window(rom, none, shown, menu, "ZenneNia/OutputFunctions/OutputFunctions.cs");
 			click(ch, "CEL Functions...", f => {
 				f.GetType().GetProperty("FunctionEnabled").SetValue(f, true, null);
 				f.GetType().GetProperty("Function").SetValue(f, 1, null);
