@@ -397,7 +397,7 @@ namespace ScriptTest {
 		public void TargetAfrEditWritesTargetMapAndFollowsRom()
 		{
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, "023_scripts/src/scripts/TargetAfrEdit.cs");
+			child ch = window(image(pr3Head), none, shown, "ZenneNia/TargetAfrEdit/TargetAfrEdit.cs");
 			GridPage low = ch.getTabConrol().TabPages.OfType<GridPage>().First(p => p.Text == "Low Target AFR");
 			low.setValue(2, 3, 1.0, true);
 			Assert.Equal(14.68, ch.getRom().getLambdaMap(0)[2, 3], 3);
