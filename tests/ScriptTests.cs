@@ -130,7 +130,7 @@ namespace ScriptTest {
 		{
 			string list = Path.Combine(Path.GetDirectoryName(typeof(ScriptManager).Assembly.Location), "scripts.txt");
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/FuelScaling/FuelScaling.cs", "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/FuelScaling/FuelScaling.cs", "ZenneNia/Tester/tester.cs");
 			Assert.Single(ch.getScriptTabPages()[0].Controls);
 			ScriptManager sm = ((Form1)ch.MdiParent).getScriptManager();
 			ListBox lb = (ListBox)WindowTests.field(sm, "scripts");
@@ -254,7 +254,7 @@ namespace ScriptTest {
 		public void ScriptArrangeShowsEachControlGroupAdded()
 		{
 			ArrayList shown = new ArrayList();
-			window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs", "ZenneNia/ScriptArrange/ScriptArrange.cs");
+			window(image(pr3Head), none, shown, "ZenneNia/Tester/tester.cs", "ZenneNia/ScriptArrange/ScriptArrange.cs");
 			Assert.Single(shown);
 			Assert.Contains("TestBox", (string)shown[0]);
 		}
@@ -263,7 +263,7 @@ namespace ScriptTest {
 		public void TesterPutsCheckBoxGroupOnScriptFunctionsTab()
 		{
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, "025_ZenneNia/src/scripting/ZenneNia/tester.cs");
+			child ch = window(image(pr3Head), none, shown, "ZenneNia/Tester/tester.cs");
 			GroupBox g = (GroupBox)ch.getScriptTabPages()[0].Controls[0];
 			Assert.Equal("TestBox", g.Text);
 			withDialogs(f => { shown.Add(messageText(f)); f.Close(); }, () => ((CheckBox)g.Controls[0]).Checked = true);
