@@ -11,7 +11,7 @@ point the logger at) and answers on the master end from a 256-byte RAM, which mo
   --link PATH     also make PATH a symlink to the slave device
 With no RAM arguments it runs a demo sweep: rpm 1000:7000, TPS (0x15) 20:227, MAP (0x14) 30:160,
 speed (0x1F) 0:200, map image (0x1B) 0:223, fuel row (0x25) 0:14, O2 (0x23) 40:200.
-Addresses used by the 012 Vt0Logger: 1A 16 17 1F 15 14 20 1B 12 13 18 25 27 23 24 22 21 29 2A.
+Addresses used by the program's Vt0Logger: 1A 16 17 1F 15 14 20 1B 12 13 18 25 27 23 24 22 21 29 2A.
 """
 import os, sys, select, time
 from serial_pty import serial_pty

@@ -13,7 +13,7 @@ namespace zaldaria.Tests
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-		// a run of rpm, power, torque and mixture (as 013 Form1 makes them)
+		// a run of rpm, power, torque and mixture (as DynoGraphTest's Form1 makes them)
 		static DynoRun run(string name, float rpm, float power)
 		{
 			ArrayList data = new ArrayList();

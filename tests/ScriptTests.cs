@@ -407,7 +407,7 @@ namespace ScriptTest {
 			Assert.Empty(shown);
 		}
 
-		// 010: the O2 type the script adds to the logger, chosen in the logger's options, works out the AFR the
+		// NewO2Def: the O2 type the script adds to the logger, chosen in the logger's options, works out the AFR the
 		// logger shows: the raw O2 input over 2
 		[Fact]
 		public void NewO2DefWorksOutLoggersAfr()
@@ -443,7 +443,7 @@ namespace ScriptTest {
 			}
 		}
 
-		// 019: the logger definition's rule, set up on Connect, works out rpm and TPS from the bytes read and shows
+		// Vt0Logger: the logger definition's rule, set up on Connect, works out rpm and TPS from the bytes read and shows
 		// them in its keys and on its gauges on the Digital Dash (the ECU addresses of the temperatures, ignition row
 		// and injector time are nowhere in the tree: the rule stops there with its message)
 		[Fact]
@@ -475,7 +475,7 @@ namespace ScriptTest {
 			}
 		}
 
-		// 006: the rule the script adds when the analyzer opens is taken by that analyzer and run with its next
+		// AnalyzerTest: the rule the script adds when the analyzer opens is taken by that analyzer and run with its next
 		// reading of the log (Apply)
 		[Fact]
 		public void AnalyzerTestRuleRunsInLogAnalyzer()
@@ -492,7 +492,7 @@ namespace ScriptTest {
 			ch.MdiParent.Dispose();
 		}
 
-		// 019: the rule gets each row of a replayed log by the log's column names and shows its fuel cell
+		// Vt0Logger: the rule gets each row of a replayed log by the log's column names and shows its fuel cell
 		[Fact]
 		public void Vt0LoggerRuleGetsReplayedRowByColumnName()
 		{

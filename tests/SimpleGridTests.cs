@@ -7,7 +7,7 @@ using Xunit;
 
 namespace zaldaria.Tests
 {
-	/// <summary>The SimpleGrid control, set up and driven as the 004 demo and GridPage do.</summary>
+	/// <summary>The SimpleGrid control, set up and driven as SimpleGridDemo and GridPage do.</summary>
 	public class SimpleGridTests : IDisposable
 	{
 		private Form form;
