@@ -24,7 +24,7 @@ namespace ZenneNia
 		public object ScriptMain(params object[] args)
 		{
 			romWind = (zaldaria.child) args[1];
-			romWind.subscribeToEvent("OnAddControl", "ZenneNia.ScriptArrange.control_Added").ToString();
+			romWind.subscribeToEvent("OnAddControl", "ZenneNia.ScriptArrange.control_Added");
 			
 			return null;
 		}
