@@ -274,7 +274,7 @@ namespace ScriptTest {
 		public void AddLoggingPatchesRomFromItsTypeFile()
 		{
 			ArrayList shown = new ArrayList();
-			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/AddLogging/ScriptMain.cs");
+			child ch = window(image(pr3Head), none, shown, menu, "ZenneNia/AddLogging/AddLogging.cs");
 			click(ch, "Add Datalogging", none, shown);
 			Assert.Single(shown);
 			Assert.Equal(0x01, ch.getRom().getByte(0x7FF7));
