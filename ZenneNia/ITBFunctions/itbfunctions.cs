@@ -41,18 +41,18 @@ namespace ZenneNia
 
         int voltsToRaw(float volts)
         {
-            return (int)(((float)255.0 * volts) / (float)5.0);
+            return (int)((255f * volts) / 5f);
         }
 
         void setMaxTps()
         {
-            dlg.MaxTpsVolts = (float)Engine.rawToVolts((int)romWind.getRom().getByte(maxtpsAdd));
+            dlg.MaxTpsVolts = (float)Engine.rawToVolts(romWind.getRom().getByte(maxtpsAdd));
             lastMaxTps = dlg.MaxTpsVolts;
         }
 
         void setMinTps()
         {
-            dlg.MinTpsVolts = (float)Engine.rawToVolts((int)romWind.getRom().getByte(mintpsAdd));
+            dlg.MinTpsVolts = (float)Engine.rawToVolts(romWind.getRom().getByte(mintpsAdd));
             lastMinTps = dlg.MinTpsVolts;
         }
 
