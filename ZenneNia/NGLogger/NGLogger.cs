@@ -42,7 +42,7 @@ namespace ZenneNia
         }
 
         public override void setupRule(Form frm) {
-            log = (Logger)(object)frm;
+            log = (Logger)frm;
             this.sae = this.oldsae = log.isSae();
 
             log.setParity(0);
@@ -178,8 +178,8 @@ namespace ZenneNia
             float disty1 = (float)(15 - rowinterp) / 15;
             float disty2 = (float)rowinterp / 15;
 
-            if(disty1 > 1) disty1 = (float)1;
-            if(disty2 > 1) disty2 = (float)1;
+            if(disty1 > 1) disty1 = 1;
+            if(disty2 > 1) disty2 = 1;
                     
             log.setCellWeight(0, 0, distx1 * disty1);
             log.setCellWeight(1, 0, distx2 * disty1);
