@@ -111,13 +111,13 @@ namespace ZenneNia
 
             /* Speed */
             int speed = ((Integer)hash["speed"]).Value;
-            float mph = 0.6436f;
+            float convert = 0.6436f;
             string spunits = "KPH";
             if(sae) {
-                mph = 0.4f;
+                convert = 0.4f;
                 spunits = "MPH";
             }
-            speed = (int)(speed * mph);
+            speed = (int)(speed * convert);
             gspeed.CurrentValue = speed;
             this.speed.Value = speed + spunits;
 
