@@ -141,8 +141,6 @@ namespace ZenneNia
 
 			try
 			{
-				bool vtech = false; //whether vtech is enabled.
-
 				int tempint = ((zaldaria.Integer)ht["rpm low"]).Value;
 				int high = ((zaldaria.Integer)ht["rpm high"]).Value;
 				tempint += 256 * high;
@@ -180,7 +178,7 @@ namespace ZenneNia
 				vtec.Value = "off " + tempint.ToString();
 				int vtecsec = 0;
 				if (tempint >= 128)
-				{ vtech = true; vtec.Value = "ON  " + tempint.ToString(); vtecsec = 1; }
+				{ vtec.Value = "ON  " + tempint.ToString(); vtecsec = 1; }
 				log.setMapIndex( vtecsec ); // VTEC On/Off Secondary Index
 
 				tempint = ((zaldaria.Integer)ht["speed"]).Value;
