@@ -44,7 +44,7 @@ namespace ScriptTesting
 			c.Name = caption.Replace(" ","") + rand.Next(100).ToString();
 			c.CheckedChanged += new EventHandler(this.checkBoxes_CheckedChanged);
 			this.Controls.Add(c); 
-			((CSScriptLibrary.Script)scripting.getScript(method)).addControl(c); 		
+			scripting.getScript(method).addControl(c); 		
 		}
 		public void AddObject(Control [] con,string scr)
 		{
