@@ -49,12 +49,12 @@ namespace ZenneNia
 			//create the grids
 			gp = new GridPage[2];
 
-			string str3 = "VTEC";
+			string highName = "VTEC";
 			if (Common.isMatch("NG", romWind.getRom().getType(), false))
-				str3 = "Boost";
+				highName = "Boost";
 
 			gp[0] = romWind.AddMap("Low Target AFR", ecu.getWidth(), ecu.getHeight(), n() + ".fuel_Edit");
-			gp[1] = romWind.AddMap(str3 + " Target AFR", ecu.getWidth(), ecu.getHeight(), n() + ".fuel_Edit");
+			gp[1] = romWind.AddMap(highName + " Target AFR", ecu.getWidth(), ecu.getHeight(), n() + ".fuel_Edit");
 
 			gp[0].setIndex(0);
 			gp[1].setIndex(1);
