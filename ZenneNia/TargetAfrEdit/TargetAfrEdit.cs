@@ -24,7 +24,7 @@ namespace ZenneNia
 			return "Target Afr Edit by Alex Carter";
 		}
 
-		protected static string n()
+		protected static string className()
 		{
 			return "ZenneNia." + typeof(TargetAfrEdit).Name;
 		}
@@ -41,7 +41,7 @@ namespace ZenneNia
 			if (Globals.Props.getParam("logO2Units") == "afr")
 				afropt = true;
 
-			romWind.subscribeToEvent("OnHeaderChanged", n() + ".page_HeaderChange");
+			romWind.subscribeToEvent("OnHeaderChanged", className() + ".page_HeaderChange");
 
 			ecu.OnTargetAfrChanged += new TargetAfrChangeHandler(page_AfrChange);
 			Globals.Props.OnPropertyChanged += new PropertyEventHandler(props_AfrToLambda);
@@ -53,8 +53,8 @@ namespace ZenneNia
 			if (Common.isMatch("NG", romWind.getRom().getType(), false))
 				highName = "Boost";
 
-			gp[0] = romWind.AddMap("Low Target AFR", ecu.getWidth(), ecu.getHeight(), n() + ".fuel_Edit");
-			gp[1] = romWind.AddMap(highName + " Target AFR", ecu.getWidth(), ecu.getHeight(), n() + ".fuel_Edit");
+			gp[0] = romWind.AddMap("Low Target AFR", ecu.getWidth(), ecu.getHeight(), className() + ".fuel_Edit");
+			gp[1] = romWind.AddMap(highName + " Target AFR", ecu.getWidth(), ecu.getHeight(), className() + ".fuel_Edit");
 
 			gp[0].setIndex(0);
 			gp[1].setIndex(1);
