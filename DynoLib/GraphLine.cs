@@ -36,10 +36,10 @@ namespace DynoLib
 		{ 
 			set 
 			{	lineMode = value; 
-				if (value > LINEMODE_MAX || value < LINEMODE_CURVE) lineMode = 0; } 
+				if (value > LINEMODE_MAX || value < LINEMODE_CURVE) lineMode = LINEMODE_CURVE; } 
 			get { return lineMode; }
 		} 
-		private int lineMode = 0;
+		private int lineMode = LINEMODE_CURVE;
 		#endregion Public Properties
 		#region Menu Code
 		/// <summary>
