@@ -27,7 +27,7 @@ namespace SimpleGridDemo {
 			grid2.GridSize = new System.Drawing.Size(WI, HE);
 			grid2.setAllColumnWidths(45);
 			grid2.TabStop = false;
-			grid2.HeaderMode = 1;
+			grid2.HeaderMode = SimpleGrid.Grid.MODE_DOUBLE;
 			grid2.BackColor = System.Drawing.Color.Blue;
 			xhairs = grid2.Crosshairs;
 			xhairs.CrossHairColor = System.Drawing.Color.FromArgb(180, 255, 0, 0);
