@@ -136,7 +136,7 @@ namespace SimpleGridDemo {
 
 		private void grid1_CellChanged(object sender, EventArgs e)
 		{
-			MessageBox.Show("it worked! (" + ((SimpleGrid.CellEvent)(object) e).Column + ", " + ((SimpleGrid.CellEvent)(object) e).Row + ")");
+			MessageBox.Show("it worked! (" + ((SimpleGrid.CellEvent) e).Column + ", " + ((SimpleGrid.CellEvent) e).Row + ")");
 		}
 
 		private void button1_Click(object sender, System.EventArgs e) {
