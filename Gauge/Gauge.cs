@@ -215,7 +215,7 @@ namespace Gauge
 						float titlewidth=width/2-g.MeasureString(title,fontTitle).Width/2-10;
 						float titlestrwidth=g.MeasureString(title,fontTitle).Width;
 						float titleheight=height*0.7f;
-						RectangleF titlerectF=new RectangleF((float)titlewidth,(float)titleheight,(float)titlestrwidth,(float)fontTitle.GetHeight(g)+2);
+						RectangleF titlerectF=new RectangleF(titlewidth,titleheight,titlestrwidth,fontTitle.GetHeight(g)+2);
 						g.DrawString(title,fontTitle,br2,titlerectF,strformat);
 
 						//Draw units
@@ -224,7 +224,7 @@ namespace Gauge
 						fontTitle=new Font(facefont,width*0.05f,FontStyle.Regular ,GraphicsUnit.Point ,0);
 						titlewidth=width/2-g.MeasureString(units,fontTitle).Width/2+10;
 						titlestrwidth=g.MeasureString(units,fontTitle).Width;
-						titlerectF=new RectangleF((float)titlewidth,(float)titleheight,(float)titlestrwidth,(float)fontTitle.GetHeight(g)+2);
+						titlerectF=new RectangleF(titlewidth,titleheight,titlestrwidth,fontTitle.GetHeight(g)+2);
 						g.DrawString(units,fontTitle,br3,titlerectF,strformat);
 						fontTitle.Dispose();
 						strformat.Dispose();
@@ -247,25 +247,25 @@ namespace Gauge
 			
 					for(int i=divisions;i>=0;i--)
 					{
-						float ang=(float)(((float)(this.minangle)+(float)(angatrans*(float)i))*Math.PI/(float)180);
+						float ang=(float)((this.minangle+angatrans*i)*Math.PI/180);
 					
-						float x_ini=(float)radio+(float)(Math.Cos(ang)*(float)(radio-height));
-						float y_ini=(float)radio-(float)(Math.Sin(ang)*(float)(radio-height));
-						float x_fin=(float)radio+(float)(Math.Cos(ang)*(float)(radio));
-						float y_fin=(float)radio-(float)(Math.Sin(ang)*(float)(radio));
+						float x_ini=radio+(float)(Math.Cos(ang)*(radio-height));
+						float y_ini=radio-(float)(Math.Sin(ang)*(radio-height));
+						float x_fin=radio+(float)(Math.Cos(ang)*radio);
+						float y_fin=radio-(float)(Math.Sin(ang)*radio);
 					
-						g.DrawLine(pen,(float)x_ini,(float)y_ini,(float)x_fin,(float)y_fin);
+						g.DrawLine(pen,x_ini,y_ini,x_fin,y_fin);
 
 						//Intermediate lines
 						for(int j=0;j<this.numinterlines && i!=divisions;j++)
 						{
-							ang=(float)(((float)(this.minangle)+(float)(angatrans*(float)i)+(float)(angatrans/(float)(this.numinterlines+1)*(float)(j+1)))*(float)Math.PI/(float)180);
-							float x_ini2=(float)radio+(float)(Math.Cos(ang)*(float)(radio-pequeheight));
-							float y_ini2=(float)radio-(float)(Math.Sin(ang)*(float)(radio-pequeheight));
-							float x_fin2=(float)radio+(float)(Math.Cos(ang)*(float)(radio));
-							float y_fin2=(float)radio-(float)(Math.Sin(ang)*(float)(radio));
+							ang=(this.minangle+angatrans*i+angatrans/(this.numinterlines+1)*(j+1))*(float)Math.PI/180;
+							float x_ini2=radio+(float)(Math.Cos(ang)*(radio-pequeheight));
+							float y_ini2=radio-(float)(Math.Sin(ang)*(radio-pequeheight));
+							float x_fin2=radio+(float)(Math.Cos(ang)*radio);
+							float y_fin2=radio-(float)(Math.Sin(ang)*radio);
 
-							g.DrawLine(pen,(float)x_ini2,(float)y_ini2,(float)x_fin2,(float)y_fin2);
+							g.DrawLine(pen,x_ini2,y_ini2,x_fin2,y_fin2);
 						}
 
 						//The vertical offset of the text depends on the 
@@ -274,7 +274,7 @@ namespace Gauge
 						float factor=1-(y_ini-y_fin)/height;
 
 						//Adjustment for font height
-						float y_text=(float)(y_ini-factor*fontnum.GetHeight(g)/2);
+						float y_text=y_ini-factor*fontnum.GetHeight(g)/2;
 
 						string txt;
 					
@@ -308,10 +308,10 @@ namespace Gauge
 						//center as it approaches vertical.
 						float factortxt=(x_ini-x_fin)/height;
 
-						float x_text=(float)(x_ini-sf.Width/2+factortxt*(sf.Width/2));
+						float x_text=x_ini-sf.Width/2+factortxt*(sf.Width/2);
 						
 						
-						g.DrawString(txt,fontnum,br3,(float)x_text,(float)y_text);
+						g.DrawString(txt,fontnum,br3,x_text,y_text);
 					}
 							
 					
