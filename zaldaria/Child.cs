@@ -590,9 +590,6 @@ namespace zaldaria
 			string label = null;	
 			Map map = null;
 			double mapval;
-			map = null;
-			label = null;
-			map = null;
 
 			if(mode == 0)
 				map = vtrom.getFuelMap(index);
@@ -682,14 +679,10 @@ namespace zaldaria
 			ByteChange bc = null;
 			SimpleGrid.CellEvent ec = null;
 			Map tm = null;
-			bc = null;
-			ec = null;
-			tm = null;
 			x = ((SimpleGrid.CellEvent)e).Column;
 			y = ((SimpleGrid.CellEvent)e).Row;
 			val = page.getValue(x, y);
 			pages_CellChanged(page, (SimpleGrid.CellEvent)e);
-			bc = null;
 			if(mode == 0)
 			{
 				bc = vtrom.setFuelCellEx(x, y, val, index);
@@ -813,9 +806,6 @@ namespace zaldaria
 			string[] tokens;
 			char[] delim;
 			Map t = null;
-			delim = null;
-			line = null;
-			tokens = null;
 			SimpleGrid.CellEvent e = null;
 			for(int i = 0; i < pages.Length/2; i++)
 			{
@@ -832,7 +822,6 @@ namespace zaldaria
 					break;
 				}
 			}
-			t = null;
 			delim = new char[(int)Module.db];
 			delim.Initialize();
 			delim[0] = ',';
@@ -943,8 +932,6 @@ namespace zaldaria
 			string romtype = null;
 			DataLogForm logger = null;
 			DataLogForm logger2 = null;
-			logger2 = null;
-			logger = null;
 			romtype = vtrom.getType();
 			if(romtype.Equals("Jdm Pr3 dev") || romtype.Equals("Jdm Pw0 dev") || romtype.Equals("Euro Pw0 dev"))
 			{

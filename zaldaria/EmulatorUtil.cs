@@ -29,11 +29,6 @@ namespace zaldaria
 			EventArgs e;
 			EventArgs m;
 			EventArgs a;
-			
-			a = null;
-			m = null;
-			e = null;
-			tempbuff = null;
 
 			while(runthread)
 			{

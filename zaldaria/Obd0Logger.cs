@@ -80,8 +80,6 @@ namespace zaldaria
 			string[] fields;
 			string[] fields2;
 			char[] sep = {','};
-			fields = null;
-			fields2 = null;
 			
 			if (iteration == 0) {
 				curline = nextline;

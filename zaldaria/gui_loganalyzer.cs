@@ -170,7 +170,6 @@ namespace zaldaria
 			String str;
 			RomRep.HondaEcu ecu = null;
 			child chil = null;
-			str = null;
 			int j, l;
 			bool first = false;
 
@@ -244,8 +243,6 @@ namespace zaldaria
 			double val, perc;
 			double[,] lambda;
 			RomRep.HondaEcu ecu = null;
-
-			lambda = null;
 
 			ecu = rom.getRom();
 
