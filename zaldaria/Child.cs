@@ -206,8 +206,7 @@ namespace zaldaria
 		public void addByteChange(ByteChange bc)
 		{
 			fireScriptEvent(vtrom, "OnChangeByte", new ByteChangeArgs(bc));
-			byte[] b = null;
-			b = new byte[1];
+			byte[] b = new byte[1];
 			b.Initialize();
 			if(liveedit && emulating && bc != null && emulator != null)
 			{
@@ -565,8 +564,7 @@ namespace zaldaria
 
 		private void displayEmulationStatus()
 		{
-			ProgressDialog pd = null;
-			pd = new ProgressDialog(emulationLabel, counter[1]);
+			ProgressDialog pd = new ProgressDialog(emulationLabel, counter[1]);
 			pd.Visible = true;
 			while(!senddone)
 			{
@@ -642,8 +640,7 @@ namespace zaldaria
 
 		private void fuelPage_CellChanged(object sender, EventArgs e)
 		{
-			GridPage page = null;
-			page = (GridPage)sender;	
+			GridPage page = (GridPage)sender;
 			for(int i = 0; i < pages.Length/2; i++)
 			{
 				if(page == pages[i*2])
@@ -662,8 +659,7 @@ namespace zaldaria
 
 		private void ignPage_CellChanged(object sender, EventArgs e)
 		{
-			GridPage page = null;
-			page = (GridPage)sender;	
+			GridPage page = (GridPage)sender;
 			for(int i = 0; i < pages.Length/2; i++)
 			{
 				if(page == pages[i*2+1])
@@ -734,16 +730,14 @@ namespace zaldaria
 
 		private void menuItem2_Click(object sender, EventArgs e)
 		{
-			GridPage page = null;
-			page = tabControl1.SelectedTab as GridPage;
+			GridPage page = tabControl1.SelectedTab as GridPage;
 			if(page != null)
 				page.callCopy();
 		}
 
 		private void pasteItem_Click(object sender, EventArgs e)
 		{
-			GridPage page = null;
-			page = tabControl1.SelectedTab as GridPage;
+			GridPage page = tabControl1.SelectedTab as GridPage;
 			if(page != null)
 				page.callPaste();
 		}
@@ -1056,8 +1050,7 @@ namespace zaldaria
 
 		private void emuOptions_Click(object sender, EventArgs e)
 		{
-			RtpOptions options = null;
-			options = new RtpOptions();
+			RtpOptions options = new RtpOptions();
 			options.ShowDialog();
 			liveedit = options.liveEdit.Checked;
 			resetOstrichLabel();
@@ -1075,15 +1068,13 @@ namespace zaldaria
 
 		private void autoTuneOp_Click(object sender, EventArgs e)
 		{
-			AutotuneOptions options = null;
-			options = new AutotuneOptions();
+			AutotuneOptions options = new AutotuneOptions();
 			options.ShowDialog();
 		}
 
 		private void adjustFuelMain_Click(object sender, EventArgs e)
 		{
-			AdjustFuel adjust = null;
-			adjust = new AdjustFuel();
+			AdjustFuel adjust = new AdjustFuel();
 			adjust.setInjectors(240);
 			adjust.setEngine(1595);
 			if(adjust.ShowDialog() == DialogResult.OK)

@@ -316,8 +316,7 @@ namespace zaldaria
 		private void saveMenu_Click(object sender, System.EventArgs e)
 		{
 			child ch = null;
-			Form active = null;
-			active = this.ActiveMdiChild;
+			Form active = this.ActiveMdiChild;
 
 			if(active == null)
 			{
@@ -354,16 +353,14 @@ namespace zaldaria
 
 		private void Form1_Load(object sender, System.EventArgs e)
 		{
-			About ab = null;
-			ab = new About();
+			About ab = new About();
 			ab.ShowDialog();
 			ab = null;
 		}
 
 		private void openNgLogger_Click(object sender, System.EventArgs e)
 		{
-			Obd0Logger obd=null;
-			obd = new Obd0Logger(null);
+			Obd0Logger obd = new Obd0Logger(null);
 			obd.MdiParent = this;
 			obd.Visible = true;
 		}
@@ -371,8 +368,7 @@ namespace zaldaria
 		//opens a log file in the log analyzer of the active ROM window
 		private void openLog_Click(object sender, System.EventArgs e)
 		{
-			child ch = null;
-			ch = this.ActiveMdiChild as child;
+			child ch = this.ActiveMdiChild as child;
 			if(ch == null)
 				return;
 			ch.openLogAnalyzer(null);
@@ -380,8 +376,7 @@ namespace zaldaria
 
 		private void menuItem4_Click(object sender, System.EventArgs e)
 		{
-			About ab = null; 
-			ab = new About();
+			About ab = new About();
 			ab.ShowDialog();
 		}
 

@@ -70,8 +70,7 @@ namespace zaldaria
 
 		private void ignRetard_Click(object sender, System.EventArgs e)
 		{
-			IgnRetardDialog ignretard = null;
-			ignretard = new IgnRetardDialog(this, lastnacol);
+			IgnRetardDialog ignretard = new IgnRetardDialog(this, lastnacol);
 			ignretard.Show();
 			ignretard.TopMost = true;
 		}
@@ -131,8 +130,7 @@ namespace zaldaria
 		//asks for a number (default leaves the cells as they are) and changes the selected cells with it
 		private void arithRange(string title, double defaultNum, int changeMode)
 		{
-			ArithDialog ad = null;
-			ad = new ArithDialog(title);
+			ArithDialog ad = new ArithDialog(title);
 			ad.setNumber(defaultNum);
 			ad.ShowDialog();
 			changeRange(changeMode, ad.getNumber());

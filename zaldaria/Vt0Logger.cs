@@ -149,8 +149,7 @@ namespace zaldaria
 			baudrate = 19200;
 			parity = 1;
 
-			Size size = new Size();
-			size = new System.Drawing.Size(gridLog.getColumns()*40+70,gridLog.getRows()*17+150);
+			Size size = new System.Drawing.Size(gridLog.getColumns()*40+70,gridLog.getRows()*17+150);
 						
 			this.Size = size;
 		}
@@ -357,9 +356,8 @@ namespace zaldaria
 		}
 		
 		protected string intToBin(int num) {
-			string str = null;
+			string str = "";
 			int val = num;
-			str = "";
 			
 			if (num <= 0 || num > 255) {
 				return "00000000";

@@ -649,8 +649,7 @@ namespace zaldaria
 
 		private void atOptions_Click(object sender, System.EventArgs e)
 		{
-			AutotuneOptions options = null;
-			options = new AutotuneOptions();
+			AutotuneOptions options = new AutotuneOptions();
 			if(options.ShowDialog() == DialogResult.OK)
 				fillAnalyzer();
 		}
