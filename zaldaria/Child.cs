@@ -210,12 +210,12 @@ namespace zaldaria
 			b.Initialize();
 			if(liveedit && emulating && bc != null && emulator != null)
 			{
-				b[0] = (byte)bc.getByte();
+				b[0] = bc.getByte();
 				emulator.writeHiddenBlock(b, bc.getLocation(),null);
 			}
 			else if(!liveedit && emulating && bc != null && emulator != null)
 			{
-				b[0] = (byte)bc.getByte();
+				b[0] = bc.getByte();
 				
 				CharWrapArray cc = new CharWrapArray(b, bc.getLocation());
 
@@ -262,7 +262,7 @@ namespace zaldaria
 			}
 			else
 			{
-				double floatval = (double)(val);
+				double floatval = val;
 
 				if(floatval > 43)
 					floatval = 43;

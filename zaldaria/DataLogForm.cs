@@ -1164,8 +1164,8 @@ namespace zaldaria
 			gauge.BackColor = Color.Transparent;
 			gauge.GaugeSize = new Size(size, size);
 			gauge.Location = new Point(x, y);
-			gauge.MaxValue = (float)maxval;
-			gauge.MinValue = (float)minval;
+			gauge.MaxValue = maxval;
+			gauge.MinValue = minval;
 			gauge.NumberDivisions = divisions;
 			gauge.NumberIntermediateLines = 5;
 			gauge.NumberOfDecimals = numdecimals;

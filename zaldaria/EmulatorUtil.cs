@@ -236,8 +236,8 @@ namespace zaldaria
 				//then the amount of bytes
 				buf[1] = (byte)numsent;
 				//now address
-				buf[2] = (byte)addr[0];
-				buf[3] = (byte)addr[1];
+				buf[2] = addr[0];
+				buf[3] = addr[1];
 				//padding byte, then the checksum
 				buf[4] = (byte)0;
 				sum = (numsent + 0x52 + addr[0] + addr[1])%256;
@@ -264,7 +264,7 @@ namespace zaldaria
 				sum = 0;
 				for(int j = 0; j < wrtbuf.Length-1 && j+i < ret.Length; j++)
 				{
-					sum = (int)(sum + (int)wrtbuf[j]);
+					sum = sum + wrtbuf[j];
 					ret[j+i] = wrtbuf[j];
 				}
 				

@@ -238,7 +238,7 @@ namespace zaldaria
 				curvtec = false;
 			
 			i = curcol;
-			currow = (int) buffer[11];
+			currow = buffer[11];
 			j = currow;
 			int y,x;
 			txt = i.ToString();
