@@ -23,7 +23,6 @@ namespace zaldaria
 		protected void eventThread()
 		{
 			byte[] buff;
-			int state;
 			bool found;
 			byte[] tempbuff;
 			EventArgs e;
@@ -58,8 +57,7 @@ namespace zaldaria
 				//now, if we are disconnected we want to see if we can find another calc?
 				if(sending == false && connected == false && lookforconnect == true && port != null && port.Cnfg.PortName != null)
 				{
-					state = 115200;
-					port.Cnfg.BaudRate = (LineSpeed)state;
+					port.Cnfg.BaudRate = LineSpeed.Baud_115200;
 					
 					port.Cnfg.Parity = SerialCom.getParity(0);
 					port.Cnfg.ReceiveMode = true;
@@ -76,8 +74,7 @@ namespace zaldaria
 
 					if(!found)
 					{
-						state = 920000;
-						port.Cnfg.BaudRate = (LineSpeed)state;
+						port.Cnfg.BaudRate = LineSpeed.Baud_920000;
 					}
 					
 					if(port != null && !port.IsOpen && !found && port.Available(port.Cnfg.PortName))
@@ -111,10 +108,8 @@ namespace zaldaria
 		{
 			byte[] buff = null;
 			byte[] temp = null;
-			int state;
 
-			state = 115200;
-			port.Cnfg.BaudRate = (LineSpeed)state;
+			port.Cnfg.BaudRate = LineSpeed.Baud_115200;
 			port.Cnfg.PortName = com;
 			port.Cnfg.Parity = SerialCom.getParity(0);
 			port.Cnfg.ReceiveMode = true;
@@ -129,8 +124,7 @@ namespace zaldaria
 				{		
 					port.Close();
 
-					state = 920000;
-					port.Cnfg.BaudRate = (LineSpeed)state;
+					port.Cnfg.BaudRate = LineSpeed.Baud_920000;
 
 					if(port.Open())
 					{
