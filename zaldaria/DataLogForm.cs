@@ -556,17 +556,17 @@ namespace zaldaria
 			
 			string str = Common.getParam("logTrace",reg).ToLower();
 			if (str.Equals("afr"))
-				maptracetype = 1;
+				maptracetype = DatalogOptions.AFRTRACE;
 			else if (str.Equals("knock"))
-				maptracetype = 2;
+				maptracetype = DatalogOptions.KNOCKTRACE;
 			else
-				maptracetype = 0;
+				maptracetype = DatalogOptions.NOTRACE;
 
 			str = Common.getParam("logUnits",reg).ToLower();
 			if (str.Equals("metric"))
-				units = 1;
+				units = DatalogOptions.METRIC;
 			else
-				units = 0;
+				units = DatalogOptions.SAE;
 			
 			this.header = header;
 			this.rom = rom;
@@ -845,7 +845,7 @@ namespace zaldaria
 			maptracetype = dopt.getTraceType();
 			units = dopt.getUnitsType();
 			if (dash != null) {
-				if (dopt.getUnitsType() == 0)
+				if (dopt.getUnitsType() == DatalogOptions.SAE)
 					dash.convertUnits(true);
 				else 
 					dash.convertUnits(false);
@@ -1153,7 +1153,7 @@ namespace zaldaria
 
 		public bool isSae()
 		{
-			return this.units == 0;
+			return this.units == DatalogOptions.SAE;
 		}
 
 		public Gauge.Gauge addGauge(string title, string units, int size, int x, int y, int minval, int maxval, int divisions, int numdecimals)

@@ -67,7 +67,7 @@ namespace zaldaria
 			gridLog.setSelection(curcol, currow, 2, 2);
 			afr = pickO2(buffer[8]);
 			executeRules(names, buffer);
-			if (maptracetype == 1)
+			if (maptracetype == DatalogOptions.AFRTRACE)
 				gridLog.setValue(curcol, currow, afr);
 			if (tofile) {
 				logout.WriteLine(i+","+buffer[2]+","+buffer[3]+","+buffer[4]+","+curcol+","+currow+","+afr);
@@ -103,7 +103,7 @@ namespace zaldaria
 	            val = Convert.ToInt32(fields[4]);
 	            val2 = Convert.ToInt32(fields[5]);
 	            this.gridLog.setSelection(val, val2, 2, 2);
-				if (fields.Length > 6 && maptracetype == 1) {
+				if (fields.Length > 6 && maptracetype == DatalogOptions.AFRTRACE) {
 					this.gridLog.setValue(val, val2, Convert.ToDouble(fields[6]));
 				}
 	        }

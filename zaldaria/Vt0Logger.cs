@@ -129,7 +129,7 @@ namespace zaldaria
 			tabControl1.Controls.Add(textLog);
 			
 			dash = new DigiDash();
-			dash.convertUnits(units == 0);
+			dash.convertUnits(units == DatalogOptions.SAE);
 			tabControl1.Controls.Add(dash);
 
 			if (!na) {	
@@ -258,7 +258,7 @@ namespace zaldaria
 			textLog.setPrimaryO2(txt);
 			afr = pickO2(buffer[13]);
 			executeRules(names, buffer);
-			if (maptracetype == 1) {
+			if (maptracetype == DatalogOptions.AFRTRACE) {
 				gridLog.setValue(x, y, afr);
 			}
 			txt2 = afr.ToString();
@@ -329,7 +329,7 @@ namespace zaldaria
 				gridLog.setSelection(x, y, 2, 2);
 				textLog.setPrimaryO2(fields[11]);
 				textLog.setSecondaryO2(fields[12]);
-				if (maptracetype == 1)
+				if (maptracetype == DatalogOptions.AFRTRACE)
 					gridLog.setValue(x, y, Convert.ToDouble(fields[12]));
 			}
 			else {
