@@ -112,7 +112,7 @@ namespace zaldaria
 	            openReplay();
 	        }
 	        iteration++;
-	        if (iteration >= 5) 
+	        if (iteration >= divisions) 
 	            iteration = 0;
 	    }
 				
