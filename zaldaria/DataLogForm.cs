@@ -775,9 +775,8 @@ namespace zaldaria
 		}
 		void toFile_CheckedChanged(object sender, System.EventArgs e)
 		{
-			bool x = true;
 			SaveFileDialog fileDialog = new SaveFileDialog();
-			if (toFile.Checked == x)
+			if (toFile.Checked == true)
 			{
 				fileDialog.Filter = "CSV files (*.csv)|*.csv|All files (*.*)|*.*" ;
 				if(!fname.Equals("")) 
