@@ -1098,7 +1098,7 @@ namespace zaldaria
 		{
 			if (newo2 != null && newo2.getName().Length >= 2 && !this.timer1.Enabled)
 			{
-				int num;
+				int index;
 				if (this.extrao2 == null)
 				{
 					this.extrao2 = new string[1];
@@ -1112,13 +1112,13 @@ namespace zaldaria
 						this.extrao2[i] = array[i];
 					}
 				}
-				num = this.extrao2.Length - 1;
-				this.extrao2[num] = newo2.getName();
-				num += 6;
-				newo2.setIndex(num);
+				index = this.extrao2.Length - 1;
+				this.extrao2[index] = newo2.getName();
+				index += 6;
+				newo2.setIndex(index);
 				newo2.setAfrKey(this.logdata.getLoggerKey(0));
 				this.rules.Add(newo2);
-				return num;
+				return index;
 			}
 			return -1;
 		}
