@@ -114,7 +114,6 @@ namespace zaldaria
 			double[] zr1afr = null;
 			double[] wrbraw = null;
 			double[] wrbafr = null;
-			int z;
 			double o2val;
 			
 			if (o2type == 1) {
@@ -184,14 +183,11 @@ namespace zaldaria
 				narrowvolt[28] = 19.57;
 				narrowvolt[29] = 3000;
 	
-				z = cmd;
-				o2val = RomRep.Engine.rawToAfr(z, narrowraw, narrowvolt);
+				o2val = RomRep.Engine.rawToAfr(cmd, narrowraw, narrowvolt);
 			} else if (o2type == 2) {
-				z = cmd;
-    			o2val = (RomRep.Engine.rawToVolts(z)*2)+9;
+    			o2val = (RomRep.Engine.rawToVolts(cmd)*2)+9;
 			} else if (o2type == 3) {
-				z = cmd;
-    			o2val = (RomRep.Engine.rawToVolts(z)*2)+9;
+    			o2val = (RomRep.Engine.rawToVolts(cmd)*2)+9;
 			} else if (o2type == 4) {
 				wrbraw = new double[24];
 				wrbraw.Initialize();
@@ -247,8 +243,7 @@ namespace zaldaria
 				wrbafr[22] = 9.7;
 				wrbafr[23] = 0;
 				
-				z = cmd;
-    			o2val = RomRep.Engine.rawToAfr(z, wrbraw, wrbafr);
+    			o2val = RomRep.Engine.rawToAfr(cmd, wrbraw, wrbafr);
 			} else if (o2type == 5) {
 				zr1raw = new double[17];
 				zr1raw.Initialize();
@@ -290,8 +285,7 @@ namespace zaldaria
 				zr1afr[15] = 11;
 				zr1afr[16] = 10;
 				
-				z = cmd;
-    			o2val = RomRep.Engine.rawToAfr(z, zr1raw, zr1afr);
+    			o2val = RomRep.Engine.rawToAfr(cmd, zr1raw, zr1afr);
 			} else {
 				o2val = cmd;
 			}
