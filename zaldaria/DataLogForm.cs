@@ -107,7 +107,7 @@ namespace zaldaria
 		protected abstract void logStart();
 		protected abstract void logStop();
 		
-		protected virtual double pickO2(byte cmd) {
+		protected virtual double pickO2(byte raw) {
 			double[] narrowraw = null;
 			double[] narrowvolt = null;
 			double[] zr1raw = null;
@@ -183,11 +183,11 @@ namespace zaldaria
 				narrowvolt[28] = 19.57;
 				narrowvolt[29] = 3000;
 	
-				o2val = RomRep.Engine.rawToAfr(cmd, narrowraw, narrowvolt);
+				o2val = RomRep.Engine.rawToAfr(raw, narrowraw, narrowvolt);
 			} else if (o2type == 2) {
-    			o2val = (RomRep.Engine.rawToVolts(cmd)*2)+9;
+    			o2val = (RomRep.Engine.rawToVolts(raw)*2)+9;
 			} else if (o2type == 3) {
-    			o2val = (RomRep.Engine.rawToVolts(cmd)*2)+9;
+    			o2val = (RomRep.Engine.rawToVolts(raw)*2)+9;
 			} else if (o2type == 4) {
 				wrbraw = new double[24];
 				wrbraw.Initialize();
@@ -243,7 +243,7 @@ namespace zaldaria
 				wrbafr[22] = 9.7;
 				wrbafr[23] = 0;
 				
-    			o2val = RomRep.Engine.rawToAfr(cmd, wrbraw, wrbafr);
+    			o2val = RomRep.Engine.rawToAfr(raw, wrbraw, wrbafr);
 			} else if (o2type == 5) {
 				zr1raw = new double[17];
 				zr1raw.Initialize();
@@ -285,9 +285,9 @@ namespace zaldaria
 				zr1afr[15] = 11;
 				zr1afr[16] = 10;
 				
-    			o2val = RomRep.Engine.rawToAfr(cmd, zr1raw, zr1afr);
+    			o2val = RomRep.Engine.rawToAfr(raw, zr1raw, zr1afr);
 			} else {
-				o2val = cmd;
+				o2val = raw;
 			}
 			return o2val;
 		}		
