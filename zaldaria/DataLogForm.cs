@@ -1006,8 +1006,8 @@ namespace zaldaria
 							}
 							perc = perc+1;
 
-							double temp1 = rom.getFuelCell(col, row, index);
-							double target = temp1*perc;
+							double fuel = rom.getFuelCell(col, row, index);
+							double target = fuel*perc;
 							if (target >= 0) {
 								withinDev = true;
 								
