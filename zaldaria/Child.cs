@@ -816,7 +816,7 @@ namespace zaldaria
 					break;
 				}
 			}
-			delim = new char[(int)Module.db];
+			delim = new char[Module.CSV_DELIMS];
 			delim.Initialize();
 			delim[0] = ',';
 			line = sr.ReadLine();

@@ -4,13 +4,13 @@
  */
 public class Module
 {
-	public const int jc = 30; //narrow band (LAMBDA) volts
-	public const int jd = 30; //narrow band (LAMBDA) afr
-	public const int je = 24; //HELLA volts
-	public const int jf = 24; //HELLA afr
-	public const int jg = 17; //LC2 volts
-	public const int jh = 17; //LC2 afr
-	public const int db = 6;  //csv delimiters
+	public const int LAMBDA_VOLTS = 30; //narrow band (LAMBDA) volts
+	public const int LAMBDA_AFR = 30; //narrow band (LAMBDA) afr
+	public const int HELLA_VOLTS = 24; //HELLA volts
+	public const int HELLA_AFR = 24; //HELLA afr
+	public const int LC2_VOLTS = 17; //LC2 volts
+	public const int LC2_AFR = 17; //LC2 afr
+	public const int CSV_DELIMS = 6; //csv delimiters
 
 	public static double pow(double x, double y)
 	{

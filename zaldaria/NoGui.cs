@@ -98,7 +98,7 @@ namespace zaldaria {
 			if (o2type == (int)O2Options.LAMBDA) {
 				double[] keyPointsLambda;
 				double[] keyPointsAfr;
-                keyPointsLambda = new double[Module.jc];
+                keyPointsLambda = new double[Module.LAMBDA_VOLTS];
                 keyPointsLambda.Initialize(); 
                     keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 0.8739f;
@@ -130,7 +130,7 @@ namespace zaldaria {
 					keyPointsLambda[27] = 0.033f;
 					keyPointsLambda[28] = 0.031f;
 					keyPointsLambda[29] = 0.000f;
-                keyPointsAfr = new double[Module.jd];
+                keyPointsAfr = new double[Module.LAMBDA_AFR];
 				keyPointsAfr.Initialize(); 
 						keyPointsAfr[0] = 0.000f;
 						keyPointsAfr[1] = 10.780f;
@@ -168,7 +168,7 @@ namespace zaldaria {
                 afr = (float)RomRep.Engine.rawToVolts(value) * 2 + 9;
 			} else if (o2type == (int)O2Options.HELLA) {
                 double[] keyPointsLambda;
-				keyPointsLambda = new double[Module.je];
+				keyPointsLambda = new double[Module.HELLA_VOLTS];
 				keyPointsLambda.Initialize(); 
 					keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 3.27f;
@@ -195,7 +195,7 @@ namespace zaldaria {
 					keyPointsLambda[22] = 0.15f;
 					keyPointsLambda[23] = 0f;
                 double[] keyPointsAfr;
-				keyPointsAfr = new double[Module.jf];
+				keyPointsAfr = new double[Module.HELLA_AFR];
                 keyPointsAfr.Initialize(); 
 					keyPointsAfr[0] = 3000.000f;
 					keyPointsAfr[1] = 21.200f;
@@ -224,7 +224,7 @@ namespace zaldaria {
                 afr = (float)RomRep.Engine.rawToAfr(value, keyPointsLambda, keyPointsAfr);
 			} else if (o2type == (int)O2Options.LC2) {
                 double[] keyPointsLambda;
-				keyPointsLambda = new double[Module.jg];
+				keyPointsLambda = new double[Module.LC2_VOLTS];
 				keyPointsLambda.Initialize(); 
 					keyPointsLambda[0] = 5.1f;
 					keyPointsLambda[1] = 4.0f;
@@ -244,7 +244,7 @@ namespace zaldaria {
 					keyPointsLambda[15] = 0.5f;
 					keyPointsLambda[16] = 0f;
                 double[] keyPointsAfr;
-				keyPointsAfr = new double[Module.jh];
+				keyPointsAfr = new double[Module.LC2_AFR];
 				keyPointsAfr.Initialize(); 
 					keyPointsAfr[0] = 3000f;
 					keyPointsAfr[1] = 18f;
