@@ -256,9 +256,9 @@ namespace RomRep
 		protected int fmltloc;
 		protected int igmaploc;
 		
-		protected int qv;
-		protected int qw;
-		protected int qx;
+		protected int fmaploc2;
+		protected int fmltloc2;
+		protected int igmaploc2;
 		
 		protected RpmTwoByteValue revlimit;
 		protected RpmTwoByteValue revrestart;
@@ -283,16 +283,16 @@ namespace RomRep
 			fuelmaps[0] = new Obd0FuelMap(x, y, (uint)fmaploc, temp, (uint)fmltloc, mlts, thefile);
 			if(nummaps > 1)
 			{
-				temp = get2DArray(thefile, qv, x, y);
-				mlts = getArray(thefile, qw, x);
-				fuelmaps[1] = new Obd0FuelMap(x, y, (uint)qv, temp, (uint)qw, mlts, thefile);
+				temp = get2DArray(thefile, fmaploc2, x, y);
+				mlts = getArray(thefile, fmltloc2, x);
+				fuelmaps[1] = new Obd0FuelMap(x, y, (uint)fmaploc2, temp, (uint)fmltloc2, mlts, thefile);
 			}
 			temp = get2DArray(thefile, igmaploc, x, y);
 			ignmaps[0] = new Obd0IgnMap(x, y, (uint)igmaploc, temp, thefile);
 			if(nummaps > 1)
 			{
-				temp = get2DArray(thefile, qx, x, y);
-				ignmaps[1] = new Obd0IgnMap(x, y, (uint)qx, temp, thefile);
+				temp = get2DArray(thefile, igmaploc2, x, y);
+				ignmaps[1] = new Obd0IgnMap(x, y, (uint)igmaploc2, temp, thefile);
 			}			
 		}
 
