@@ -12,7 +12,7 @@ public abstract class HondaEcu {
     protected string type;
     protected int obd;
     protected int nummaps;
-    protected bool qs;
+    protected bool hasVtec;
     protected int checksumaddy;
     protected int checksumlen;
 
@@ -54,7 +54,7 @@ public abstract class HondaEcu {
 	thefile = rom;
 	this.type = type;
 	this.obd = obd;
-	qs = vtec;
+	hasVtec = vtec;
 	this.nummaps = nummaps;
 	colheaders = null;
 	rowheaders = null;
@@ -76,7 +76,7 @@ public abstract class HondaEcu {
 	ignmaps[0] = null;
 	this.type = type;
 	obd = 0;
-	qs = false;
+	hasVtec = false;
 	nummaps = 1;
     }
     /* Subclasses should override these if necessary */
