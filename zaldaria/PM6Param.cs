@@ -9,11 +9,11 @@ namespace zaldaria
 	public class PM6Param : ParamPage
 	{
 		protected  System.Windows.Forms.Label revlabel;
-		protected System.Windows.Forms.Label qy;
+		protected System.Windows.Forms.Label restartlabel;
 		protected System.Windows.Forms.Label idlelabel;
 		protected System.Windows.Forms.TextBox idlebox;
 		protected System.Windows.Forms.TextBox revbox;
-		protected System.Windows.Forms.TextBox qz;
+		protected System.Windows.Forms.TextBox restartbox;
 		protected System.Windows.Forms.Label namelabel;
 		protected int x;
 		protected int nummaps;
