@@ -278,13 +278,9 @@ namespace RomRep
         {
             byte[] disableBytes = null;
             int codeLoc = 0;
-            int code2;
-            int code3;
             if (!disable)
             {
-                code3 = code;
-
-                switch (code3)
+                switch (code)
                 {
                     case 5:
                         codeLoc = 8362;
@@ -301,8 +297,7 @@ namespace RomRep
             else
             {
                 disableBytes = new byte[] { 0x00, 0x00, 0x00 };
-                code2 = code;
-                switch (code2)
+                switch (code)
                 {
                     case 5:
                         codeLoc = 8362;

@@ -292,13 +292,9 @@ namespace RomRep
         {
             byte[] disableBytes = null;
             int codeLoc = 0;
-            int code2;
-            int code3;
             if (!disable)
             {
-                code3 = code;
-                code3 = code3 - 5;
-                switch (code3)
+                switch (code - 5)
                 {
                     case 0:
                         codeLoc = 8322;
@@ -335,9 +331,7 @@ namespace RomRep
             else
             {
                 disableBytes = new byte[] { 0x00, 0x00, 0x00 };
-                code2 = code;
-                code2 = code2 - 5;
-                switch (code2)
+                switch (code - 5)
                 {
                     case 0:
                         codeLoc = 8322;
