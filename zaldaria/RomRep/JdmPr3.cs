@@ -366,7 +366,7 @@ namespace RomRep
         public override int isCodeBitDisabled(int code)
         {
             int loc;
-            int code2 = 0xc4;  //196
+            int match = 0xc4;  //196
             code = code -5;
             switch (code)
             {
@@ -394,7 +394,7 @@ namespace RomRep
                 default:
                     return -1;
             }
-            if ((thefile[loc] & 0xff) == code2){
+            if ((thefile[loc] & 0xff) == match){
                 return 0;
             } else {
                 return 1;
