@@ -28,25 +28,19 @@ namespace RomRep
 
         public override int calculate(int x, int y, double mapval)
         {
-            double[] mltarray = null;
-            double[] fa = new double[2];
-            fa.Initialize();
-            mltarray = fa;
+            double[] mltarray = new double[2];
+            mltarray.Initialize();
             this.getMultipliers(x, mltarray);
             int retval = (int)(mapval * mltarray[0] - mltarray[1]);
-            int obj = retval;
-            return obj;
+            return retval;
         }
 
         public override double calculate(int x, int y, int intval)
         {
-            double[] mltarray = null;
-            double[] fa = new double[2];
-            fa.Initialize();
-            mltarray = fa;
+            double[] mltarray = new double[2];
+            mltarray.Initialize();
             this.getMultipliers(x, mltarray);
-            double obj = (double)(intval + mltarray[1]) / mltarray[0];
-            double retval = obj;
+            double retval = (intval + mltarray[1]) / mltarray[0];
             return retval;
         }
 
