@@ -219,7 +219,7 @@ namespace zaldaria
 		
 			offset=((SimpleGrid.CellEvent)e).Column;
 			int row=((SimpleGrid.CellEvent)e).Row;
-			int val=(int)grid.getIntValue((int)offset,row);
+			int val=grid.getIntValue((int)offset,row);
 			rom.setMultiplier(row,(int)offset,val);
 			ce=new SimpleGrid.CellEvent();
 			ce.Column=(int)offset;

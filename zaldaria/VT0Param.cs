@@ -597,8 +597,8 @@ namespace zaldaria
          {
             val = col+1;
             grid.setHeader(col, val.ToString());
-            grid.setValue(col, 0, (int)mult[col]);
-            grid.setValue(col, 1, (int)mult2[col]);
+            grid.setValue(col, 0, mult[col]);
+            grid.setValue(col, 1, mult2[col]);
          }
       }
 

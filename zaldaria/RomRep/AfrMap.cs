@@ -11,7 +11,7 @@ namespace RomRep
             
 	    public override double calculate(int x, int y, int intval)
 	    {
-            double val =(double)((intval/25.0)+10);
+            double val =(intval/25.0)+10;
             return val;
         }
 

@@ -83,7 +83,7 @@ public abstract class HondaEcu {
 
     public virtual void setByte(int loc, byte val) {
 	if(val >= 0 && val < 256) {
-	    thefile[loc] = (byte)val;
+	    thefile[loc] = val;
 	}
     }
 
@@ -193,8 +193,8 @@ public abstract class HondaEcu {
 	ByteChange ret = null;
 	if(index >= 0 && index < nummaps) {
 	    ret = setByteEx((int)(ignmaps[index].getCellLocation(x, y)), 
-			       ignmaps[index].calculate(x, y, (double)val));
-	    ignmaps[index].setVal(x, y, (double)val);
+			       ignmaps[index].calculate(x, y, val));
+	    ignmaps[index].setVal(x, y, val);
 	    return ret;
 	}
 	else {
@@ -207,8 +207,8 @@ public abstract class HondaEcu {
     public virtual void setIgnitionCell(int x, int y, double val, int index) {
 	if(index >= 0 && index < nummaps) {
 	    setByte((int)(ignmaps[index].getCellLocation(x, y)), 
-		    (byte)ignmaps[index].calculate(x, y, (double)val));
-	    ignmaps[index].setVal(x, y, (double)val);
+		    (byte)ignmaps[index].calculate(x, y, val));
+	    ignmaps[index].setVal(x, y, val);
 	}
     }
 

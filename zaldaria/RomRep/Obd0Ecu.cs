@@ -217,8 +217,8 @@ namespace RomRep
 		{	
 			if(mult[x] != 0)
 			{	
-				mlts[0] = 208/(Module.pow(2, (double)mult[x])-.1);
-				mlts[1] = 224/(Module.pow(2, (double)mult[x])-.1);
+				mlts[0] = 208/(Module.pow(2, mult[x])-.1);
+				mlts[1] = 224/(Module.pow(2, mult[x])-.1);
 			}
 			else
 			{
