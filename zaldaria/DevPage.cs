@@ -141,8 +141,7 @@ namespace zaldaria {
 	// updates SimpleGrid widget and changes in RomData class
 	private void updateColHeaders() {
 	    int i;
-	    child parent = null;
-	    parent = this.Parent.Parent as child;
+	    child parent = this.Parent.Parent as child;
 	    string s1, s2;
 	    string val = null;
 	    s2 = null;

@@ -106,9 +106,7 @@ namespace zaldaria
 			int i;
          int xuz;
          int covloc;
-         RomRep.VT0Ecu myrom = null;
-         
-			myrom = (RomRep.VT0Ecu)rom;
+         RomRep.VT0Ecu myrom = (RomRep.VT0Ecu)rom;
 			discodesbox.Items.Clear();
 			covloc = myrom.getCelVectorLocation();
 			

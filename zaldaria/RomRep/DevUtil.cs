@@ -16,7 +16,6 @@ public class DevUtil {
 
 	byte[] thefile = null;
 	string[,] colheads = null;
-	thefile = null;
 	colheads = file.getColHeaders();
 
 	thefile = file.getFile();

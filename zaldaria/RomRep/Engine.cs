@@ -24,9 +24,7 @@ public class Engine {
 	if(thefile == null || thefile.Length < HondaEcu.headlen) {
 	    return null;
 	}
-	ret = null;
-	byte[] header = null;
-	header = new byte[HondaEcu.headlen];
+	byte[] header = new byte[HondaEcu.headlen];
 	header.Initialize();
 
 	for(int i = 0; i < HondaEcu.headlen; i++) {

@@ -277,9 +277,7 @@ public abstract class HondaEcu {
     public byte[,] get2DArray(byte[] array, int loc, int x, int y) {
 
     	int j, l;
-	byte[,] ret = null;
-	
-	ret = new byte[x, y];
+	byte[,] ret = new byte[x, y];
 	ret.Initialize();
 
 	l = loc;
@@ -292,8 +290,7 @@ public abstract class HondaEcu {
     }
     
     public byte[] getArray(byte[] array, int loc, int len) {
-	byte[] ret = null;
-	ret = new byte[len];
+	byte[] ret = new byte[len];
 	ret.Initialize();
 	for(int i = 0; i < len; i++) {
 	    ret[i] = array[loc+i];	    

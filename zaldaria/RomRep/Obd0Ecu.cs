@@ -195,8 +195,7 @@ namespace RomRep
 		
 		public override int calculate(int x, int y, double mapval)
 		{
-			double[] multipliers = null;
-			multipliers = new double[2];
+			double[] multipliers = new double[2];
 			multipliers.Initialize();
 			getMultipliers(x, multipliers);
 			int retval = (int)System.Math.Round(mapval*multipliers[0]-multipliers[1]);
@@ -205,8 +204,7 @@ namespace RomRep
 		
 		public override double calculate(int x, int y, int intval)
 		{
-			double[] multipliers = null;
-			multipliers = new double[2];
+			double[] multipliers = new double[2];
 			multipliers.Initialize();
 			getMultipliers(x, multipliers);
 			double retval = ((double)intval+multipliers[1])/multipliers[0];
@@ -276,10 +274,8 @@ namespace RomRep
 
 		protected virtual void setupMaps()
 		{
-			byte[,] temp = null;
-			byte[] mlts = null;
-			temp = get2DArray(thefile, fmaploc, x, y);
-			mlts = getArray(thefile, fmltloc, x);
+			byte[,] temp = get2DArray(thefile, fmaploc, x, y);
+			byte[] mlts = getArray(thefile, fmltloc, x);
 			fuelmaps[0] = new Obd0FuelMap(x, y, (uint)fmaploc, temp, (uint)fmltloc, mlts, thefile);
 			if(nummaps > 1)
 			{
