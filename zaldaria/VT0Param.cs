@@ -65,7 +65,6 @@ namespace zaldaria
 	 		
 			revrlimit = ((RomRep.VT0Ecu)rom).getRevlimit();
 			revresthold = ((RomRep.VT0Ecu)rom).getRevRestart();
-			revresthold = ((RomRep.VT0Ecu)rom).getRevRestart();
 			vtecenhold = ((RomRep.VT0Ecu)rom).getVtecEngage(vtecbytenum);
 			vtecdishold = ((RomRep.VT0Ecu)rom).getVtecDisengage(vtecbytenum-1);
 	
