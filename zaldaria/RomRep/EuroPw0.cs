@@ -24,27 +24,27 @@ namespace RomRep
 
         public override void disableChecksum(bool disable)
         {
-            this.aDisableChecksum(7969, disable);
+            this.disableChecksumAt(7969, disable);
         }
 
         public override void disableOxygenSensors(bool disable)
         {
-            this.aDisableOxygenSensors(11774, disable);
+            this.disableOxygenSensorsAt(11774, disable);
         }
 
         public override void disable2ndOxygenSensor(bool disable)
         {
-            this.aDisable2ndOxygenSensor(11718, disable);
+            this.disable2ndOxygenSensorAt(11718, disable);
         }
 
         public override void setLaunchRpm(int val)
         {
-            this.asetLaunchRpm(12877, val);
+            this.setLaunchRpmAt(12877, val);
         }
 
         public override void setLaunchSpeed(int val)
         {
-            this.asetLaunchSpeed(12877, val);
+            this.setLaunchSpeedAt(12877, val);
         }
 
         public override void enableLaunch(bool enable)
@@ -172,7 +172,7 @@ namespace RomRep
 
         public override void disableCelCheck(bool disable){
             int loc = 0xa26;
-            this.adisableCelCheck(loc, disable);
+            this.disableCelCheckAt(loc, disable);
         }
 
         public override int isKnockSensorDisabled()
@@ -187,78 +187,78 @@ namespace RomRep
 
         public override void disableCodes(bool disable)
         {
-            this.aDisableCodes(11990, disable);
+            this.disableCodesAt(11990, disable);
         }
 
         public override int getLaunchRpm()
         {
-            int val = agetLaunchRpm(12877);
+            int val = getLaunchRpmAt(12877);
             return val;
         }
 
         public override int getLaunchSpeed()
         {
-            int val = agetLaunchSpeed(12877);
+            int val = getLaunchSpeedAt(12877);
             return val;
         }
 
         public override int isSpeedLimiterDisabled()
         {
-            int ret = aisSpeedLimiterDisabled(2884);
+            int ret = isSpeedLimiterDisabledAt(2884);
             return ret;
         }
 
         public override int isVssCheckDisabled()
         {
-            int ret = aisVssCheckDisabled(2620);
+            int ret = isVssCheckDisabledAt(2620);
             return ret;
         }
 
         public override int isTempCheckDisabled()
         {
-            int ret = aisTempCheckDisabled(2618);
+            int ret = isTempCheckDisabledAt(2618);
             return ret;
         }
 
         public override int isCelCheckDisabled()
         {
-            int ret = aisCelCheckDisabled(2598);
+            int ret = isCelCheckDisabledAt(2598);
             return ret;
         }
 
         public override int isPsCheckDisabled()
         {
-            int ret = aisPsCheckDisabled(1991);
+            int ret = isPsCheckDisabledAt(1991);
             return ret;
         }
 
         public override int isLaunchDisabled()
         {
-            int val = aisLaunchDisabled(12877);
+            int val = isLaunchDisabledAt(12877);
             return val;
         }
 
         public override int isCodesDisabled()
         {
-            int val = aisCodesDisabled(11990);
+            int val = isCodesDisabledAt(11990);
             return val;
         }
 
         public override int isChecksumDisabled()
         {
-            int val = this.aisChecksumDisabled(7969);
+            int val = this.isChecksumDisabledAt(7969);
             return val;
         }
 
         public override int isOxygenSensorsDisabled()
         {
-            int val = this.aisOxygenSensorsDisabled(11774);
+            int val = this.isOxygenSensorsDisabledAt(11774);
             return val;
         }
 
         public override int is2ndOxygenSensorDisabled()
         {
-            int val = this.ais2ndOxygenSensorDisabled(11718);
+            int val = this.is2ndOxygenSensorDisabledAt(11718);
             return val;
         }
 

@@ -24,27 +24,27 @@ namespace RomRep
 
         public override void disableChecksum(bool disable)
         {
-            this.aDisableChecksum(16409, disable);
+            this.disableChecksumAt(16409, disable);
         }
 
         public override void disableOxygenSensors(bool disable)
         {
-            this.aDisableOxygenSensors(11787, disable);
+            this.disableOxygenSensorsAt(11787, disable);
         }
 
         public override void disable2ndOxygenSensor(bool disable)
         {
-            this.aDisable2ndOxygenSensor(11731, disable);
+            this.disable2ndOxygenSensorAt(11731, disable);
         }
 
         public override void setLaunchRpm(int val)
         {
-            this.asetLaunchRpm(16998, val);
+            this.setLaunchRpmAt(16998, val);
         }
 
         public override void setLaunchSpeed(int val)
         {
-            this.asetLaunchSpeed(16998, val);
+            this.setLaunchSpeedAt(16998, val);
         }
 
         public override void enableLaunch(bool enable)
@@ -181,94 +181,94 @@ namespace RomRep
 
         public override void disableCelCheck(bool disable){
             int loc = 0xb69;
-            this.adisableCelCheck(loc, disable);
+            this.disableCelCheckAt(loc, disable);
         }
 
         public override int isKnockSensorDisabled()
         {
-            int check = aisKnockSensorDisabled(2090);
+            int check = isKnockSensorDisabledAt(2090);
             return check;
         }
 
         public override void disableKnockSensor(bool disable)
         {
-            this.adisableKnockSensor(2090,2574,16538,disable);
+            this.disableKnockSensorAt(2090,2574,16538,disable);
         }
 
         public override void disableCodes(bool disable)
         {
-            this.aDisableCodes(11968, disable);
+            this.disableCodesAt(11968, disable);
         }
 
         public override int getLaunchRpm()
         {
-            int val = agetLaunchRpm(16998);
+            int val = getLaunchRpmAt(16998);
             return val;
         }
 
         public override int getLaunchSpeed()
         {
-            int val = agetLaunchSpeed(16998);
+            int val = getLaunchSpeedAt(16998);
             return val;
         }
 
         public override int isSpeedLimiterDisabled()
         {
-            int ret = aisSpeedLimiterDisabled(16836);
+            int ret = isSpeedLimiterDisabledAt(16836);
             return ret;
         }
 
         public override int isVssCheckDisabled()
         {
-            int ret = aisVssCheckDisabled(2943);
+            int ret = isVssCheckDisabledAt(2943);
             return ret;
         }
 
         public override int isTempCheckDisabled()
         {
-            int ret = aisTempCheckDisabled(2941);
+            int ret = isTempCheckDisabledAt(2941);
             return ret;
         }
 
         public override int isCelCheckDisabled()
         {
-            int ret = aisCelCheckDisabled(2921);
+            int ret = isCelCheckDisabledAt(2921);
             return ret;
         }
 
         public override int isPsCheckDisabled()
         {
-            int ret = aisPsCheckDisabled(2056);
+            int ret = isPsCheckDisabledAt(2056);
             return ret;
         }
 
         public override int isLaunchDisabled()
         {
-            int val = aisLaunchDisabled(16998);
+            int val = isLaunchDisabledAt(16998);
             return val;
         }
 
         public override int isCodesDisabled()
         {
-            int val = aisCodesDisabled(11968);
+            int val = isCodesDisabledAt(11968);
             return val;
         }
 
         public override int is2ndOxygenSensorDisabled()
         {
-            int val = this.ais2ndOxygenSensorDisabled(11731);
+            int val = this.is2ndOxygenSensorDisabledAt(11731);
             return val;
         }
 
         public override int isChecksumDisabled()
         {
-            int val = this.aisChecksumDisabled(16409);
+            int val = this.isChecksumDisabledAt(16409);
             return val;
         }
 
         public override int isOxygenSensorsDisabled()
         {
-            int val = this.aisOxygenSensorsDisabled(11787);
+            int val = this.isOxygenSensorsDisabledAt(11787);
             return val;
         }
 

@@ -36,23 +36,23 @@ namespace RomRep
 
         public override void disableChecksum(bool disable)
         {
-            aDisableChecksum(8370,disable);
+            disableChecksumAt(8370,disable);
         }
         public override void disableOxygenSensors(bool disable)
         {
-            aDisableOxygenSensors(12146,disable);
+            disableOxygenSensorsAt(12146,disable);
         }
         public override void disable2ndOxygenSensor(bool disable)
         {
-            aDisable2ndOxygenSensor(12090,disable);
+            disable2ndOxygenSensorAt(12090,disable);
         }
         public override void setLaunchRpm(int val)
         {
-            asetLaunchRpm(13051,val);
+            setLaunchRpmAt(13051,val);
         }
         public override void setLaunchSpeed(int val)
         {
-            asetLaunchSpeed(13051,val);
+            setLaunchSpeedAt(13051,val);
         }
         public override void enableLaunch(bool enable)
         {
@@ -178,90 +178,90 @@ namespace RomRep
         public override void disableCelCheck(bool disable)
         {
             int offset = 2870;
-            adisableCelCheck(offset, disable);
+            disableCelCheckAt(offset, disable);
         }
 
         public override int isKnockSensorDisabled()
         {
-            int retval = aisKnockSensorDisabled(2037);
+            int retval = isKnockSensorDisabledAt(2037);
             return retval;
         }
         public override void disableKnockSensor(bool disable)
         {
-            adisableKnockSensor(2037, 2593, 4262, disable);
+            disableKnockSensorAt(2037, 2593, 4262, disable);
         }
 
         public override void disableCodes(bool disable)
         {
-            aDisableCodes( 12362, disable);
+            disableCodesAt( 12362, disable);
 
         }
 		public override int getLaunchRpm()
         {
-            int retval = agetLaunchRpm(13051);
+            int retval = getLaunchRpmAt(13051);
             return retval;
         }
         public override int getLaunchSpeed()
         {
-            int retval = agetLaunchSpeed(13051);
+            int retval = getLaunchSpeedAt(13051);
             return retval;
         }
         public override int isSpeedLimiterDisabled()
         {
-            int retval = aisSpeedLimiterDisabled(3138);
+            int retval = isSpeedLimiterDisabledAt(3138);
             return retval;
         }
       
         public override int isVssCheckDisabled()
         {
-            int retval = aisVssCheckDisabled(2892);
+            int retval = isVssCheckDisabledAt(2892);
             return retval;
         }
         
         public override int isTempCheckDisabled()
         {
-            int retval = aisTempCheckDisabled(2890);
+            int retval = isTempCheckDisabledAt(2890);
             return retval;
         }
         
         public override int isCelCheckDisabled()
         {
-            int retval = aisCelCheckDisabled(2870);
+            int retval = isCelCheckDisabledAt(2870);
             return retval;
         }
         
         public override int isPsCheckDisabled()
         {
-            int retval = aisPsCheckDisabled(2003);
+            int retval = isPsCheckDisabledAt(2003);
             return retval;
         }
         public override int isLaunchDisabled()
         {
-            int retval = aisLaunchDisabled(13051);
+            int retval = isLaunchDisabledAt(13051);
             return retval;
         }
 
         public override int isCodesDisabled()
         {
-            int retval = aisCodesDisabled(12362);
+            int retval = isCodesDisabledAt(12362);
             return retval;
         }
        
         public override int is2ndOxygenSensorDisabled()
         {
-            int retval = ais2ndOxygenSensorDisabled(12090);
+            int retval = is2ndOxygenSensorDisabledAt(12090);
             return retval;
         }
         
         public override int isChecksumDisabled()
         {
-            int retval = aisChecksumDisabled(8370);
+            int retval = isChecksumDisabledAt(8370);
             return retval;
         }
         
         public override int isOxygenSensorsDisabled()
         {
-            int status = aisOxygenSensorsDisabled(12146);
+            int status = isOxygenSensorsDisabledAt(12146);
             int retval = status;
             return retval;
         }

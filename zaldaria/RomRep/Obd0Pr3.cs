@@ -19,23 +19,23 @@ namespace RomRep
 
         public override void disableChecksum(bool disable)
         {
-            aDisableChecksum(8695,disable);
+            disableChecksumAt(8695,disable);
         }
         public override void disableOxygenSensors(bool disable)
         {
-            aDisableOxygenSensors(12622,disable);
+            disableOxygenSensorsAt(12622,disable);
         }
         public override void disable2ndOxygenSensor(bool disable)
         {
-            aDisable2ndOxygenSensor(0x3116,disable);
+            disable2ndOxygenSensorAt(0x3116,disable);
         }
         public override void setLaunchRpm(int val)
         {
-            asetLaunchRpm(14834,val);
+            setLaunchRpmAt(14834,val);
         }
         public override void setLaunchSpeed(int val)
         {
-            asetLaunchSpeed(14834,val);
+            setLaunchSpeedAt(14834,val);
         }
         public override void enableLaunch(bool enable)
         {
@@ -160,12 +160,12 @@ namespace RomRep
         public override void disableCelCheck(bool disable)
         {
             int offset = 3236;
-            adisableCelCheck(offset, disable);
+            disableCelCheckAt(offset, disable);
         }
 
         public override void disableKnockSensor(bool disable)
         {
-            adisableKnockSensor(0x8f9, 0xb4d, 0x1334, disable);
+            disableKnockSensorAt(0x8f9, 0xb4d, 0x1334, disable);
         }
   
         public override void disableCodes(bool disable)
@@ -174,51 +174,51 @@ namespace RomRep
         }
 		public override int getLaunchRpm()
         {
-            int retval = agetLaunchRpm(14834);
+            int retval = getLaunchRpmAt(14834);
             return retval;
         }
         public override int getLaunchSpeed()
         {
-            int retval = agetLaunchSpeed(14834);
+            int retval = getLaunchSpeedAt(14834);
             return retval;
         }
         public override int isSpeedLimiterDisabled()
         {
-            int retval = aisSpeedLimiterDisabled(3667);
+            int retval = isSpeedLimiterDisabledAt(3667);
             return retval;
         }
     
         public override int isVssCheckDisabled()
         {
-            int retval = aisVssCheckDisabled(3258);
+            int retval = isVssCheckDisabledAt(3258);
             return retval;
         }
         
         public override int isTempCheckDisabled()
         {
-            int retval = aisTempCheckDisabled(3256);
+            int retval = isTempCheckDisabledAt(3256);
             return retval;
         }
         
         public override int isCelCheckDisabled()
         {
-            int retval = aisCelCheckDisabled(3236);
+            int retval = isCelCheckDisabledAt(3236);
             return retval;
         }
         
         public override int isPsCheckDisabled()
         {
-            int retval = aisPsCheckDisabled(2263);
+            int retval = isPsCheckDisabledAt(2263);
             return retval;
         }
         public override int isLaunchDisabled()
         {
-            int retval = aisLaunchDisabled(14834);
+            int retval = isLaunchDisabledAt(14834);
             return retval;
         }
        public override int isKnockSensorDisabled()
         {
-            int retval = aisKnockSensorDisabled(0x8f9);
+            int retval = isKnockSensorDisabledAt(0x8f9);
             return retval;
         }
         public override int isCodesDisabled()
@@ -229,19 +229,19 @@ namespace RomRep
        
         public override int is2ndOxygenSensorDisabled()
         {
-            int retval = ais2ndOxygenSensorDisabled(0x3116);
+            int retval = is2ndOxygenSensorDisabledAt(0x3116);
             return retval;
         }
         
         public override int isChecksumDisabled()
         {
-            int retval = aisChecksumDisabled(8695);
+            int retval = isChecksumDisabledAt(8695);
             return retval;
         }
         
         public override int isOxygenSensorsDisabled()
         {
-            int retval = aisOxygenSensorsDisabled(12622);
+            int retval = isOxygenSensorsDisabledAt(12622);
             return retval;
         }
 
