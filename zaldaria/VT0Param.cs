@@ -103,19 +103,19 @@ namespace zaldaria
 		protected void enableDisCodesGroup()
 		{
 			int i;
-         int xuz;
+         int code;
          int covloc;
          RomRep.VT0Ecu myrom = (RomRep.VT0Ecu)rom;
 			discodesbox.Items.Clear();
 			covloc = myrom.getCelVectorLocation();
 			
-         xuz = rom.getByte(covloc);
+         code = rom.getByte(covloc);
 					  
-			while(xuz != 0 && xuz != 255)
+			while(code != 0 && code != 255)
 			{
 			   covloc = covloc + 1;
-			   discodesbox.Items.Add(xuz.ToString());
-            xuz = rom.getByte(covloc);
+			   discodesbox.Items.Add(code.ToString());
+            code = rom.getByte(covloc);
 			}
 
 			for(i = 1; i < 25; i++)
