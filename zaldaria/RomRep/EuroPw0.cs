@@ -49,41 +49,41 @@ namespace RomRep
 
         public override void enableLaunch(bool enable)
         {
-            int num = 2918;
+            int loc = 2918;
             if (enable)
             {
-                this.setByte(num, 0x32);
-                this.setByte(num + 1, 0x4d);
-                this.setByte(num + 2, 0x32);
+                this.setByte(loc, 0x32);
+                this.setByte(loc + 1, 0x4d);
+                this.setByte(loc + 2, 0x32);
 
-                num = 12877;
-                this.setByte(num, 0xc5);
-                this.setByte(num + 1, 0xcb);
-                this.setByte(num + 2, 0xc0);
-                this.setByte(num + 3, 10);
-                this.setByte(num + 4, 200);
-                this.setByte(num + 5, 11);
-                this.setByte(num + 6, 0x67);
-                this.setByte(num + 7, 2);
-                this.setByte(num + 8, 2);
-                this.setByte(num + 9, 0xc5);
-                this.setByte(num + 10, 0xfe);
-                this.setByte(num + 11, 0x2f);
-                this.setByte(num + 12, 200);
-                this.setByte(num + 13, 3);
-                this.setByte(num + 14, 0x86);
-                this.setByte(num + 15, 1);
-                this.setByte(num + 0x10, 0);
-                this.setByte(num + 0x11, 0xc5);
-                this.setByte(num + 0x12, 0x24);
-                this.setByte(num + 0x13, 0x2c);
-                this.setByte(num + 20, 1);
+                loc = 12877;
+                this.setByte(loc, 0xc5);
+                this.setByte(loc + 1, 0xcb);
+                this.setByte(loc + 2, 0xc0);
+                this.setByte(loc + 3, 10);
+                this.setByte(loc + 4, 200);
+                this.setByte(loc + 5, 11);
+                this.setByte(loc + 6, 0x67);
+                this.setByte(loc + 7, 2);
+                this.setByte(loc + 8, 2);
+                this.setByte(loc + 9, 0xc5);
+                this.setByte(loc + 10, 0xfe);
+                this.setByte(loc + 11, 0x2f);
+                this.setByte(loc + 12, 200);
+                this.setByte(loc + 13, 3);
+                this.setByte(loc + 14, 0x86);
+                this.setByte(loc + 15, 1);
+                this.setByte(loc + 0x10, 0);
+                this.setByte(loc + 0x11, 0xc5);
+                this.setByte(loc + 0x12, 0x24);
+                this.setByte(loc + 0x13, 0x2c);
+                this.setByte(loc + 20, 1);
             }
             else
             {
-                this.setByte(num, 0xc5);
-                this.setByte(num + 1, 0x24);
-                this.setByte(num + 2, 0x2c);
+                this.setByte(loc, 0xc5);
+                this.setByte(loc + 1, 0x24);
+                this.setByte(loc + 2, 0x2c);
                 for (int i = 0x324d; i < 0x3262; i++)
                 {
                     this.setByte(i, 0xff);
@@ -93,80 +93,80 @@ namespace RomRep
 
         public override void disableSpeedLimiter(bool disable)
         {
-            int num = 0xb44;
+            int loc = 0xb44;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
-                num = 0xb4e;
-                this.setByte(num, 0x02);
-                this.setByte(num + 1, 0x00);
+                loc = 0xb4e;
+                this.setByte(loc, 0x02);
+                this.setByte(loc + 1, 0x00);
             }
             else
             {
-                this.setByte(num, 0xcf);
-                this.setByte(num + 1, 3);
+                this.setByte(loc, 0xcf);
+                this.setByte(loc + 1, 3);
 
-                num = 0xb4e;
-                this.setByte(num, 0xf1);
-                this.setByte(num + 1, 0x3);
+                loc = 0xb4e;
+                this.setByte(loc, 0xf1);
+                this.setByte(loc + 1, 0x3);
             }
         }
 
         public override void disableVssCheck(bool disable)
         {
-            int num = 0xa3c;
+            int loc = 0xa3c;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
-                this.setByte(num + 2, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
+                this.setByte(loc + 2, 0x00);
             }
             else
             {
-                this.setByte(num, 219);
-                this.setByte(num + 1, 41);
-                this.setByte(num + 2, 6);
+                this.setByte(loc, 219);
+                this.setByte(loc + 1, 41);
+                this.setByte(loc + 2, 6);
             }
         }
 
         public override void disableTempCheck(bool disable)
         {
-            int num = 0xa3a;
+            int loc = 0xa3a;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
             }
             else
             {
-                this.setByte(num, 205);
-                this.setByte(num + 1, 9);
+                this.setByte(loc, 205);
+                this.setByte(loc + 1, 9);
             }
         }
 
         public override void disablePsCheck(bool disable)
         {
-            int num = 0x7c7;
+            int loc = 0x7c7;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
-                num = 0xA34;
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                loc = 0xA34;
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
             }
             else
             {
-                this.setByte(num, 202);
-                this.setByte(num + 1, 19);
+                this.setByte(loc, 202);
+                this.setByte(loc + 1, 19);
 
-                num = 0xA34;
-                this.setByte(num, 202);
-                this.setByte(num + 1, 15);
+                loc = 0xA34;
+                this.setByte(loc, 202);
+                this.setByte(loc + 1, 15);
             }
         }
 

@@ -49,41 +49,41 @@ namespace RomRep
 
         public override void enableLaunch(bool enable)
         {
-            int num = 3362;
+            int loc = 3362;
             if (enable)
             {
-                this.setByte(num, 0x32);
-                this.setByte(num + 1, 0x66);
-                this.setByte(num + 2, 0x42);
+                this.setByte(loc, 0x32);
+                this.setByte(loc + 1, 0x66);
+                this.setByte(loc + 2, 0x42);
 
-                num = 16998;
-                this.setByte(num, 0xc5);
-                this.setByte(num + 1, 0xcb);
-                this.setByte(num + 2, 0xc0);
-                this.setByte(num + 3, 10);
-                this.setByte(num + 4, 200);
-                this.setByte(num + 5, 11);
-                this.setByte(num + 6, 0x67);
-                this.setByte(num + 7, 2);
-                this.setByte(num + 8, 2);
-                this.setByte(num + 9, 0xc5);
-                this.setByte(num + 10, 0xf2);
-                this.setByte(num + 11, 0x2f);
-                this.setByte(num + 12, 200);
-                this.setByte(num + 13, 3);
-                this.setByte(num + 14, 0x86);
-                this.setByte(num + 15, 1);
-                this.setByte(num + 0x10, 0);
-                this.setByte(num + 0x11, 0xc5);
-                this.setByte(num + 0x12, 0x24);
-                this.setByte(num + 0x13, 0x2c);
-                this.setByte(num + 20, 1);
+                loc = 16998;
+                this.setByte(loc, 0xc5);
+                this.setByte(loc + 1, 0xcb);
+                this.setByte(loc + 2, 0xc0);
+                this.setByte(loc + 3, 10);
+                this.setByte(loc + 4, 200);
+                this.setByte(loc + 5, 11);
+                this.setByte(loc + 6, 0x67);
+                this.setByte(loc + 7, 2);
+                this.setByte(loc + 8, 2);
+                this.setByte(loc + 9, 0xc5);
+                this.setByte(loc + 10, 0xf2);
+                this.setByte(loc + 11, 0x2f);
+                this.setByte(loc + 12, 200);
+                this.setByte(loc + 13, 3);
+                this.setByte(loc + 14, 0x86);
+                this.setByte(loc + 15, 1);
+                this.setByte(loc + 0x10, 0);
+                this.setByte(loc + 0x11, 0xc5);
+                this.setByte(loc + 0x12, 0x24);
+                this.setByte(loc + 0x13, 0x2c);
+                this.setByte(loc + 20, 1);
             }
             else
             {
-                this.setByte(num, 0xc5);
-                this.setByte(num + 1, 0x24);
-                this.setByte(num + 2, 0x2c);
+                this.setByte(loc, 0xc5);
+                this.setByte(loc + 1, 0x24);
+                this.setByte(loc + 2, 0x2c);
                 for (int i = 0x4266; i < 0x427b; i++)
                 {
                     this.setByte(i, 0xff);
@@ -93,89 +93,89 @@ namespace RomRep
 
         public override void disableSpeedLimiter(bool disable)
         {
-            int num = 0x41c4;
+            int loc = 0x41c4;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
-                num = 0x41ce;
-                this.setByte(num, 0x02);
-                this.setByte(num + 1, 0x00);
+                loc = 0x41ce;
+                this.setByte(loc, 0x02);
+                this.setByte(loc + 1, 0x00);
             }
             else
             {
-                this.setByte(num, 0xcf);
-                this.setByte(num + 1, 3);
+                this.setByte(loc, 0xcf);
+                this.setByte(loc + 1, 3);
 
-                num = 0x41ce;
-                this.setByte(num, 0xe0);
-                this.setByte(num + 1, 0x3);
+                loc = 0x41ce;
+                this.setByte(loc, 0xe0);
+                this.setByte(loc + 1, 0x3);
             }
         }
 
         public override void disableVssCheck(bool disable)
         {
-            int num = 0xb7f;
+            int loc = 0xb7f;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
-                this.setByte(num + 2, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
+                this.setByte(loc + 2, 0x00);
             }
             else
             {
-                this.setByte(num, 0xdb);
-                this.setByte(num + 1, 0x29);
-                this.setByte(num + 2, 14);
+                this.setByte(loc, 0xdb);
+                this.setByte(loc + 1, 0x29);
+                this.setByte(loc + 2, 14);
             }
         }
 
         public override void disableTempCheck(bool disable)
         {
-            int num = 0xb7d;
+            int loc = 0xb7d;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
             }
             else
             {
-                this.setByte(num, 0xcd);
-                this.setByte(num + 1, 0x11);
+                this.setByte(loc, 0xcd);
+                this.setByte(loc + 1, 0x11);
             }
         }
 
         public override void disablePsCheck(bool disable)
         {
-            int num = 0x808;
+            int loc = 0x808;
             if (disable)
             {
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
-                num = 0xb77;
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
+                loc = 0xb77;
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
 
-                num = 0x20ef;
-                this.setByte(num, 0x00);
-                this.setByte(num + 1, 0x00);
-                this.setByte(num + 2, 0x00);
+                loc = 0x20ef;
+                this.setByte(loc, 0x00);
+                this.setByte(loc + 1, 0x00);
+                this.setByte(loc + 2, 0x00);
             }
             else
             {
-                this.setByte(num, 0xca);
-                this.setByte(num + 1, 0x13);
+                this.setByte(loc, 0xca);
+                this.setByte(loc + 1, 0x13);
 
-                num = 0xb77;
-                this.setByte(num, 0xca);
-                this.setByte(num + 1, 0x17);
+                loc = 0xb77;
+                this.setByte(loc, 0xca);
+                this.setByte(loc + 1, 0x17);
 
-                num = 0x20ef;
-                this.setByte(num, 0xc4);
-                this.setByte(num + 1, 0x2d);
-                this.setByte(num + 2, 0x3f);
+                loc = 0x20ef;
+                this.setByte(loc, 0xc4);
+                this.setByte(loc + 1, 0x2d);
+                this.setByte(loc + 2, 0x3f);
             }
         }
 
