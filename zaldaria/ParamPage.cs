@@ -46,7 +46,7 @@ namespace zaldaria
 
 			System.Drawing.Size ts = this.grid.Parent.Size;
 			System.Drawing.Size gs = this.grid.Size;
-			grid.Location = new System.Drawing.Point(16, (0 - 12) - gs.Height + ts.Height);
+			grid.Location = new System.Drawing.Point(16, -12 - gs.Height + ts.Height);
 			fillGrid();
 			this.Text = rom.getType() + " Params";
 		}
