@@ -153,6 +153,6 @@ namespace zaldaria
 		}
 		public event TextChangedEventHandler OnTextChanged;
 
-		protected void raise_OnTextChanged(Object i1, EventArgs i2) { if (OnTextChanged != null) OnTextChanged(i1, i2); }
+		protected void raise_OnTextChanged(Object sender, EventArgs e) { if (OnTextChanged != null) OnTextChanged(sender, e); }
 	}
 }

@@ -564,11 +564,11 @@ namespace zaldaria
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		protected void raise_OnDataLoggerStart(object i1, EventArgs i2)
+		protected void raise_OnDataLoggerStart(object sender, EventArgs e)
 		{
 			if (this.sq != null)
 			{
-				this.sq(i1, i2);
+				this.sq(sender, e);
 			}
 		}
 
@@ -587,11 +587,11 @@ namespace zaldaria
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		protected void raise_OnDataLoggerRun(object i1, EventArgs i2)
+		protected void raise_OnDataLoggerRun(object sender, EventArgs e)
 		{
 			if (this.ss != null)
 			{
-				this.ss(i1, i2);
+				this.ss(sender, e);
 			}
 		}
 
@@ -610,11 +610,11 @@ namespace zaldaria
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		protected void raise_OnDataLoggerStop(object i1, EventArgs i2)
+		protected void raise_OnDataLoggerStop(object sender, EventArgs e)
 		{
 			if (this.st != null)
 			{
-				this.st(i1, i2);
+				this.st(sender, e);
 			}
 		}
 
@@ -633,11 +633,11 @@ namespace zaldaria
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		protected void raise_OnDatalogOptionsCreated(object i1, EventArgs i2)
+		protected void raise_OnDatalogOptionsCreated(object sender, EventArgs e)
 		{
 			if (this.su != null)
 			{
-				this.su(i1, i2);
+				this.su(sender, e);
 			}
 		}
 
@@ -656,11 +656,11 @@ namespace zaldaria
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
-		protected void raise_OnPortSetupCreated(object i1, EventArgs i2)
+		protected void raise_OnPortSetupCreated(object sender, EventArgs e)
 		{
 			if (this.sv != null)
 			{
-				this.sv(i1, i2);
+				this.sv(sender, e);
 			}
 		}
 	}

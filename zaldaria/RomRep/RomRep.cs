@@ -333,27 +333,27 @@ namespace RomRep
         [field: NonSerialized]
         public event MapByteChangeRequest OnByteChangeRequest;
 
-        protected void raise_OnByteChangeRequest(Object i1, ByteChangeArgs i2) { if (OnByteChangeRequest != null) OnByteChangeRequest(i1, i2); }
+        protected void raise_OnByteChangeRequest(Object sender, ByteChangeArgs e) { if (OnByteChangeRequest != null) OnByteChangeRequest(sender, e); }
          
         [field: NonSerialized]
         public event MapChangeHandler OnMapChanged;
 
-        protected void raise_OnMapChanged(Object i1, MapChangeArgs i2) { if (OnMapChanged != null) OnMapChanged(i1, i2); }
+        protected void raise_OnMapChanged(Object sender, MapChangeArgs e) { if (OnMapChanged != null) OnMapChanged(sender, e); }
       
         [field: NonSerialized]
         public event RealMapChangeHandler OnRealMapChanged;
  
-        protected void raise_OnRealMapChanged(Object i1, RealMapChangeArgs i2) { if (OnRealMapChanged != null) OnRealMapChanged(i1, i2); }
+        protected void raise_OnRealMapChanged(Object sender, RealMapChangeArgs e) { if (OnRealMapChanged != null) OnRealMapChanged(sender, e); }
 
         [field: NonSerialized]
         public event MapHeaderChangeHandler OnMapHeaderChanged;
 
-        protected void raise_OnMapHeaderChanged(Object i1, MapHeaderChangeArgs i2) { if (OnMapHeaderChanged != null) OnMapHeaderChanged(i1, i2); }
+        protected void raise_OnMapHeaderChanged(Object sender, MapHeaderChangeArgs e) { if (OnMapHeaderChanged != null) OnMapHeaderChanged(sender, e); }
 
         [field: NonSerialized]
         public event MapHeaderEnableChangeHandler OnMapHeaderEnableChanged;
 
-        protected void raise_OnMapHeaderEnableChanged(Object i1, MapEnableChangeArgs i2) { if (OnMapHeaderEnableChanged != null) OnMapHeaderEnableChanged(i1, i2); }
+        protected void raise_OnMapHeaderEnableChanged(Object sender, MapEnableChangeArgs e) { if (OnMapHeaderEnableChanged != null) OnMapHeaderEnableChanged(sender, e); }
       
 
         protected void MapHeaderChanged(MapHeaderChangeArgs args)
