@@ -53,59 +53,59 @@ namespace zaldaria
 		public const int MODE_IGN = 1;
 		public const int MODE_NOGRAPH = 2;
 		
-		event GridPageGenericHandler rw;
+		event GridPageGenericHandler genericEventHandler;
 		
 		/// <summary>
 		/// To handle generic events, such as clicking on a checkbox or button.
 		/// </summary>
 		public event GridPageGenericHandler GenericEvent
 		{
-			add{rw = (GridPageGenericHandler)System.Delegate.Combine(rw, value);}
-			remove{rw = (GridPageGenericHandler)System.Delegate.Remove(rw, value);}
+			add{genericEventHandler = (GridPageGenericHandler)System.Delegate.Combine(genericEventHandler, value);}
+			remove{genericEventHandler = (GridPageGenericHandler)System.Delegate.Remove(genericEventHandler, value);}
 		}
 		
 		protected void raise_GenericEvent(object sender, GridPageGenericArgs args)
 		{
-			if(rw != null)
+			if(genericEventHandler != null)
 			{
-				rw(sender, args);
+				genericEventHandler(sender, args);
 			}
 		}
 		
 		/// <summary>
 		/// To handle events such as text changed in the grid.
 		/// </summary>
-		event EventHandler rx;
+		event EventHandler cellChangedHandler;
 		
 		public event EventHandler CellChanged
 		{
-			add{rx = (EventHandler)System.Delegate.Combine(rx, value);}
-			remove{rx = (EventHandler)System.Delegate.Remove(rx, value);}
+			add{cellChangedHandler = (EventHandler)System.Delegate.Combine(cellChangedHandler, value);}
+			remove{cellChangedHandler = (EventHandler)System.Delegate.Remove(cellChangedHandler, value);}
 		}
 		
 		protected void raise_CellChanged(object sender, System.EventArgs args)
 		{
-			if(rx != null)
+			if(cellChangedHandler != null)
 			{
-				rx(sender, args);
+				cellChangedHandler(sender, args);
 			}
 		}
 		
 		/// <summary>
 		/// To handle header changes.
 		/// </summary>
-		event RomRep.MapHeaderChangeHandler ry;
+		event RomRep.MapHeaderChangeHandler headerChangedHandler;
 		public event RomRep.MapHeaderChangeHandler HeaderChanged
 		{
-			add{ry = (RomRep.MapHeaderChangeHandler)System.Delegate.Combine(ry, value);}
-			remove{ry = (RomRep.MapHeaderChangeHandler)System.Delegate.Remove(ry, value);}
+			add{headerChangedHandler = (RomRep.MapHeaderChangeHandler)System.Delegate.Combine(headerChangedHandler, value);}
+			remove{headerChangedHandler = (RomRep.MapHeaderChangeHandler)System.Delegate.Remove(headerChangedHandler, value);}
 		}
 		
 		protected void raise_HeaderChanged(object sender, RomRep.MapHeaderChangeArgs args)
 		{
-			if(ry != null)
+			if(headerChangedHandler != null)
 			{
-				ry(sender, args);
+				headerChangedHandler(sender, args);
 			}
 		}
 		
@@ -297,7 +297,7 @@ namespace zaldaria
 		/// <param name="e"></param>
 		protected virtual void onCellChanged(SimpleGrid.CellEvent e)
 		{
-			if(rx != null)
+			if(cellChangedHandler != null)
 			{
 				this.raise_CellChanged(this, e);
 			}	
@@ -309,7 +309,7 @@ namespace zaldaria
 		/// <param name="e"></param>
 		protected virtual void onHeaderChanged(RomRep.MapHeaderChangeArgs e)
 		{
-			if(ry != null)
+			if(headerChangedHandler != null)
 			{
 				raise_HeaderChanged(this, e);
 			}
@@ -329,7 +329,7 @@ namespace zaldaria
 		protected virtual void onGenericEvent(object sender, System.EventArgs args)
 		{
 			
-			if(rw != null)
+			if(genericEventHandler != null)
 			{
 				raise_GenericEvent(this, new GridPageGenericArgs(sender, args));
 			}
@@ -393,9 +393,9 @@ namespace zaldaria
 		public GridPage(string tabName, int columns, int rows, int mode) : base()
 		{
 			//Events.
-			rw = null;
-			rx = null;
-			ry = null;
+			genericEventHandler = null;
+			cellChangedHandler = null;
+			headerChangedHandler = null;
 			
 			this.mode = mode;
 			
@@ -512,9 +512,9 @@ namespace zaldaria
 		public GridPage() : base()
 		{
 			//Events.
-			rw = null;
-			rx = null;
-			ry = null;
+			genericEventHandler = null;
+			cellChangedHandler = null;
+			headerChangedHandler = null;
 			
 			grid = new Grid();
 		}

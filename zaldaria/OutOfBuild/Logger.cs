@@ -141,15 +141,15 @@ namespace zaldaria
 
 		private System.ComponentModel.Container components;
 
-		private EventHandler sq;
+		private EventHandler dataLoggerStartHandler;
 
-		private EventHandler ss;
+		private EventHandler dataLoggerRunHandler;
 
-		private EventHandler st;
+		private EventHandler dataLoggerStopHandler;
 
-		private EventHandler su;
+		private EventHandler datalogOptionsCreatedHandler;
 
-		private EventHandler sv;
+		private EventHandler portSetupCreatedHandler;
 
 		protected void setupTraceGrids()
 		{
@@ -344,7 +344,7 @@ namespace zaldaria
 
 		private void DatalogStart()
 		{
-			if (this.sq != null)
+			if (this.dataLoggerStartHandler != null)
 			{
 				this.raise_OnDataLoggerStart(this, new EventArgs());
 			}
@@ -352,7 +352,7 @@ namespace zaldaria
 
 		private void DatalogStop()
 		{
-			if (this.st != null)
+			if (this.dataLoggerStopHandler != null)
 			{
 				this.raise_OnDataLoggerStop(this, new EventArgs());
 			}
@@ -360,7 +360,7 @@ namespace zaldaria
 
 		private void DatalogRun()
 		{
-			if (this.ss != null)
+			if (this.dataLoggerRunHandler != null)
 			{
 				this.raise_OnDataLoggerRun(this, new EventArgs());
 			}
@@ -368,7 +368,7 @@ namespace zaldaria
 
 		private void DatalogOptionsCreated(DatalogOptions dlo)
 		{
-			if (this.su != null)
+			if (this.datalogOptionsCreatedHandler != null)
 			{
 				this.raise_OnDatalogOptionsCreated(dlo, new EventArgs());
 			}
@@ -376,7 +376,7 @@ namespace zaldaria
 
 		private void PortSetupCreated(PortSetupDialog psd)
 		{
-			if (this.sv != null)
+			if (this.portSetupCreatedHandler != null)
 			{
 				this.raise_OnPortSetupCreated(psd, new EventArgs());
 			}
@@ -554,21 +554,21 @@ namespace zaldaria
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.sq = (EventHandler)Delegate.Combine(this.sq, value);
+				this.dataLoggerStartHandler = (EventHandler)Delegate.Combine(this.dataLoggerStartHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.sq = (EventHandler)Delegate.Remove(this.sq, value);
+				this.dataLoggerStartHandler = (EventHandler)Delegate.Remove(this.dataLoggerStartHandler, value);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void raise_OnDataLoggerStart(object sender, EventArgs e)
 		{
-			if (this.sq != null)
+			if (this.dataLoggerStartHandler != null)
 			{
-				this.sq(sender, e);
+				this.dataLoggerStartHandler(sender, e);
 			}
 		}
 
@@ -577,21 +577,21 @@ namespace zaldaria
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.ss = (EventHandler)Delegate.Combine(this.ss, value);
+				this.dataLoggerRunHandler = (EventHandler)Delegate.Combine(this.dataLoggerRunHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.ss = (EventHandler)Delegate.Remove(this.ss, value);
+				this.dataLoggerRunHandler = (EventHandler)Delegate.Remove(this.dataLoggerRunHandler, value);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void raise_OnDataLoggerRun(object sender, EventArgs e)
 		{
-			if (this.ss != null)
+			if (this.dataLoggerRunHandler != null)
 			{
-				this.ss(sender, e);
+				this.dataLoggerRunHandler(sender, e);
 			}
 		}
 
@@ -600,21 +600,21 @@ namespace zaldaria
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.st = (EventHandler)Delegate.Combine(this.st, value);
+				this.dataLoggerStopHandler = (EventHandler)Delegate.Combine(this.dataLoggerStopHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.st = (EventHandler)Delegate.Remove(this.st, value);
+				this.dataLoggerStopHandler = (EventHandler)Delegate.Remove(this.dataLoggerStopHandler, value);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void raise_OnDataLoggerStop(object sender, EventArgs e)
 		{
-			if (this.st != null)
+			if (this.dataLoggerStopHandler != null)
 			{
-				this.st(sender, e);
+				this.dataLoggerStopHandler(sender, e);
 			}
 		}
 
@@ -623,21 +623,21 @@ namespace zaldaria
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.su = (EventHandler)Delegate.Combine(this.su, value);
+				this.datalogOptionsCreatedHandler = (EventHandler)Delegate.Combine(this.datalogOptionsCreatedHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.su = (EventHandler)Delegate.Remove(this.su, value);
+				this.datalogOptionsCreatedHandler = (EventHandler)Delegate.Remove(this.datalogOptionsCreatedHandler, value);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void raise_OnDatalogOptionsCreated(object sender, EventArgs e)
 		{
-			if (this.su != null)
+			if (this.datalogOptionsCreatedHandler != null)
 			{
-				this.su(sender, e);
+				this.datalogOptionsCreatedHandler(sender, e);
 			}
 		}
 
@@ -646,21 +646,21 @@ namespace zaldaria
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				this.sv = (EventHandler)Delegate.Combine(this.sv, value);
+				this.portSetupCreatedHandler = (EventHandler)Delegate.Combine(this.portSetupCreatedHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				this.sv = (EventHandler)Delegate.Remove(this.sv, value);
+				this.portSetupCreatedHandler = (EventHandler)Delegate.Remove(this.portSetupCreatedHandler, value);
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.Synchronized)]
 		protected void raise_OnPortSetupCreated(object sender, EventArgs e)
 		{
-			if (this.sv != null)
+			if (this.portSetupCreatedHandler != null)
 			{
-				this.sv(sender, e);
+				this.portSetupCreatedHandler(sender, e);
 			}
 		}
 	}
