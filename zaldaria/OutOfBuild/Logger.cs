@@ -153,31 +153,31 @@ namespace zaldaria
 
 		protected void setupTraceGrids()
 		{
-			int num = this.rom.getRom().getHeight();
-			int num2 = this.rom.getRom().getWidth();
+			int height = this.rom.getRom().getHeight();
+			int width = this.rom.getRom().getWidth();
 			this.tracegrids = new LogGridPage[this.rom.getRom().getNumMaps() * 2];
-			int num3 = 0;
+			int pageIndex = 0;
 			for (int map = 0; map < this.rom.getRom().getNumMaps(); map++)
 			{
-				GridPage gridPage = (GridPage)this.rom.getTabConrol().TabPages[num3];
-				this.tracegrids[num3] = new LogGridPage(num2, num, gridPage.Text);
-				gridPage = (GridPage)this.rom.getTabConrol().TabPages[num3 + 1];
-				this.tracegrids[num3 + 1] = new LogGridPage(num2, num, gridPage.Text);
-				for (int i = 0; i < num2; i++)
+				GridPage gridPage = (GridPage)this.rom.getTabConrol().TabPages[pageIndex];
+				this.tracegrids[pageIndex] = new LogGridPage(width, height, gridPage.Text);
+				gridPage = (GridPage)this.rom.getTabConrol().TabPages[pageIndex + 1];
+				this.tracegrids[pageIndex + 1] = new LogGridPage(width, height, gridPage.Text);
+				for (int i = 0; i < width; i++)
 				{
-					this.tracegrids[num3].setGridColumnHeader(i, string.Concat(i));
-					this.tracegrids[num3 + 1].setGridColumnHeader(i, string.Concat(i));
+					this.tracegrids[pageIndex].setGridColumnHeader(i, string.Concat(i));
+					this.tracegrids[pageIndex + 1].setGridColumnHeader(i, string.Concat(i));
 				}
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < height; i++)
 				{
-					this.tracegrids[num3].setRowHeader(i, string.Concat(i));
-					this.tracegrids[num3 + 1].setRowHeader(i, string.Concat(i));
+					this.tracegrids[pageIndex].setRowHeader(i, string.Concat(i));
+					this.tracegrids[pageIndex + 1].setRowHeader(i, string.Concat(i));
 				}
-				this.tabControl1.Controls.Add(this.tracegrids[num3]);
-				this.tabControl1.Controls.Add(this.tracegrids[num3 + 1]);
-				this.tracegrids[num3].setIndex(num3);
-				this.tracegrids[num3 + 1].setIndex(num3 + 1);
-				num3 += 2;
+				this.tabControl1.Controls.Add(this.tracegrids[pageIndex]);
+				this.tabControl1.Controls.Add(this.tracegrids[pageIndex + 1]);
+				this.tracegrids[pageIndex].setIndex(pageIndex);
+				this.tracegrids[pageIndex + 1].setIndex(pageIndex + 1);
+				pageIndex += 2;
 			}
 		}
 
@@ -224,28 +224,28 @@ namespace zaldaria
 
 		protected void setMapTrace(TabControl tc, string type)
 		{
-			int num = this.autoEdit.getIndex() * 2;
+			int fuelPage = this.autoEdit.getIndex() * 2;
 			try
 			{
 				TabPage selectedTab = tc.SelectedTab;
 				if (selectedTab.GetType().Name.Equals(type))
 				{
 					int selectedIndex = tc.SelectedIndex;
-					int num2 = selectedIndex % 2;
-					if (num2 == 0 && selectedIndex != num)
+					int pageKind = selectedIndex % 2;
+					if (pageKind == 0 && selectedIndex != fuelPage)
 					{
-						tc.SelectedIndex = num;
+						tc.SelectedIndex = fuelPage;
 					}
-					else if (num2 == 1)
+					else if (pageKind == 1)
 					{
-						int num3 = num + 1;
-						if (selectedIndex != num3)
+						int ignPage = fuelPage + 1;
+						if (selectedIndex != ignPage)
 						{
-							tc.SelectedIndex = num3;
+							tc.SelectedIndex = ignPage;
 						}
 					}
 					GridPage gridPage = (GridPage)selectedTab;
-					if (selectedIndex == num)
+					if (selectedIndex == fuelPage)
 					{
 						if (this.interptrace)
 						{
@@ -256,7 +256,7 @@ namespace zaldaria
 						}
 						gridPage.setSelection(this.autoEdit.getColumn(), this.autoEdit.getFuelRow(), 2, 2, true);
 					}
-					else if (selectedIndex == num + 1)
+					else if (selectedIndex == fuelPage + 1)
 					{
 						gridPage.getCrosshairs().Enabled = false;
 						gridPage.setSelection(this.autoEdit.getColumn(), this.autoEdit.getIgnitionRow(), 2, 2, true);
@@ -524,9 +524,9 @@ namespace zaldaria
 		private void Logger_Resize(object sender, EventArgs e)
 		{
 			Size size = base.Size;
-			int num = size.Width - 30;
-			this.connected.Width = num / 3;
-			this.rtatstatus.Width = num * 2 / 3;
+			int width = size.Width - 30;
+			this.connected.Width = width / 3;
+			this.rtatstatus.Width = width * 2 / 3;
 		}
 
 		private void incFuel_Click(object sender, EventArgs e)
