@@ -249,8 +249,7 @@ namespace zaldaria
 					{
 						if (this.interptrace)
 						{
-							PointF point = default(PointF);
-							point = new PointF(this.autoEdit.getCellWeight(0, 1) + this.autoEdit.getCellWeight(0, 0), this.autoEdit.getCellWeight(1, 0) + this.autoEdit.getCellWeight(0, 0));
+							PointF point = new PointF(this.autoEdit.getCellWeight(0, 1) + this.autoEdit.getCellWeight(0, 0), this.autoEdit.getCellWeight(1, 0) + this.autoEdit.getCellWeight(0, 0));
 							gridPage.getCrosshairs().Interpolation = point;
 							gridPage.getCrosshairs().Enabled = true;
 						}

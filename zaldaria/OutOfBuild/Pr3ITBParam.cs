@@ -26,9 +26,7 @@ namespace zaldaria
 		private void xover_Leave(object sender, System.EventArgs e)
 		{
 			int xc;
-			string msg=null;
 			
-			msg = xover.Text;
 			xc = getBoxVal(xover);
 
 			if (xc < 14 && xc >= 0)
