@@ -160,7 +160,7 @@ namespace zaldaria
 
 			for (int runIndex = 0; runIndex < m_runs.Count; ++ runIndex)
 			{
-				DynoRun run = (DynoRun) getRun(m_runs, runIndex);
+				DynoRun run = getRun(m_runs, runIndex);
 				runBox.Items.Add(run.Name, run.Visible);
 			}
 		}
@@ -215,7 +215,7 @@ namespace zaldaria
 		/// </summary>
 		private void okBtn_Click(object sender, System.EventArgs e)
 		{
-			applyBtn_Click(null, (System.EventArgs)null);
+			applyBtn_Click(null, null);
 			this.Close();
 		}
 		#endregion

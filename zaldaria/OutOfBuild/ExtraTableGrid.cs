@@ -179,12 +179,12 @@ namespace zaldaria
             else if (((CellEvent)e).Row == valindex) 
             {
                 if (this.addmode == MODE_BYTE)
-                    rom.setByte(addys.lowAddy, (int)((double)grid.getValue(((CellEvent)e).Column, valindex)));
+                    rom.setByte(addys.lowAddy, (int)grid.getValue(((CellEvent)e).Column, valindex));
                 else if ((this.addmode == MODE_WORD) && (this.valmode == MODE_RPM))
-                    rom.setTwoByteRpm(addys.highAddy, addys.lowAddy, (int)((double)grid.getValue(((CellEvent)e).Column, valindex)));
+                    rom.setTwoByteRpm(addys.highAddy, addys.lowAddy, (int)grid.getValue(((CellEvent)e).Column, valindex));
                 else 
                 {
-                    row = (int)((double)grid.getValue(((CellEvent)e).Column, valindex));
+                    row = (int)grid.getValue(((CellEvent)e).Column, valindex);
                     int hibyte = row / 0x100;
                     int lobyte = row % 0x100;
                     rom.setByte(addys.lowAddy, lobyte);

@@ -678,8 +678,7 @@ namespace zaldaria
 		{
 			if(column < grid.GridSize.Width && row < grid.GridSize.Height)
 			{
-				Color c = (Color)color;
-				grid.setCellColor(column, row, c);
+				grid.setCellColor(column, row, color);
 			}
 		}
 		
@@ -802,7 +801,7 @@ namespace zaldaria
 					
 					for(int j = 0; j < grid.GridSize.Width; j++)
 					{
-						graph.setValue(j, i, (double)grid.getValue(j, i));
+						graph.setValue(j, i, grid.getValue(j, i));
 					}
 				}
 				

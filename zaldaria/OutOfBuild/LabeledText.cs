@@ -93,7 +93,7 @@ namespace zaldaria
 		}
 		public int getIntValue()
 		{
-			return (int)Convert.ToInt32(this.box.Text);
+			return Convert.ToInt32(this.box.Text);
 		}
 
 		protected void setup(String str, String tooltip, int width)

@@ -137,7 +137,7 @@ namespace RomRep
 		
 		public static int getRomHeight(byte []file)
 		{
-			return (int) file[0x7ffd];
+			return file[0x7ffd];
 		}
 		
 		public static int getMapSensor(byte []file)
@@ -152,7 +152,7 @@ namespace RomRep
 
 		public static void setMapSensor(HondaEcu ecu, int sensor)
 		{
-			ecu.setByte(mapsensorloc, (int) sensor);
+			ecu.setByte(mapsensorloc, sensor);
 		}
 
 		/**
@@ -259,19 +259,19 @@ namespace RomRep
 		
 		public static float getXOver(int mapsensor)
 		{
-			if (mapsensor == (int) MAP2BAR)
+			if (mapsensor == MAP2BAR)
 			{
 				return XOVER2BAR;
 			}
-			else if (mapsensor == (int) MAP25BAR)
+			else if (mapsensor == MAP25BAR)
 			{
 				return (float) 2.0;
 			}
-			else if (mapsensor == (int) MAP3BAR)
+			else if (mapsensor == MAP3BAR)
 			{
 				return XOVER3BAR;
 			}
-			else if (mapsensor == (int) MAPMOTOROLA25BAR)
+			else if (mapsensor == MAPMOTOROLA25BAR)
 			{
 				return XOVERMOTOROLA25BAR;
 			}

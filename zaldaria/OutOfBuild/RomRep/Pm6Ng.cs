@@ -1207,7 +1207,7 @@ namespace RomRep
 				percentage = 0;
 			else if(percentage > 100)
 				percentage = 100;
-			return (int)((((float)percentage) * 2) + 50);
+			return (int)((percentage * 2) + 50);
 		}
 
 		public override float calcTPS(int raw)

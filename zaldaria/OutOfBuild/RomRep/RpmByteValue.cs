@@ -21,7 +21,7 @@ namespace RomRep
 		public RpmByteValue()
 		{
 			byte1 = 0;
-			loc1 = (uint) 0;
+			loc1 = 0;
 		}
 
 		public void setByte(int val)

@@ -34,8 +34,8 @@ namespace RomRep
 		{
 			byte2 = 0;
 			byte1 = 0;
-			loc2 = (uint) 0;
-			loc1 = (uint) 0;
+			loc2 = 0;
+			loc1 = 0;
 		}
 
 		public void setByte1(int val)

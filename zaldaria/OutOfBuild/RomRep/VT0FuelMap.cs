@@ -27,7 +27,7 @@ namespace RomRep
 		//The total injector pulsewidth in cusec = numbytes * 2^intmult * 246.875(delams);
 		private void setup(bool calchead, byte[,] themap, byte [] mltarray, byte[] fil, int cscalarloc, int rscalarloc, int ind)
 		{
-			((Obd0FuelMap)this).populate(themap, mltarray);
+			populate(themap, mltarray);
             vtec = false;
 			if (ind > 0) {vtec = true;}
 			revscalarloc = rscalarloc;
