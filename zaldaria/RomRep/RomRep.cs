@@ -185,21 +185,21 @@ namespace RomRep
                 int x = args.getX();
                 int y = args.getY();
 
-                if(x == -2)
+                if(x == Map.HEADER_EVENT_ALL)
                 {
                     for(int i =0; i < map.getX(); i++)
                     {
                         map.SendByteChangeRequest(setColumnHeader(i, args.getValue()[i]));
                     }
                 }
-                else if(y == -2)
+                else if(y == Map.HEADER_EVENT_ALL)
                 {
                     for (int i = 0; i < map.getY(); i++)
                     {
                         map.SendByteChangeRequest(setRowHeader(i, args.getValue()[i]));
                     }
                 }
-                else if(x == -1)
+                else if(x == Map.HEADER_EVENT_NONE)
                 {
                     map.SendByteChangeRequest(setRowHeader(y, args.getValue()[0]));
                 }
@@ -301,7 +301,7 @@ namespace RomRep
                 int x = change.getX();
                 int y = change.getY();
 
-                if (x == -2)
+                if (x == HEADER_EVENT_ALL)
                 {
                     for (int i = 0; i < this.x; i++)
                     {
@@ -309,7 +309,7 @@ namespace RomRep
                             vac[i] = change.getValue()[i];
                     }
                 }
-                else if(y == -2)
+                else if(y == HEADER_EVENT_ALL)
                 {
                     for (int i = 0; i < this.y; i++)
                     {
@@ -317,7 +317,7 @@ namespace RomRep
                             rpm[i] = change.getValue()[i];
                     }
                 }
-                else if (x > -1)
+                else if (x > HEADER_EVENT_NONE)
                 {
                     vac[x] = change.getValue()[0];
                 }

@@ -265,7 +265,7 @@ namespace RomRep
 			}
 			else if (mapsensor == MAP25BAR)
 			{
-				return (float) 2.0;
+				return XOVER25BAR;
 			}
 			else if (mapsensor == MAP3BAR)
 			{
