@@ -51,8 +51,8 @@ namespace RomRep
         {
             if (mult[x] != 0)
             {
-                mlts[0] = 208.0f / (Module.qg(2f, mult[x]) - 0.1f); //208 /(2^mult[x] - 0.1)
-                mlts[1] = 224.0f / (Module.qg(2f, mult[x]) - 0.1f);
+                mlts[0] = 208.0f / (Module.pow(2f, mult[x]) - 0.1f); //208 /(2^mult[x] - 0.1)
+                mlts[1] = 224.0f / (Module.pow(2f, mult[x]) - 0.1f);
             }
             else
             {
