@@ -233,7 +233,7 @@ namespace RomRep
 
 		public static float[] getRpmHeaders()
 		{
-			float[]	rpms	= new float[(int)Module.ex];
+			float[]	rpms	= new float[17];
 			rpms.Initialize();
 
 			rpms[0]		= 500f;
@@ -326,7 +326,7 @@ namespace RomRep
 
 		public static byte[] getStockRemap()
 		{
-			byte[]	remap	= new byte[(int)Module.eu];
+			byte[]	remap	= new byte[256];
 			remap.Initialize();
 
 			remap[0]		= 0;
@@ -596,7 +596,7 @@ namespace RomRep
 
 		public static byte[] get2_5BarRemap()
 		{
-			byte[]	remap	= new byte[(int)Module.ev];
+			byte[]	remap	= new byte[256];
 			remap.Initialize();
 
 			remap[0]		= 0;
@@ -861,7 +861,7 @@ namespace RomRep
 
 		public static byte[] get3BarRemap()
 		{
-			byte[]	remap	= new byte[(int)Module.ew];
+			byte[]	remap	= new byte[256];
 			remap.Initialize();
 
 			remap[0]		= 0;

@@ -18,7 +18,7 @@ namespace RomRep
 		/*  *                   OB0_PRESS = {0, 32, 40, 48, 56, 64, 72, 80, 88, 96, 104, 120, 136, 144,160}; */
         public override float []getReferenceArray()
 		{
-			float [] referenceMap = new float[(int) Module.fu ];
+			float [] referenceMap = new float[15];
 			referenceMap.Initialize();
 
 			referenceMap[0] = 0;

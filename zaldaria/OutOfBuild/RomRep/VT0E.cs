@@ -52,7 +52,7 @@ namespace RomRep {
 		public static bool validate(byte[] h) 
 		{
 	        bool valid = RomRep.EuroPw0.validate(h);
-	        int[] bytes = new int[Module.db];
+	        int[] bytes = new int[6];
 	        bytes.Initialize();
 	        bytes[0] = 96;
 	        bytes[1] = 47;
@@ -122,7 +122,7 @@ namespace RomRep {
         public static bool validate(byte[] h)
         {
             bool valid = RomRep.JdmPw0.validate(h);
-            int[] bytes = new int[Module.dj];
+            int[] bytes = new int[8];
             bytes.Initialize();
             bytes[0] = 245;
             bytes[1] = 172;
