@@ -161,7 +161,7 @@ namespace zaldaria
         
         private void grid_Click(object sender, EventArgs e)
         {
-            int row;
+            int word;
             Addys addys = calcAddys(((CellEvent)e).Column);
             int keyindex = 0;
             int valindex;
@@ -184,9 +184,9 @@ namespace zaldaria
                     rom.setTwoByteRpm(addys.highAddy, addys.lowAddy, (int)grid.getValue(((CellEvent)e).Column, valindex));
                 else 
                 {
-                    row = (int)grid.getValue(((CellEvent)e).Column, valindex);
-                    int hibyte = row / 0x100;
-                    int lobyte = row % 0x100;
+                    word = (int)grid.getValue(((CellEvent)e).Column, valindex);
+                    int hibyte = word / 0x100;
+                    int lobyte = word % 0x100;
                     rom.setByte(addys.lowAddy, lobyte);
                     rom.setByte(addys.highAddy, hibyte);
                 }

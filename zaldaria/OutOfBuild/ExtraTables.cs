@@ -16,7 +16,7 @@ namespace zaldaria
         public const int MODE_RPM = 3;
         public const int MODE_TEMP = 4;
         
-        protected HondaEcu __ecu;
+        protected HondaEcu ecu;
         private System.Windows.Forms.TabControl tabControl1;
         private System.Windows.Forms.StatusBar statusBar;
         private System.ComponentModel.Container components = null;
@@ -25,19 +25,19 @@ namespace zaldaria
         public ExtraTables(HondaEcu ecu)
         {
             InitializeComponent();
-            this.__ecu = ecu;
+            this.ecu = ecu;
         }
         
         public ExtraTableGrid createNewTable(int columns, string str, int address, int addressMode, int keyMode, int valMode, bool vcal, bool haskeys, int colwidth, string[] headernames) 
         {
-            ExtraTableGrid etg = new ExtraTableGrid(this.__ecu, columns, str, address, addressMode, keyMode, valMode, vcal, haskeys, colwidth, headernames);
+            ExtraTableGrid etg = new ExtraTableGrid(this.ecu, columns, str, address, addressMode, keyMode, valMode, vcal, haskeys, colwidth, headernames);
             tabControl1.Controls.Add(etg);
             return etg;
         }      
         
         public ExtraTableGrid createNewTable(int columns, string str, int address, int addressMode, int keyMode, int valMode, bool vcal, bool haskeys) 
         {
-            ExtraTableGrid etg = new ExtraTableGrid(this.__ecu, columns, str, address, addressMode, keyMode, valMode, vcal, haskeys);
+            ExtraTableGrid etg = new ExtraTableGrid(this.ecu, columns, str, address, addressMode, keyMode, valMode, vcal, haskeys);
             tabControl1.Controls.Add(etg);
             return etg;
         }      

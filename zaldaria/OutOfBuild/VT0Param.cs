@@ -80,7 +80,7 @@ namespace zaldaria
 
 		protected void enableDisCodesGroup() {
 
-			int c, i, xor;
+			int c, i, disabled;
 			VT0Ecu r = (VT0Ecu)rom;
 			discodesbox.Items.Clear();
 			
@@ -91,8 +91,8 @@ namespace zaldaria
 
 			
 			for (c=1; c<25; c++) {
-				xor = r.isCodeBitDisabled(c);
-				if (xor == 1) {
+				disabled = r.isCodeBitDisabled(c);
+				if (disabled == 1) {
 					discodesbox.Items.Add(c.ToString());
 				}
 			}
