@@ -118,9 +118,8 @@ namespace zaldaria
 
 		public int getUnitsType()
 		{
-			bool chk = true;
-			if (sae1.Checked == chk) return SAE;
-			if (metric.Checked == chk) return METRIC;
+			if (sae1.Checked == true) return SAE;
+			if (metric.Checked == true) return METRIC;
 			return SAE;
 		}
 
