@@ -15,27 +15,27 @@ namespace RomRep
         ///////////////////////////////////
         public override void disableChecksum([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.aDisableChecksum(8370, disable);
+            this.disableChecksumAt(8370, disable);
         }
 
         public override void disableOxygenSensors([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.aDisableOxygenSensors(12146, disable);
+            this.disableOxygenSensorsAt(12146, disable);
         }
 
         public override void disable2ndOxygenSensor([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.aDisable2ndOxygenSensor(12090, disable);
+            this.disable2ndOxygenSensorAt(12090, disable);
         }
 
         public override void setLaunchRpm(int val)
         {
-            this.asetLaunchRpm(13051, val);
+            this.setLaunchRpmAt(13051, val);
         }
         
         public override void setLaunchSpeed(int val)
         {
-            this.asetLaunchSpeed(13051, val);
+            this.setLaunchSpeedAt(13051, val);
         }
 
         public override void enableLaunch([MarshalAs(UnmanagedType.U1)] bool enable)
@@ -158,82 +158,82 @@ namespace RomRep
 
         public override void disableCelCheck([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.adisableCelCheck(2870, disable);
+            this.disableCelCheckAt(2870, disable);
         }
 
         public override int isKnockSensorDisabled()
         {
-            return this.aisKnockSensorDisabled(2037);
+            return this.isKnockSensorDisabledAt(2037);
         }
 
         public override void disableKnockSensor([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.adisableKnockSensor(2037, 2593, 4262, disable);
+            this.disableKnockSensorAt(2037, 2593, 4262, disable);
         }
 
         public override void disableCodes([MarshalAs(UnmanagedType.U1)] bool disable)
         {
-            this.aDisableCodes(12362, disable);
+            this.disableCodesAt(12362, disable);
         }
 
         public override int getLaunchRpm()
         {
-            return this.agetLaunchRpm(13051);
+            return this.getLaunchRpmAt(13051);
         }
 
         public override int getLaunchSpeed()
         {
-            return this.agetLaunchSpeed(13051);
+            return this.getLaunchSpeedAt(13051);
         }
 
         public override int isSpeedLimiterDisabled()
         {
-            return this.aisSpeedLimiterDisabled(3138);
+            return this.isSpeedLimiterDisabledAt(3138);
         }
 
         public override int isVssCheckDisabled()
         {
-            return this.aisVssCheckDisabled(2892);
+            return this.isVssCheckDisabledAt(2892);
         }
 
         public override int isTempCheckDisabled()
         {
-            return this.aisTempCheckDisabled(2890);
+            return this.isTempCheckDisabledAt(2890);
         }
 
         public override int isCelCheckDisabled()
         {
-            return this.aisCelCheckDisabled(2870);
+            return this.isCelCheckDisabledAt(2870);
         }
 
         public override int isPsCheckDisabled()
         {
-            return this.aisPsCheckDisabled(2003);
+            return this.isPsCheckDisabledAt(2003);
         }
 
         public override int isLaunchDisabled()
         {
-            return this.aisLaunchDisabled(13051);
+            return this.isLaunchDisabledAt(13051);
         }
 
         public override int isCodesDisabled()
         {
-            return this.aisCodesDisabled(12362);
+            return this.isCodesDisabledAt(12362);
         }
 
         public override int is2ndOxygenSensorDisabled()
         {
-            return this.ais2ndOxygenSensorDisabled(12090);
+            return this.is2ndOxygenSensorDisabledAt(12090);
         }
 
         public override int isChecksumDisabled()
         {
-            return this.aisChecksumDisabled(8370);
+            return this.isChecksumDisabledAt(8370);
         }
 
         public override int isOxygenSensorsDisabled()
         {
-            return this.aisOxygenSensorsDisabled(12146);
+            return this.isOxygenSensorsDisabledAt(12146);
         }
 
         public override int isCodeBitDisable(int code)

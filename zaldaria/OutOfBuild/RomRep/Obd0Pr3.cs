@@ -12,23 +12,23 @@ using System.Xml.Serialization;
         }
 
         public override void disableChecksum(bool disable) {
-            aDisableChecksum(0x21f7, disable);
+            disableChecksumAt(0x21f7, disable);
         }
 
         public override void disableOxygenSensors(bool disable) {
-            aDisableOxygenSensors(0x314e, disable);
+            disableOxygenSensorsAt(0x314e, disable);
         }
         
         public override void disable2ndOxygenSensor(bool disable) {
-            aDisable2ndOxygenSensor(0x3116, disable);
+            disable2ndOxygenSensorAt(0x3116, disable);
         }
 
         public override void setLaunchRpm(int val) {
-            asetLaunchRpm(0x39f2, val);
+            setLaunchRpmAt(0x39f2, val);
         }
 
         public override void setLaunchSpeed(int val) {
-            asetLaunchSpeed(0x39f2, val);
+            setLaunchSpeedAt(0x39f2, val);
         }
 
         static Obd0Pr3() {
@@ -132,50 +132,50 @@ using System.Xml.Serialization;
         }
 
         public override void disableCelCheck(bool disable) {
-            adisableCelCheck(0xca4, disable);
+            disableCelCheckAt(0xca4, disable);
         }
 
         public override void disableKnockSensor(bool disable) {
-            adisableKnockSensor(0x8f9, 0xb4d, 0x1334, disable);
+            disableKnockSensorAt(0x8f9, 0xb4d, 0x1334, disable);
         }
 
         public override void disableCodes(bool disable) {
         }
 
         public override int getLaunchRpm() {
-            return agetLaunchRpm(0x39f2);
+            return getLaunchRpmAt(0x39f2);
         }
 
         public override int getLaunchSpeed() {
-            return agetLaunchSpeed(0x39f2);
+            return getLaunchSpeedAt(0x39f2);
         }
 
         public override int isSpeedLimiterDisabled() {
-            return aisSpeedLimiterDisabled(0xe53);
+            return isSpeedLimiterDisabledAt(0xe53);
         }
 
         public override int isVssCheckDisabled() {
-            return aisVssCheckDisabled(0xcba);
+            return isVssCheckDisabledAt(0xcba);
         }
 
         public override int isTempCheckDisabled() {
-            return aisTempCheckDisabled(0xcb8);
+            return isTempCheckDisabledAt(0xcb8);
         }
 
         public override int isCelCheckDisabled() {
-            return aisCelCheckDisabled(0xca4);
+            return isCelCheckDisabledAt(0xca4);
         }
 
         public override int isPsCheckDisabled() {
-            return aisPsCheckDisabled(0x8d7);
+            return isPsCheckDisabledAt(0x8d7);
         }
 
         public override int isLaunchDisabled() {
-            return aisLaunchDisabled(0x39f2);
+            return isLaunchDisabledAt(0x39f2);
         }
 
         public override int isKnockSensorDisabled() {
-            return aisKnockSensorDisabled(0x8f9);
+            return isKnockSensorDisabledAt(0x8f9);
         }
 
         public override int isCodesDisabled() {
@@ -183,15 +183,15 @@ using System.Xml.Serialization;
         }
 
         public override int is2ndOxygenSensorDisabled() {
-            return ais2ndOxygenSensorDisabled(0x3116);
+            return is2ndOxygenSensorDisabledAt(0x3116);
         }
 
         public override int isChecksumDisabled() {
-            return aisChecksumDisabled(0x21f7);
+            return isChecksumDisabledAt(0x21f7);
         }
 
         public override int isOxygenSensorsDisabled() {
-            return aisOxygenSensorsDisabled(0x314e);
+            return isOxygenSensorsDisabledAt(0x314e);
         }
 
         public override int isCodeBitDisable(int code) {
@@ -212,23 +212,23 @@ using System.Xml.Serialization;
         }
 
         public override void disableChecksum(bool disable) {
-            aDisableChecksum(0x4019, disable);
+            disableChecksumAt(0x4019, disable);
         }
 
         public override void disableOxygenSensors(bool disable) {
-            aDisableOxygenSensors(0x2e0b, disable);
+            disableOxygenSensorsAt(0x2e0b, disable);
         }
         
         public override void disable2ndOxygenSensor(bool disable) {
-            aDisable2ndOxygenSensor(0x2dd3, disable);
+            disable2ndOxygenSensorAt(0x2dd3, disable);
         }
 
         public override void setLaunchRpm(int val) {
-            asetLaunchRpm(0x4266, val);
+            setLaunchRpmAt(0x4266, val);
         }
 
         public override void setLaunchSpeed(int val) {
-            asetLaunchSpeed(0x4266, val);
+            setLaunchSpeedAt(0x4266, val);
         }
         
 
@@ -325,54 +325,54 @@ using System.Xml.Serialization;
         }
 
         public override void disableCelCheck(bool disable) {
-            adisableCelCheck(0xb69, disable);
+            disableCelCheckAt(0xb69, disable);
         }
 
         public override int isKnockSensorDisabled() {
-            return aisKnockSensorDisabled(0x82a);
+            return isKnockSensorDisabledAt(0x82a);
         }
 
         public override void disableKnockSensor(bool disable) {
-            adisableKnockSensor(0x82a, 0xa0e, 0x409a, disable);
+            disableKnockSensorAt(0x82a, 0xa0e, 0x409a, disable);
         }
 
         public override void disableCodes(bool disable) {
-            aDisableCodes(0x2ec0, disable);
+            disableCodesAt(0x2ec0, disable);
         }
         public override int getLaunchRpm() {
-            return agetLaunchRpm(0x4266);
+            return getLaunchRpmAt(0x4266);
         }
 
         public override int getLaunchSpeed() {
-            return agetLaunchSpeed(0x4266);
+            return getLaunchSpeedAt(0x4266);
         }
 
         public override int isSpeedLimiterDisabled() {
-            return aisSpeedLimiterDisabled(0x41c4);
+            return isSpeedLimiterDisabledAt(0x41c4);
         }
 
         public override int isVssCheckDisabled() {
-            return aisVssCheckDisabled(0xb7f);
+            return isVssCheckDisabledAt(0xb7f);
         }
 
         public override int isTempCheckDisabled() {
-            return aisTempCheckDisabled(0xb7d);
+            return isTempCheckDisabledAt(0xb7d);
         }
 
         public override int isCelCheckDisabled() {
-            return aisCelCheckDisabled(0xb69);
+            return isCelCheckDisabledAt(0xb69);
         }
 
         public override int isPsCheckDisabled() {
-            return aisPsCheckDisabled(0x808);
+            return isPsCheckDisabledAt(0x808);
         }
 
         public override int isLaunchDisabled() {
-            return aisLaunchDisabled(0x4266);
+            return isLaunchDisabledAt(0x4266);
         }
 
         public override int isCodesDisabled() {
-            return aisCodesDisabled(0x2ec0);
+            return isCodesDisabledAt(0x2ec0);
         }
 
         public override int codeBitDisable(int code, bool disable) {
@@ -479,15 +479,15 @@ using System.Xml.Serialization;
         }
 
         public override int is2ndOxygenSensorDisabled() {
-            return ais2ndOxygenSensorDisabled(0x2dd3);
+            return is2ndOxygenSensorDisabledAt(0x2dd3);
         }
 
         public override int isChecksumDisabled() {
-            return aisChecksumDisabled(0x4019);
+            return isChecksumDisabledAt(0x4019);
         }
 
         public override int isOxygenSensorsDisabled() {
-            return aisOxygenSensorsDisabled(0x2e0b);
+            return isOxygenSensorsDisabledAt(0x2e0b);
         }
     }
 
