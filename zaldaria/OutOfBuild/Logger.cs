@@ -497,7 +497,7 @@ namespace zaldaria
 			this.toggleInterpolationTrace(true, datalogOptions.isIntepTraceEnabled());
 			this.maptrace = datalogOptions.isMapTraceEnabled();
 			this.romtrace = datalogOptions.isRomTraceEnabled();
-			this.setLambdaMode(datalogOptions.getMixtureUnits() == 1);
+			this.setLambdaMode(datalogOptions.getMixtureUnits() == DatalogOptions.MIXLAMBDA);
 			this.compAdd = datalogOptions.getAddAdjust();
 			this.compMult = datalogOptions.getMultiplyAdjust();
 			this.updateRules();

@@ -17,15 +17,15 @@ namespace zaldaria
         private ContextMenu contextMenu;
         private MenuItem clear;
 
-        public LogGridPage(int x, int y, string str):base(str, x, y, 2) {
+        public LogGridPage(int x, int y, string str):base(str, x, y, MODE_NOGRAPH) {
             init();
         }
 
-        public LogGridPage(int x, int y):base("Map Trace", x, y, 2) {
+        public LogGridPage(int x, int y):base("Map Trace", x, y, MODE_NOGRAPH) {
             init();
         }
 
-        public LogGridPage():base("Map Trace", 15, 17, 2) {
+        public LogGridPage():base("Map Trace", 15, 17, MODE_NOGRAPH) {
             init();
         }
 
