@@ -234,7 +234,7 @@ namespace zaldaria {
                         retGrid.TabStop = false;
 
                         retGrid.setAllColumnWidths(25);
-                        retGrid.Mode = 1;
+                        retGrid.Mode = Grid.MODE_DOUBLE;
 
                         int width = ((retGrid.RowHeaderWidth + (retGrid.getColumnWidth(0) * columns)) + 2);
                         int height = ((retGrid.RowHeight * (rows + 1)) + 5);
