@@ -252,7 +252,7 @@ namespace zaldaria
 		private void map_RealChanged(object sender, RealMapChangeArgs args)
 		{
 			int pageIndex = ((RomRep.Map)sender).getIndex()<<1;
-			if (((RomRep.Map)sender).getMode() == 1) 
+			if (((RomRep.Map)sender).getMode() == RomRep.Map.MODE_IGNITION) 
 				pageIndex++;
 			GridPage page = pages[pageIndex];
 			

@@ -506,9 +506,9 @@ using System.Xml.Serialization;
                 Map mapx = (Map)m_map;
                 byte[] thefile = ((HondaEcu)m_hondaecu).getFile();
                 int mode = mapx.getMode();
-                if (mode == 0) {
+                if (mode == Map.MODE_FUEL) {
                     add = ((DevFuelMap) mapx).getMaxMapAddress();
-                } else if (mode == 1) {
+                } else if (mode == Map.MODE_IGNITION) {
                     add = ((DevIgnMap) mapx).getMaxMapAddress();
                 }
 
@@ -523,9 +523,9 @@ using System.Xml.Serialization;
             Map mapx = (Map)m_map;
             byte[] thefile = ((HondaEcu)m_hondaecu).getFile();
             int mode = mapx.getMode();
-            if (mode == 0) {
+            if (mode == Map.MODE_FUEL) {
                 add = ((DevFuelMap) mapx).getMaxMapAddress();
-            } else if (mode == 1) {
+            } else if (mode == Map.MODE_IGNITION) {
                 add = ((DevIgnMap) mapx).getMaxMapAddress();
             }
             return DevUtil.devNotify(bc, thefile, add);
@@ -542,9 +542,9 @@ using System.Xml.Serialization;
             Map mapx = (Map)m_map;
             byte[] thefile = ((HondaEcu)m_hondaecu).getFile();
             int mode = mapx.getMode();
-            if (mode == 0) {
+            if (mode == Map.MODE_FUEL) {
                 add = ((DevFuelMap) mapx).getMaxMapAddress();
-            } else if (mode == 1) {
+            } else if (mode == Map.MODE_IGNITION) {
                 add = ((DevIgnMap) mapx).getMaxMapAddress();
             }
             int[] rawdata = DevUtil.getRawHeaders(thefile[add], thefile);
