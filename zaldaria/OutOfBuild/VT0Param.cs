@@ -56,7 +56,6 @@ namespace zaldaria
 
 			rev = ((VT0Ecu)rom).getRevlimit();
 			rest = ((VT0Ecu)rom).getRevRestart();
-			rest = ((VT0Ecu)rom).getRevRestart();
 			en = ((VT0Ecu)rom).getVtecEngage(vtecbytenum);
 			dis = ((VT0Ecu)rom).getVtecDisengage(vtecbytenum-1);
 
